@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class drop_down : MonoBehaviour
+{
+    void Start()
+    {
+        _pos = transform.position;
+
+        acc_y = 0.0f;
+    }
+
+    float acc_y;
+
+    Vector3 _pos;
+    Vector3 r;
+
+    void Update()
+    {
+        // Movement stops once y reaches 0.1, though acc_y keeps falling.
+        if (_pos.y > 0.1f) {
+            _pos.y += acc_y * Time.deltaTime;
+        }
+
+        acc_y -= 0.98f * Time.deltaTime;
+
+        transform.localPosition = _pos;
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class drop_down_box : MonoBehaviour
+{
+    public Transform room;
+    public Transform prefab_open;
+
+    bool opened;
+
+    void Start()
+    {
+        _pos = transform.position;
+        acc_y = 0.0f;
+
+        opened = false;
+    }
+
+    float acc_y;
+
+    Vector3 _pos;
+
+    void Update()
+    {
+        // On landing the open prefab spawns and the room is told once; opened guards repeats.
+        if (_pos.y > 0.05f) {
+            _pos.y += acc_y * Time.deltaTime;
+        } else {
+            if (!opened) {
+                // Spawned at the origin with no parent.
+                Transform to = Instantiate(prefab_open, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
+                gameObject.GetComponent<UnityEngine.Animation>().Play("open");
+                opened = true;
+
+                room.gameObject.SendMessage("box_opened");
+            }
+        }
+
+        acc_y -= 0.98f * Time.deltaTime;
+        
+        transform.localPosition = _pos;
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class localized_text : MonoBehaviour {
+
+	game_data _gamedata;
+
+	void Start () {
+		_gamedata = game_data.Instance();
+
+		UnityEngine.UI.Text a = this.gameObject.GetComponent<UnityEngine.UI.Text>();
+		
+		// The text typed into the component is used as the lookup key and is replaced by the
+		// translated string.
+		if(a){
+			string t = _gamedata.get_string(a.text);
+			a.text = t;
+		}
+	}
+	
+	void Update () {
+	
+	}
+}
