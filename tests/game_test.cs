@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one global world: the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Base of the tests: a fresh world, PlayerPrefs in a folder of the test's own, the example's scenes.
+public abstract class game_test : IDisposable {
+	protected readonly string prefs_dir;
+
+	protected game_test() {
+		Host.Reset();
+		prefs_dir = Path.Combine(Path.GetTempPath(), "game_test_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(prefs_dir);
+		Host.PrefsFolder = prefs_dir;
+		scenes.register_all();
+	}
+
+	public void Dispose() {
+		Host.Reset();
+		try { Directory.Delete(prefs_dir, true); } catch (IOException) { }
+	}
+
+	// loads a scene as the host does and runs n frames
+	protected void load(string scene, int frames = 1) {
+		Host.LoadScene(scene);
+		Host.Frame(frames);
+	}
+
+	protected bool logged(string text) {
+		return Host.Log.Any(l => l.Contains(text));
+	}
+}
