@@ -17,7 +17,7 @@ public class input : MonoBehaviour {
 
     }
 
-    public bool get_click(int btn)
+    public bool get_click(int btn = 0)
     {
         // On phones any touch counts as a click, whatever btn is.
         if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)

@@ -1,0 +1,203 @@
+// Stand-in for Unity's player services: Input (set by the host), Time, Application, Screen, Cursor, Debug,
+// PlayerPrefs (a file per user), Resources (src/Resources beside the program), TextAsset, WWW (a real HTTP GET),
+// SceneManager and Shader globals.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine {
+	public enum KeyCode {
+		None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow,
+		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3,
+		Mouse0, Mouse1, Mouse2
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public struct Touch {
+		public Vector2 position;
+		public Vector2 deltaPosition;
+		public int fingerId;
+		public TouchPhase phase;
+	}
+
+	public static class Input {
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), now = new HashSet<KeyCode>(), prev = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> pressing = new HashSet<KeyCode>(), releasing = new HashSet<KeyCode>();
+		static readonly bool[] buttons_held = new bool[3], buttons_now = new bool[3], buttons_prev = new bool[3];
+		internal static Vector2 pointer;
+
+		internal static void reset() {
+			held.Clear(); now.Clear(); prev.Clear(); pressing.Clear(); releasing.Clear();
+			for (int i = 0; i < 3; i++) buttons_held[i] = buttons_now[i] = buttons_prev[i] = false;
+			pointer = Vector2.zero;
+		}
+		internal static void press(KeyCode k) { pressing.Add(k); }
+		internal static void set_key(KeyCode k, bool down) { if (down) held.Add(k); else held.Remove(k); }
+		internal static void set_button(int b, bool down) { buttons_held[b] = down; }
+
+		// once a frame: a pressed key goes down this frame and up the next
+		internal static void sample() {
+			foreach (KeyCode k in releasing) held.Remove(k);
+			releasing.Clear();
+			foreach (KeyCode k in pressing) { held.Add(k); releasing.Add(k); }
+			pressing.Clear();
+			prev.Clear(); prev.UnionWith(now);
+			now.Clear(); now.UnionWith(held);
+			for (int i = 0; i < 3; i++) { buttons_prev[i] = buttons_now[i]; buttons_now[i] = buttons_held[i]; }
+		}
+
+		public static bool GetKey(KeyCode k) => now.Contains(k);
+		public static bool GetKeyDown(KeyCode k) => now.Contains(k) && !prev.Contains(k);
+		public static bool GetKeyUp(KeyCode k) => !now.Contains(k) && prev.Contains(k);
+		public static bool GetMouseButton(int b) => buttons_now[b];
+		public static bool GetMouseButtonDown(int b) => buttons_now[b] && !buttons_prev[b];
+		public static bool GetMouseButtonUp(int b) => !buttons_now[b] && buttons_prev[b];
+		public static Vector3 mousePosition => new Vector3(pointer.x, pointer.y, 0);
+		// the desktop player has no touch screen
+		public static int touchCount => 0;
+		public static Touch[] touches => new Touch[0];
+		public static Touch GetTouch(int i) => touches[i];
+	}
+
+	public static class Time {
+		public static float deltaTime => 1f / 60f;
+		public static float time => Host.time;
+		public static float realtimeSinceStartup => Host.realtime;
+		public static int frameCount => Host.frame;
+		public static float timeScale = 1;
+	}
+
+	public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
+	public enum SystemLanguage { English, Italian, French, German, Spanish, Unknown }
+
+	public static class Application {
+		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+		public static SystemLanguage systemLanguage =>
+			CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "it" || (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("it")
+				? SystemLanguage.Italian : SystemLanguage.English;
+		public static void Quit() { Host.print("[quit]"); Host.QuitRequested = true; }
+		public static void OpenURL(string url) { Host.print("[url] " + url); }
+		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
+		public static int levelCount => Host.scene_count;
+		// every scene is local
+		public static float GetStreamProgressForLevel(int level) => 1f;
+		public static bool isMobilePlatform => false;
+	}
+
+	public static class Screen {
+		public static int width => 1280;
+		public static int height => 720;
+		public static float dpi => 96;
+		public static Resolution currentResolution => new Resolution { width = 1280, height = 720, refreshRate = 60 };
+	}
+
+	public static class Cursor { public static bool visible = true; }
+
+	public static class Debug {
+		public static void Log(object message) => Host.print(message?.ToString() ?? "Null");
+		public static void LogWarning(object message) => Host.print("[warning] " + message);
+		public static void LogError(object message) => Host.print("[error] " + message);
+		public static void LogException(Exception e) => Host.print("[error] " + e);
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+		public static void DrawLine(Vector3 a, Vector3 b) { }
+	}
+
+	// kept in a file per user, as Unity does on Linux (~/.config/unity3d/); Host.PrefsFolder moves it
+	public static class PlayerPrefs {
+		static Dictionary<string, string> values;
+
+		internal static void reset() { values = null; }
+		static string file => Path.Combine(Host.PrefsFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "game"), "prefs");
+
+		static Dictionary<string, string> all() {
+			if (values != null) return values;
+			values = new Dictionary<string, string>();
+			if (File.Exists(file))
+				foreach (string line in File.ReadAllLines(file)) {
+					int i = line.IndexOf('=');
+					if (i > 0) values[Uri.UnescapeDataString(line.Substring(0, i))] = Uri.UnescapeDataString(line.Substring(i + 1));
+				}
+			return values;
+		}
+
+		public static int GetInt(string key) => GetInt(key, 0);
+		public static int GetInt(string key, int def) => all().TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def;
+		public static void SetInt(string key, int value) { all()[key] = value.ToString(CultureInfo.InvariantCulture); }
+		public static float GetFloat(string key) => all().TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0;
+		public static void SetFloat(string key, float value) { all()[key] = value.ToString(CultureInfo.InvariantCulture); }
+		public static string GetString(string key) => GetString(key, "");
+		public static string GetString(string key, string def) => all().TryGetValue(key, out string v) ? v : def;
+		public static void SetString(string key, string value) { all()[key] = value; }
+		public static bool HasKey(string key) => all().ContainsKey(key);
+		public static void DeleteAll() { all().Clear(); Save(); }
+		public static void Save() {
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllLines(file, all().Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
+		}
+	}
+
+	public class TextAsset : Object {
+		public string text { get; internal set; }
+		public byte[] bytes { get; internal set; }
+		public override string ToString() => text;
+	}
+
+	// the game's Resources folder, copied beside the program
+	public static class Resources {
+		public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static Object Load(string path) {
+			foreach (string ext in new[] { ".json", ".txt", ".bytes" }) {
+				string f = Path.Combine(folder, path + ext);
+				if (!File.Exists(f)) continue;
+				byte[] data = File.ReadAllBytes(f);
+				return new TextAsset { name = Path.GetFileName(path), bytes = data, text = ext == ".bytes" ? null : System.Text.Encoding.UTF8.GetString(data) };
+			}
+			return null;
+		}
+		public static T Load<T>(string path) where T : Object => Load(path) as T;
+	}
+
+	// a real HTTP GET on a background task
+	public class WWW {
+		readonly Task task;
+		public string url { get; }
+		public bool isDone => task.IsCompleted;
+		public string error { get; private set; }
+		public string text { get; private set; }
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+		public WWW(string url) {
+			this.url = url;
+			task = Task.Run(async () => {
+				try {
+					HttpResponseMessage r = await client.GetAsync(url);
+					text = await r.Content.ReadAsStringAsync();
+					if (!r.IsSuccessStatusCode) error = ((int)r.StatusCode) + " " + r.ReasonPhrase;
+				} catch (Exception e) { error = e.GetBaseException().Message; }
+			});
+		}
+	}
+
+	public static class Shader {
+		internal static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
+		internal static void reset() { globals.Clear(); }
+		public static void SetGlobalColor(string name, Color c) { globals[name] = c; }
+		public static void SetGlobalFloat(string name, float f) { globals[name] = f; }
+		public static Color GetGlobalColor(string name) => globals.TryGetValue(name, out object v) ? (Color)v : Color.clear;
+		public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out object v) ? (float)v : 0;
+	}
+}
+
+namespace UnityEngine.SceneManagement {
+	public static class SceneManager {
+		public static void LoadScene(string name) => Host.request_scene(name);
+	}
+}
