@@ -48,7 +48,6 @@ namespace UnityEngine {
 	public class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active_self = true;
-		internal bool awoken;
 		public string tag = "Untagged";
 		public int layer;
 
