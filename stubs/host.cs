@@ -78,6 +78,7 @@ namespace UnityEngine {
 			foreach (Component c in components.ToArray())
 				if (c is IFrameStep s && !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour bh) || bh.enabled)) s.step();
 			foreach (MonoBehaviour b in live_behaviours()) if (b.started && b.isActiveAndEnabled) call(b, "LateUpdate");
+			GUI.drawn.Clear();
 			foreach (MonoBehaviour b in live_behaviours()) if (b.started && b.isActiveAndEnabled) call(b, "OnGUI");
 			foreach (var d in destroy_queue.ToArray())
 				if (d.at <= time) { destroy_queue.Remove(d); destroy_now(d.obj, true); }
@@ -382,8 +383,12 @@ namespace UnityEngine {
 				case UI.RawImage ri: s.Append(" rawimage " + (ri.texture != null ? ri.texture.name : "") + " color " + ri.color + (ri.enabled ? "" : " disabled")); break;
 				case Renderer r: s.Append(" renderer " + (r.enabled ? "enabled" : "disabled") + (r.has_material ? " color " + r.material.color : "")); break;
 				case Animator a: s.Append(" animator " + a.state_name); break;
+				case MeshFilter mf: s.Append(" mesh " + (mf.sharedMesh != null ? mf.sharedMesh.vertices.Length : 0) + " vertices"); break;
 				}
+				if (c is Renderer rr && rr.has_material && rr.material.mainTextureOffset != Vector2.zero) s.Append(" offset " + rr.material.mainTextureOffset);
+				if (c is MonoBehaviour mb && methods(mb.GetType(), "OnGUI").Length > 0) foreach (string d in GUI.drawn) s.Append(" gui \"" + d + "\"");
 			}
+			if (g.transform.localScale != Vector3.one) s.Append(" scale " + g.transform.localScale);
 			return s.ToString();
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's camera projection and physics queries: Camera (perspective projection from its transform
+// Stand-in for Unity's camera projection and physics queries: Camera (perspective or orthographic projection from its transform
 // and the screen size), colliders (box, sphere, mesh, character controller), Physics.RaycastAll, and
 // CharacterController.Move with its collision and trigger messages.
 using System;
@@ -13,6 +13,8 @@ namespace UnityEngine {
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000;
 		public float depth;
+		public bool orthographic;
+		public float orthographicSize = 5;
 		public Color backgroundColor = Color.black;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main => Host.components.OfType<Camera>().FirstOrDefault(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera");
@@ -21,18 +23,19 @@ namespace UnityEngine {
 
 		public Vector3 WorldToScreenPoint(Vector3 p) {
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+			if (orthographic) return new Vector3((l.x / (orthographicSize * aspect) + 1) / 2 * Screen.width, (l.y / orthographicSize + 1) / 2 * Screen.height, l.z);
 			float z = l.z == 0 ? 1e-6f : l.z;
 			float nx = l.x / (z * tan * aspect), ny = l.y / (z * tan);
 			return new Vector3((nx + 1) / 2 * Screen.width, (ny + 1) / 2 * Screen.height, l.z);
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 s) {
 			float nx = s.x / Screen.width * 2 - 1, ny = s.y / Screen.height * 2 - 1;
-			Vector3 l = new Vector3(nx * s.z * tan * aspect, ny * s.z * tan, s.z);
+			Vector3 l = orthographic ? new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, s.z) : new Vector3(nx * s.z * tan * aspect, ny * s.z * tan, s.z);
 			return transform.position + transform.rotation * l;
 		}
 		public Ray ScreenPointToRay(Vector3 s) {
 			Vector3 near = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
-			return new Ray(near, near - transform.position);
+			return new Ray(near, orthographic ? transform.forward : near - transform.position);
 		}
 	}
 

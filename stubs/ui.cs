@@ -31,7 +31,7 @@ namespace UnityEngine {
 	public static class GUI {
 		// what OnGUI drew this frame, for the host to read
 		public static readonly List<string> drawn = new List<string>();
-		public static string TextArea(Rect position, string text, GUIStyle style) { drawn.Add(text); return text; }
+		public static string TextArea(Rect position, string text, GUIStyle style) { drawn.Add(text + " at " + position.x + "," + position.y + " size " + position.width + "x" + position.height); return text; }
 		public static string TextArea(Rect position, string text) => TextArea(position, text, null);
 	}
 }
