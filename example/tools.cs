@@ -49,7 +49,7 @@ public static class tools_scenes {
 		picker.tileWidth = 0.25f;
 		picker.tileHeight = 0.25f;
 		picker._generateMeshCollider = false;
-		picker.Materials = materials;
+		picker.Materials = new Material[] { build.mat("picker_tiles") };
 
 		go.AddComponent<input>();
 		go.AddComponent<dragger>();
@@ -75,7 +75,7 @@ public static class tools_scenes {
 
 	[scene("death_cue")]
 	static void death_cue_scene() {
-		Camera cam = camera();
+		Camera cam = build.camera("camera", Vector3.zero, Vector3.zero);
 		GameObject go = build.obj("death_cue", cam.transform);
 		go.AddComponent<MeshRenderer>().sharedMaterial = build.mat("death_cue");
 		go.AddComponent<death_cue>().camera = cam;
