@@ -44,7 +44,7 @@ public static class program {
 		switch (w[0]) {
 		case "wait": Host.Frame(w.Length > 1 ? int.Parse(w[1]) : 1); break;
 		case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
-		case "down": Host.SetPointer(point(w)); Host.SetButton(0, true); break;
+		case "down": Host.SetPointer(point(w)); Host.SetButton(0, true); Host.Frame(1); break;
 		case "move": Host.SetPointer(point(w)); break;
 		case "up": Host.SetButton(0, false); break;
 		case "tap": Host.SetPointer(point(w)); Host.SetButton(0, true); Host.Frame(1); Host.SetButton(0, false); break;
