@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The pet's room, jobs 8-12, through the example's room scene.
@@ -50,6 +51,7 @@ public class room_tests : game_test {
 			tap(at(pet + "/" + part));
 			Assert.True(playing(part), part);
 		}
+		Assert.True(Host.FindPath("room/layer/stunned").GetComponent<ParticleSystem>().isPlaying);
 	}
 
 	[Fact]
@@ -128,6 +130,18 @@ public class room_tests : game_test {
 		Assert.True(logged("[sound] snore"));
 		Assert.True(Host.FindPath("room/layer/zzz").GetComponent<ParticleSystem>().enableEmission);
 		Assert.True(Shader.GetGlobalColor("amb_color").r < 0.6f);
+	}
+
+	[Fact]
+	public void job10_camera_takes_selfies_with_the_white_flash() {
+		load("room", 40);
+		for (int i = 0; i < 6; i++) tap(at("btn_left"));
+		Host.SetPointer(at("toy_container")); Host.SetButton(0, true); Host.Frame(2);
+		Host.SetPointer(new Vector2(400, 500));
+		for (int i = 0; i < 90 && !logged("[sound] camera_shot"); i++) Host.Frame();
+		Host.Frame();
+		Assert.True(playing("selfing"));
+		Assert.True(Host.FindPath("Interface/white_flash").GetComponent<Image>().color.a > 0.3f);
 	}
 
 	[Fact]
