@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +17,13 @@ public abstract class game_test : IDisposable {
 		prefs_dir = Path.Combine(Path.GetTempPath(), "game_test_" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(prefs_dir);
 		Host.PrefsFolder = prefs_dir;
+		new_boot();
 		scenes.register_all();
+	}
+
+	// game_data is a process-wide singleton: forget it, as a new start of the game does
+	protected static void new_boot() {
+		typeof(game_data).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	public void Dispose() {
