@@ -56,7 +56,7 @@ public static class program {
 	}
 
 	static Vector2 point(string[] w) {
-		if (w.Length > 2) return new Vector2(float.Parse(w[1]), float.Parse(w[2]));
+		if (w.Length > 2) return new Vector2(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture));
 		GameObject go = Host.FindPath(w[1]);
 		if (go == null) throw new Exception("no object " + w[1]);
 		return Host.ScreenPointOf(go);
