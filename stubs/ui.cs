@@ -1,5 +1,6 @@
 // Stand-in for Unity's UI (Canvas, Graphic, Image, RawImage, Text, RectTransformUtility) and immediate GUI
 // (GUI.TextArea, GUISkin, GUIStyle): state only, nothing is drawn.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -31,7 +32,7 @@ namespace UnityEngine {
 	public static class GUI {
 		// what OnGUI drew this frame, for the host to read
 		public static readonly List<string> drawn = new List<string>();
-		public static string TextArea(Rect position, string text, GUIStyle style) { drawn.Add(text + " at " + position.x + "," + position.y + " size " + position.width + "x" + position.height); return text; }
+		public static string TextArea(Rect position, string text, GUIStyle style) { drawn.Add(text + FormattableString.Invariant($" at {position.x},{position.y} size {position.width}x{position.height}")); return text; }
 		public static string TextArea(Rect position, string text) => TextArea(position, text, null);
 	}
 }
