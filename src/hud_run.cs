@@ -98,7 +98,7 @@ public class hud_run : MonoBehaviour
 				prize_txt.gameObject.SetActive(false);
 		}
 
-		string tmp_bonus	= "PRIRELIO";
+		string tmp_bonus	= "PRIRELIOS";
 		string tmp_out		= string.Empty;
 		// Each set bit of letters_mask shows the letter at that index, and each clear bit shows an
 		// underscore.
