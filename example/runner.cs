@@ -227,9 +227,11 @@ public static class runner_scene {
 		bl.ground = new Transform[2];
 		for (int g = 0; g < 2; g++) {
 			GameObject gnd = build.prefab("ground_" + g);
+			// a piece is 15 long; its floor reaches 30 back under the pieces before it, so that
+			// the runner always stands on an older piece as it comes onto a newer one
 			BoxCollider bx = gnd.AddComponent<BoxCollider>();
-			bx.center = new Vector3(0, -0.5f, 7.5f);
-			bx.size = new Vector3(3.5f, 1, 15);
+			bx.center = new Vector3(0, -0.5f, -7.5f);
+			bx.size = new Vector3(3.5f, 1, 45);
 			bl.ground[g] = gnd.transform;
 		}
 		bl.easy_meters = 100;
@@ -265,7 +267,7 @@ public static class runner_scene {
 		return p.transform;
 	}
 
-	// the corridor before the run: the orca, its camera and where that camera goes, the floor
+	// the corridor before the run: the orca, its camera and where that camera goes
 	static Transform intro_prefab() {
 		GameObject i = build.prefab("intro");
 		build.obj("minorca", i.transform, new Vector3(1, 0, 2)).AddComponent<Animator>();
@@ -274,9 +276,6 @@ public static class runner_scene {
 		ic.tag = "MainCamera";
 		ic.SetActive(false);
 		build.obj("introcam_out", i.transform, new Vector3(0, 2, 12.5f)).transform.rotation = Quaternion.Euler(30, 0, 0);
-		BoxCollider floor = build.obj("floor", i.transform).AddComponent<BoxCollider>();
-		floor.center = new Vector3(0, -0.5f, 2.5f);
-		floor.size = new Vector3(3.5f, 1, 25);
 		return i.transform;
 	}
 
@@ -285,7 +284,7 @@ public static class runner_scene {
 		s.AddComponent<RectTransform>();
 		score_slot ss = s.AddComponent<score_slot>();
 		ss.faces = new Sprite[4];
-		for (int f = 0; f < 4; f++) ss.faces[f] = Sprite.Create(build.tex("face_" + f), new Rect(0, 0, 1, 1), Vector2.zero);
+		for (int f = 0; f < 4; f++) ss.faces[f] = new Sprite { name = "face_" + f };
 		foreach (string n in new[] { "score", "name" }) {
 			Image im = build.image(n, s.transform);
 			build.text("txt", im.transform, "");
