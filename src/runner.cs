@@ -263,7 +263,7 @@ public class runner : MonoBehaviour
 	public bool consume_power()
 	{
 		bool asdf=false;
-		if(power>0 || state==20) 	{asdf=true;if(state!=20) {power--; _gamedata.save_player_stuff();}power_on=5.0f;}
+		if(power>0 || state==20) 	{asdf=true;if(state!=20) {_gamedata.power=--power; _gamedata.save_player_stuff();}power_on=5.0f;}
 		return(asdf);
 	}
 	
@@ -433,6 +433,7 @@ public class runner : MonoBehaviour
 	private void start_intro_escape()
 	{
 		GetComponent<AudioSource>().PlayOneShot(sound_select);
+		power=_gamedata.power;
 		
 		prize_txt.gameObject.SetActive(false);
 		

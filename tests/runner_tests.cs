@@ -162,10 +162,15 @@ public class runner_tests : game_test {
 	}
 
 	[Fact]
-	public void a_power_gives_the_shield_that_breaks_the_post() {
-		start_run();
+	public void a_power_bought_in_the_corridor_gives_the_shield_that_breaks_the_post() {
+		to_corridor(false);
+		tap("INTRO/buttons_code/btn_shop");
+		data.fruits = 25000;
+		tap("INTRO/shop/buy_power");
+		key(KeyCode.Space, 160);
+		Assert.Equal("x2", text("HUD/power"));
 		key(KeyCode.Space, 2);
-		Assert.Equal(0, game.get_power());
+		Assert.Equal(1, data.power);
 		Assert.NotNull(player.Find("shield_1(Clone)"));
 		Host.Frame(90);
 		Assert.Equal(0, game.get_state());
