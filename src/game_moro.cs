@@ -231,10 +231,11 @@ public class game_moro : MonoBehaviour
 
 				if(slots_state[i] == 0)
 				{
-					// Each slot is a lane across the water, farther from the camera as it rises.
+					// Each slot is a lane across the water, beyond the safe ground at z 0 where the
+					// saved ones rest.
 					Transform t = (Transform)Instantiate(prefab_moro, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
 					t.transform.parent = transform;
-					t.transform.localPosition = new Vector3(0, 0, i * 0.75f);
+					t.transform.localPosition = new Vector3(0, 0, 1.0f + i * 0.75f);
 
 					if(Random.value < 0.5f)
 					{

@@ -1,0 +1,166 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// polarbillo (job 23) and polarmoro (job 24), with the orca and the creatures of issue 3.
+public class polar_moro_billo_tests : game_test {
+
+	// loads the scene, waits out the fade and leaves the instructions with Space
+	void play(string scene) {
+		Random.InitState(7);
+		load(scene, 2);
+		Host.Frame(60);
+		Host.PressKey(KeyCode.Space);
+		Host.Frame(2);
+	}
+
+	static string text(string path) { return Host.FindPath(path).GetComponent<Text>().text; }
+
+	static void tap(string path) {
+		Host.SetPointer(Host.ScreenPointOf(Host.FindPath(path)));
+		Host.SetButton(0, true);
+		Host.Frame(1);
+		Host.SetButton(0, false);
+		Host.Frame(1);
+	}
+
+	// ---- polarbillo
+
+	Transform billo { get { return Host.FindPath("billo").transform; } }
+	game_billo billo_game { get { return Host.FindPath("game").GetComponent<game_billo>(); } }
+
+	[Fact]
+	public void billo_hops_onto_the_next_floe() {
+		play("polarbillo");
+		Transform start = billo.parent;
+		// waits until a floe two ahead lies under the player's path, then hops
+		for (int i = 0; i < 400 && Physics.RaycastAll(new Ray(billo.position + new Vector3(0, 5, 2), Vector3.down), 10).Length == 0; i++)
+			Host.Frame(1);
+		Host.PressKey(KeyCode.Space);
+		Host.Frame(70);
+		Assert.True(logged("[sound] jump"));
+		Assert.True(logged("[sound] land"));
+		Assert.NotEqual(start, billo.parent);
+		Assert.NotNull(billo.parent.GetComponent<ice_float>());
+		Assert.Equal("1", text("HUD/Panel_m/txt"));
+	}
+
+	[Fact]
+	public void a_floe_drops_the_player_at_the_third_crack_and_retry_restarts() {
+		play("polarbillo");
+		for (int i = 0; i < 900 && billo_game.get_state() == 0; i++)
+			Host.Frame(1);
+		Assert.True(logged("touch phase 2"));
+		Assert.Equal(1, billo_game.get_state());
+		Assert.Null(billo.parent);
+		Host.Frame(130);
+		Assert.True(Host.FindPath("PAUSE").activeSelf);
+		Host.Frame(5);
+		tap("PAUSE/canvas/btn_continue");
+		Host.Frame(65);
+		Assert.Equal(0, billo_game.get_state());
+		Assert.NotNull(billo.parent.GetComponent<ice_float>());
+	}
+
+	[Fact]
+	public void the_orcas_jump_kills_a_player_standing_close() {
+		play("polarbillo");
+		minorca_float orca = Host.FindPath("game/minorca").GetComponent<minorca_float>();
+		for (int i = 0; i < 400 && orca.get_jump_time() <= 0; i++)
+			Host.Frame(1);
+		Assert.True(orca.get_jump_time() > 0);
+		Assert.Equal(0, billo_game.get_state());
+		// the orca is in the air: placed under the player standing on its floe
+		orca.transform.localPosition = new Vector3(billo.position.x + 0.2f, orca.transform.localPosition.y, billo.position.z);
+		Host.Frame(1);
+		Assert.Equal(1, billo_game.get_state());
+		Assert.Equal(0f, orca.get_jump_time());
+	}
+
+	// ---- polarmoro
+
+	game_moro moro_game { get { return Host.FindPath("game").GetComponent<game_moro>(); } }
+
+	// the first creature that comes across the water
+	moro_float creature() {
+		for (int i = 0; i < 300; i++) {
+			moro_float[] m = Host.FindPath("game").GetComponentsInChildren<moro_float>();
+			if (m.Length > 0) { Host.Frame(30); return m[0]; }
+			Host.Frame(1);
+		}
+		return null;
+	}
+
+	// presses on the creature, drags it to a screen point, lets go
+	static void drag(moro_float m, Vector2 to) {
+		Host.SetPointer(Host.ScreenPointOf(m.gameObject));
+		Host.SetButton(0, true);
+		Host.Frame(1);
+		Host.SetPointer(to);
+		Host.Frame(2);
+		Host.SetButton(0, false);
+		Host.Frame(1);
+	}
+
+	[Fact]
+	public void a_creature_dragged_onto_safe_ground_is_saved_and_counted() {
+		play("polarmoro");
+		moro_float m = creature();
+		bool fruit = m.transform.Find("fruit") != null;
+		int fruits = game_data.Instance().fruits;
+		drag(m, Host.ScreenPointOf(Host.FindPath("safe_ice")));
+		Assert.True(logged("[sound] teleport"));
+		Assert.True(m.saved);
+		Assert.True(logged("[sound] score"));
+		Assert.Equal("1", text("HUD/Panel_m/txt"));
+		Assert.Equal(fruits + (fruit ? 1 : 0), game_data.Instance().fruits);
+		Host.Frame(130);
+		Assert.True(m == null);
+	}
+
+	[Fact]
+	public void a_creature_dropped_in_the_water_splashes_and_drifts_on() {
+		play("polarmoro");
+		moro_float m = creature();
+		drag(m, Host.ScreenPointOf(m.gameObject) + new Vector2(0, 60));
+		Assert.False(m.saved);
+		Host.Frame(20);
+		Assert.True(logged("[sound] splash"));
+		float x = m.transform.position.x;
+		Host.Frame(30);
+		Assert.NotEqual(x, m.transform.position.x);
+		Assert.Equal("0", text("HUD/Panel_m/txt"));
+	}
+
+	[Fact]
+	public void pause_stops_the_drift_and_continue_resumes_it() {
+		play("polarmoro");
+		moro_float m = creature();
+		Host.PressKey(KeyCode.Escape);
+		Host.Frame(2);
+		Assert.Equal(2, moro_game.get_state());
+		Assert.True(Host.FindPath("PAUSE").activeSelf);
+		float x = m.transform.position.x;
+		Host.Frame(30);
+		Assert.Equal(x, m.transform.position.x);
+		tap("PAUSE/canvas/btn_continue");
+		Host.Frame(10);
+		Assert.Equal(0, moro_game.get_state());
+		Assert.False(Host.FindPath("PAUSE").activeSelf);
+		Assert.NotEqual(x, m.transform.position.x);
+	}
+
+	[Fact]
+	public void home_saves_the_best_and_goes_to_the_room() {
+		play("polarmoro");
+		moro_float m = creature();
+		drag(m, Host.ScreenPointOf(Host.FindPath("safe_ice")));
+		Host.Frame(5);
+		tap("HUD/btn_pause");
+		Host.Frame(5);
+		tap("PAUSE/canvas/btn_home");
+		Host.Frame(70);
+		Assert.True(logged("room"));
+		Assert.Equal(1, PlayerPrefs.GetInt("h_moro"));
+	}
+}
