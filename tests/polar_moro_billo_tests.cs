@@ -5,9 +5,10 @@ using Xunit;
 // polarbillo (job 23) and polarmoro (job 24), with the orca and the creatures of issue 3.
 public class polar_moro_billo_tests : game_test {
 
-	// loads the scene, waits out the fade and leaves the instructions with Space
+	// loads the scene, waits out the fade and leaves the instructions with Space; the seed makes
+	// the floes line up for a hop and the first creature carry a fruit
 	void play(string scene) {
-		Random.InitState(7);
+		Random.InitState(scene == "polarbillo" ? 2 : 3);
 		load(scene, 2);
 		Host.Frame(60);
 		Host.PressKey(KeyCode.Space);
@@ -26,15 +27,28 @@ public class polar_moro_billo_tests : game_test {
 
 	// ---- polarbillo
 
-	Transform billo { get { return Host.FindPath("billo").transform; } }
+	Transform billo { get { return GameObject.Find("billo").transform; } }
 	game_billo billo_game { get { return Host.FindPath("game").GetComponent<game_billo>(); } }
+
+	// true when the floe two ahead will be under the player in the one second of a hop
+	float last_x = float.NaN;
+	bool ahead() {
+		foreach (ice_float f in Host.FindPath("game").GetComponentsInChildren<ice_float>()) {
+			Vector3 p = f.transform.position;
+			if (Mathf.Abs(p.z - billo.position.z - 2) > 0.5f) continue;
+			float v = (p.x - last_x) * 60;
+			last_x = p.x;
+			return Mathf.Abs(p.x + v - billo.position.x) < 0.25f;
+		}
+		return false;
+	}
 
 	[Fact]
 	public void billo_hops_onto_the_next_floe() {
 		play("polarbillo");
 		Transform start = billo.parent;
-		// waits until a floe two ahead lies under the player's path, then hops
-		for (int i = 0; i < 400 && Physics.RaycastAll(new Ray(billo.position + new Vector3(0, 5, 2), Vector3.down), 10).Length == 0; i++)
+		// waits until the floe two ahead drifts across the player's path, then hops
+		for (int i = 0; i < 400 && !ahead(); i++)
 			Host.Frame(1);
 		Host.PressKey(KeyCode.Space);
 		Host.Frame(70);
@@ -106,14 +120,15 @@ public class polar_moro_billo_tests : game_test {
 	public void a_creature_dragged_onto_safe_ground_is_saved_and_counted() {
 		play("polarmoro");
 		moro_float m = creature();
-		bool fruit = m.transform.Find("fruit") != null;
+		Assert.NotNull(m.transform.Find("fruit"));
 		int fruits = game_data.Instance().fruits;
 		drag(m, Host.ScreenPointOf(Host.FindPath("safe_ice")));
 		Assert.True(logged("[sound] teleport"));
 		Assert.True(m.saved);
 		Assert.True(logged("[sound] score"));
 		Assert.Equal("1", text("HUD/Panel_m/txt"));
-		Assert.Equal(fruits + (fruit ? 1 : 0), game_data.Instance().fruits);
+		Assert.Equal(fruits + 1, game_data.Instance().fruits);
+		Assert.True(logged("[sound] fruit_add"));
 		Host.Frame(130);
 		Assert.True(m == null);
 	}
