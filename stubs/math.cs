@@ -27,7 +27,7 @@ namespace UnityEngine {
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 		public override bool Equals(object o) => o is Vector2 v && x == v.x && y == v.y;
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
-		public override string ToString() => $"({x:F1}, {y:F1})";
+		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1})");
 	}
 
 	public struct Vector3 {
@@ -72,7 +72,7 @@ namespace UnityEngine {
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
+		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
 	}
 
 	public struct Vector4 {
@@ -173,7 +173,7 @@ namespace UnityEngine {
 			Vector3 t = 2 * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-		public override string ToString() => $"({x:F1}, {y:F1}, {z:F1}, {w:F1})";
+		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1}, {w:F1})");
 	}
 
 	public struct Color {
@@ -197,7 +197,7 @@ namespace UnityEngine {
 		public static bool operator !=(Color c, Color d) => !(c == d);
 		public override bool Equals(object o) => o is Color c && c == this;
 		public override int GetHashCode() => r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode() ^ a.GetHashCode();
-		public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
+		public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
 	}
 
 	public struct Rect {
