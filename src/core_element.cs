@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class core_element : MonoBehaviour {
 
-	void Start () {
+	void Awake () {
 		GetComponent<Renderer>().enabled = false;
 	}
 
