@@ -295,7 +295,7 @@ public static class runner_scene {
 	}
 
 	static void fade() {
-		Transform c = build.canvas("FADE").transform;
+		Transform c = build.canvas("fade").transform;
 		Image quad = build.image("Quad", c);
 		quad.material = build.mat("fade_pattern");
 		build.ui("White", c, Vector2.zero, new Vector2(1280, 720)).AddComponent<RawImage>();

@@ -1,16 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 // Jobs 13-20: the runner, from the choice of a runner to the scores.
 public class runner_tests : game_test {
-
-	public runner_tests() {
-		// game_data is a process-wide singleton: a new start of the game forgets it
-		typeof(game_data).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
 
 	static runner game => Host.FindPath("game").GetComponent<runner>();
 	static game_data data => game_data.Instance();
@@ -225,6 +219,6 @@ public class runner_tests : game_test {
 		Assert.Equal(0, game.get_state());
 		tap("HUD/btn_pause", 10);
 		tap("PAUSE/canvas/btn_exit", 40);
-		Assert.True(logged("room"));
+		Assert.Equal("room", Host.CurrentScene);
 	}
 }
