@@ -2464,7 +2464,7 @@ public class runner : MonoBehaviour
 		case 405:
 			//ir a la visualizacion cabaña
 			pressed = true;
-			state=21;
+			state=22;
 			GetComponent<AudioSource>().PlayOneShot(sound_select);
 			break;
 		case 500:

@@ -71,6 +71,8 @@ public class runner_tests : game_test {
 		Assert.False(Host.FindPath("INTRO/buttons_code/btn_questions").activeSelf);
 		tap("INTRO/buttons_code/btn_scores");
 		Assert.True(active("SCORES"));
+		tap("INTRO/buttons_code/btn_room", 40);
+		Assert.Equal("room", Host.CurrentScene);
 	}
 
 	[Fact]
