@@ -1,0 +1,216 @@
+// Scenes of two of the four small games: polarmax (game_max, max_penguin) and polarcocca
+// (game_cocca, vaso, falling_fruit). The objects, components and inspector values their scripts
+// look up, prefabs as inactive templates, blank named art and sound.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class polar_max_cocca {
+
+	// ---- polarmax: eight penguin slots on the water, the orca and the beam
+
+	// the slots: two rows of four on the water (y -1.25 is sunk, max_penguin raises them to -0.25)
+	public static readonly Vector3[] max_slots = {
+		new Vector3(-2.4f, -1.25f, 0.5f), new Vector3(-0.8f, -1.25f, 0.5f), new Vector3(0.8f, -1.25f, 0.5f), new Vector3(2.4f, -1.25f, 0.5f),
+		new Vector3(-2.4f, -1.25f, 2.5f), new Vector3(-0.8f, -1.25f, 2.5f), new Vector3(0.8f, -1.25f, 2.5f), new Vector3(2.4f, -1.25f, 2.5f),
+	};
+
+	[scene("polarmax")]
+	public static void polarmax() {
+		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -5), new Vector3(55, 0, 0));
+		music();
+		fade();
+
+		GameObject go = build.obj("game");
+		go.AddComponent<input>();
+		go.AddComponent<AudioSource>();
+		for (int i = 0; i < max_slots.Length; i++) target("penguin", go.transform, max_slots[i]);
+		target("minorca", go.transform, max_slots[0]);
+
+		player("max", new Vector3(0, 0, -2));
+		beam();
+		hud(null);
+		GameObject pause = pause_canvas();
+
+		// the controller last, so that its buttons' receiver is set below
+		game_max g = go.AddComponent<game_max>();
+		g.camera = cam.transform;
+		g.prefab_fruits = fruits(false);
+		g.prefab_ice = build.prefab("ice").transform;
+		g.prefab_splash = effect("splash");
+		g.prefab_icebreak = effect("icebreak");
+		g.music = build.clip("music_max");
+		g.sound_freeze = build.clip("freeze");
+		g.sound_splash = build.clip("splash");
+		g.sound_icebreak = build.clip("icebreak");
+		g.sound_fruit_collect = build.clip("fruit_collect");
+		g.sound_fruit_add = build.clip("fruit_add");
+		g.sound_score = build.clip("score");
+		g.sound_death = build.clip("death");
+		g.sound_click = build.clip("click");
+		g.sound_select = build.clip("select");
+		buttons(go.transform, pause);
+	}
+
+	// a penguin (or the orca): max_penguin, a collider the beam's ray hits, its Animator
+	static void target(string name, Transform game, Vector3 pos) {
+		GameObject p = build.obj(name, game, pos);
+		p.AddComponent<Animator>();
+		BoxCollider c = p.AddComponent<BoxCollider>();
+		c.center = new Vector3(0, 0.25f, 0);
+		c.size = new Vector3(0.8f, 1.2f, 0.8f);
+		p.AddComponent<max_penguin>();
+	}
+
+	// ---- polarcocca: flower pots that wilt, fruit slots, the beam
+
+	public static readonly Vector3[] cocca_pots = {
+		new Vector3(-2.4f, 0, 0), new Vector3(-0.8f, 0, 0), new Vector3(0.8f, 0, 0), new Vector3(2.4f, 0, 0),
+		new Vector3(-1.6f, 0, 2), new Vector3(0, 0, 2), new Vector3(1.6f, 0, 2),
+	};
+	public static readonly Vector3[] cocca_fruit_slots = {
+		new Vector3(-1.6f, 0, 1), new Vector3(0, 0, 1), new Vector3(1.6f, 0, 1),
+	};
+
+	[scene("polarcocca")]
+	public static void polarcocca() {
+		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -4), new Vector3(60, 0, 0));
+		music();
+		fade();
+
+		GameObject go = build.obj("game");
+		go.AddComponent<input>();
+		go.AddComponent<AudioSource>();
+		for (int i = 0; i < cocca_pots.Length; i++) {
+			GameObject pot = build.obj("flower_" + (i + 1), go.transform, cocca_pots[i]);
+			Animation a = pot.AddComponent<Animation>();
+			a.AddClip(new AnimationClip { name = "wilt" }, "wilt");
+			build.obj("ptc", pot.transform).AddComponent<ParticleSystem>();
+			pot.AddComponent<vaso>();
+		}
+		for (int i = 0; i < cocca_fruit_slots.Length; i++) {
+			GameObject slot = build.obj("slot_" + (i + 1) + "_fruit", go.transform, cocca_fruit_slots[i]);
+			slot.AddComponent<MeshRenderer>().sharedMaterial = build.mat("fruit_shadow");
+			slot.AddComponent<falling_fruit>();
+		}
+
+		player("cocca", new Vector3(0, 0, -2));
+		beam();
+		hud(go);
+		GameObject pause = pause_canvas();
+
+		game_cocca g = go.AddComponent<game_cocca>();
+		g.camera = cam.transform;
+		g.prefab_fruits = fruits(true);
+		g.prefab_revive = effect("revive");
+		g.music = build.clip("music_cocca");
+		g.sound_death = build.clip("death");
+		g.sound_freeze = build.clip("freeze");
+		g.sound_fruit_collect = build.clip("fruit_collect");
+		g.sound_fruit_add = build.clip("fruit_add");
+		g.sound_fruit_impact = build.clip("fruit_impact");
+		g.sound_score = build.clip("score");
+		g.sound_click = build.clip("click");
+		g.sound_select = build.clip("select");
+		buttons(go.transform, pause);
+	}
+
+	// ---- shared parts
+
+	static void music() {
+		build.obj("GameMusic").AddComponent<AudioSource>();
+	}
+
+	// the white fade: fader with its Quad (Image with a material) and White (RawImage)
+	static void fade() {
+		Canvas c = build.canvas("fade");
+		c.gameObject.AddComponent<fader>().textures = new Texture[] { build.tex("fade_pattern") };
+		Image quad = build.image("Quad", c.transform);
+		quad.material = build.mat("fade");
+		build.ui("White", c.transform, Vector2.zero, new Vector2(1280, 720)).AddComponent<RawImage>();
+	}
+
+	// the player: Animator and its "_power" particles (a second system as its first child)
+	static void player(string name, Vector3 pos) {
+		GameObject p = build.obj(name, null, pos);
+		p.AddComponent<Animator>();
+		GameObject pw = build.obj("_power", p.transform);
+		pw.AddComponent<ParticleSystem>();
+		build.obj("glow", pw.transform).AddComponent<ParticleSystem>();
+	}
+
+	// the beam's end: its sound (the volume follows the beam) and its "ptc" particles
+	static void beam() {
+		GameObject pw = build.obj("power");
+		AudioSource a = pw.AddComponent<AudioSource>();
+		a.clip = build.clip("beam");
+		a.loop = true;
+		build.obj("ptc", pw.transform).AddComponent<ParticleSystem>();
+	}
+
+	// HUD: the counters, the instructions, the pause button; polarcocca's power meter (Panel_r)
+	static GameObject hud_obj;
+	static void hud(GameObject cocca) {
+		Canvas c = build.canvas("HUD");
+		hud_obj = c.gameObject;
+		panel("Panel_m", c.transform, new Vector2(-520, 320));
+		panel("Panel_f", c.transform, new Vector2(-320, 320));
+		panel("Panel_h", c.transform, new Vector2(320, 320));
+		GameObject ins = build.ui("instructions", c.transform, Vector2.zero, new Vector2(800, 400));
+		build.text("text", ins.transform);
+		if (cocca != null) {
+			GameObject r = build.ui("Panel_r", c.transform, new Vector2(0, -300), new Vector2(100, 60));
+			build.image("rainbow", r.transform);
+			build.image("icn_pow", r.transform);
+		}
+	}
+
+	static void panel(string name, Transform hud, Vector2 pos) {
+		GameObject p = build.ui(name, hud, pos, new Vector2(160, 60));
+		build.text("txt", p.transform, "0");
+	}
+
+	// PAUSE: the message, resume/retry (3) and home (2); the controller hides it at start
+	static GameObject pause_canvas() {
+		Canvas c = build.canvas("PAUSE");
+		GameObject cv = build.ui("canvas", c.transform, Vector2.zero, new Vector2(1280, 720));
+		build.text("txt", cv.transform);
+		return c.gameObject;
+	}
+
+	static void buttons(Transform game, GameObject pause) {
+		button("btn_pause", hud_obj.transform, new Vector2(560, 300), 1, game);
+		button("btn_continue", pause.transform.Find("canvas"), new Vector2(-150, -150), 3, game);
+		button("btn_home", pause.transform.Find("canvas"), new Vector2(150, -150), 2, game);
+	}
+
+	static void button(string name, Transform parent, Vector2 pos, int fn, Transform receiver) {
+		GameObject b = build.ui(name, parent, pos, new Vector2(120, 120));
+		b.AddComponent<Image>();
+		b.AddComponent<input>();
+		canvas_button_b cb = b.AddComponent<canvas_button_b>();
+		cb.working = true;
+		cb.function_id = fn;
+		cb.receiver = receiver;
+	}
+
+	// fruit templates; polarcocca's carry the runner's run_object, which game_cocca removes
+	static Transform[] fruits(bool run_obj) {
+		string[] names = { "apple", "pear", "banana" };
+		Transform[] t = new Transform[names.Length];
+		for (int i = 0; i < names.Length; i++) {
+			GameObject f = build.prefab(names[i]);
+			f.AddComponent<MeshRenderer>().sharedMaterial = build.mat(names[i]);
+			if (run_obj) f.AddComponent<run_object>().type = (int)e_run_type.apple;
+			t[i] = f.transform;
+		}
+		return t;
+	}
+
+	// a particle effect template that removes itself (ptc_kill)
+	static Transform effect(string name) {
+		GameObject e = build.prefab(name);
+		e.AddComponent<ParticleSystem>();
+		e.AddComponent<ptc_kill>();
+		return e.transform;
+	}
+}
