@@ -382,6 +382,8 @@ namespace UnityEngine {
 				case UI.RawImage ri: s.Append(" rawimage " + (ri.texture != null ? ri.texture.name : "") + " color " + ri.color + (ri.enabled ? "" : " disabled")); break;
 				case Renderer r: s.Append(" renderer " + (r.enabled ? "enabled" : "disabled") + (r.has_material ? " color " + r.material.color : "")); break;
 				case Animator a: s.Append(" animator " + a.state_name); break;
+				case ParticleSystem ps: s.Append(" particles " + (ps.enableEmission ? "on" : "off")); break;
+				case Animation an: s.Append(" animation " + (an.isPlaying ? "playing" : "stopped")); break;
 				}
 			}
 			return s.ToString();

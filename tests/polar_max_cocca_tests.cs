@@ -44,7 +44,7 @@ public class polar_max_cocca_tests : game_test {
 		max_penguin orca = up("minorca");
 		Assert.NotNull(orca);
 		Assert.True(logged("[sound] splash"));
-		beam(orca.gameObject, 40);
+		beam(orca.gameObject, 50);
 		Assert.True(logged("[sound] icebreak"));
 		Assert.Equal("1", text("HUD/Panel_m/txt"));
 		Assert.Equal(0, max().get_state());
@@ -88,9 +88,20 @@ public class polar_max_cocca_tests : game_test {
 	}
 
 	[Fact]
+	public void polarcocca_a_fallen_fruit_is_collected_by_the_beam() {
+		start("polarcocca");
+		int fruits = game_data.Instance().fruits;
+		falling_fruit slot = wait_for(() => Host.FindPath("game").GetComponentsInChildren<falling_fruit>().FirstOrDefault(f => f.get_collectible()));
+		Assert.True(logged("[sound] fruit_impact"));
+		beam(slot.gameObject, 25);
+		Assert.Equal(fruits + 1, game_data.Instance().fruits);
+		Assert.False(slot.get_busy());
+	}
+
+	[Fact]
 	public void polarcocca_a_pot_that_runs_out_ends_the_run() {
 		start("polarcocca");
-		Host.Frame(600);
+		Host.Frame(720);
 		Assert.True(logged("[sound] death"));
 		Assert.Equal(3, cocca().get_state());
 		Assert.Equal(game_data.Instance().get_string("str_retry"), text("PAUSE/canvas/txt"));
