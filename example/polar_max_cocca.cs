@@ -9,7 +9,7 @@ public static class polar_max_cocca {
 	// ---- polarmax: eight penguin slots on the water, the orca and the beam
 
 	// the slots: two rows of four on the water (y -1.25 is sunk, max_penguin raises them to -0.25)
-	public static readonly Vector3[] max_slots = {
+	static readonly Vector3[] max_slots = {
 		new Vector3(-2.4f, -1.25f, 0.5f), new Vector3(-0.8f, -1.25f, 0.5f), new Vector3(0.8f, -1.25f, 0.5f), new Vector3(2.4f, -1.25f, 0.5f),
 		new Vector3(-2.4f, -1.25f, 2.5f), new Vector3(-0.8f, -1.25f, 2.5f), new Vector3(0.8f, -1.25f, 2.5f), new Vector3(2.4f, -1.25f, 2.5f),
 	};
@@ -28,10 +28,10 @@ public static class polar_max_cocca {
 
 		player("max", new Vector3(0, 0, -2));
 		beam();
-		hud(null);
-		GameObject pause = pause_canvas();
+		Transform hud = hud_canvas(false);
+		Transform pause = pause_canvas();
 
-		// the controller last, so that its buttons' receiver is set below
+		// the controller with its prefabs and sounds
 		game_max g = go.AddComponent<game_max>();
 		g.camera = cam.transform;
 		g.prefab_fruits = fruits(false);
@@ -48,7 +48,7 @@ public static class polar_max_cocca {
 		g.sound_death = build.clip("death");
 		g.sound_click = build.clip("click");
 		g.sound_select = build.clip("select");
-		buttons(go.transform, pause);
+		buttons(go.transform, hud, pause);
 	}
 
 	// a penguin (or the orca): max_penguin, a collider the beam's ray hits, its Animator
@@ -63,11 +63,11 @@ public static class polar_max_cocca {
 
 	// ---- polarcocca: flower pots that wilt, fruit slots, the beam
 
-	public static readonly Vector3[] cocca_pots = {
+	static readonly Vector3[] cocca_pots = {
 		new Vector3(-2.4f, 0, 0), new Vector3(-0.8f, 0, 0), new Vector3(0.8f, 0, 0), new Vector3(2.4f, 0, 0),
 		new Vector3(-1.6f, 0, 2), new Vector3(0, 0, 2), new Vector3(1.6f, 0, 2),
 	};
-	public static readonly Vector3[] cocca_fruit_slots = {
+	static readonly Vector3[] cocca_fruit_slots = {
 		new Vector3(-1.6f, 0, 1), new Vector3(0, 0, 1), new Vector3(1.6f, 0, 1),
 	};
 
@@ -95,8 +95,8 @@ public static class polar_max_cocca {
 
 		player("cocca", new Vector3(0, 0, -2));
 		beam();
-		hud(go);
-		GameObject pause = pause_canvas();
+		Transform hud = hud_canvas(true);
+		Transform pause = pause_canvas();
 
 		game_cocca g = go.AddComponent<game_cocca>();
 		g.camera = cam.transform;
@@ -111,7 +111,7 @@ public static class polar_max_cocca {
 		g.sound_score = build.clip("score");
 		g.sound_click = build.clip("click");
 		g.sound_select = build.clip("select");
-		buttons(go.transform, pause);
+		buttons(go.transform, hud, pause);
 	}
 
 	// ---- shared parts
@@ -141,27 +141,24 @@ public static class polar_max_cocca {
 	// the beam's end: its sound (the volume follows the beam) and its "ptc" particles
 	static void beam() {
 		GameObject pw = build.obj("power");
-		AudioSource a = pw.AddComponent<AudioSource>();
-		a.clip = build.clip("beam");
-		a.loop = true;
+		pw.AddComponent<AudioSource>();
 		build.obj("ptc", pw.transform).AddComponent<ParticleSystem>();
 	}
 
 	// HUD: the counters, the instructions, the pause button; polarcocca's power meter (Panel_r)
-	static GameObject hud_obj;
-	static void hud(GameObject cocca) {
+	static Transform hud_canvas(bool meter) {
 		Canvas c = build.canvas("HUD");
-		hud_obj = c.gameObject;
 		panel("Panel_m", c.transform, new Vector2(-520, 320));
 		panel("Panel_f", c.transform, new Vector2(-320, 320));
 		panel("Panel_h", c.transform, new Vector2(320, 320));
 		GameObject ins = build.ui("instructions", c.transform, Vector2.zero, new Vector2(800, 400));
 		build.text("text", ins.transform);
-		if (cocca != null) {
+		if (meter) {
 			GameObject r = build.ui("Panel_r", c.transform, new Vector2(0, -300), new Vector2(100, 60));
 			build.image("rainbow", r.transform);
 			build.image("icn_pow", r.transform);
 		}
+		return c.transform;
 	}
 
 	static void panel(string name, Transform hud, Vector2 pos) {
@@ -170,22 +167,21 @@ public static class polar_max_cocca {
 	}
 
 	// PAUSE: the message, resume/retry (3) and home (2); the controller hides it at start
-	static GameObject pause_canvas() {
+	static Transform pause_canvas() {
 		Canvas c = build.canvas("PAUSE");
 		GameObject cv = build.ui("canvas", c.transform, Vector2.zero, new Vector2(1280, 720));
 		build.text("txt", cv.transform);
-		return c.gameObject;
+		return cv.transform;
 	}
 
-	static void buttons(Transform game, GameObject pause) {
-		button("btn_pause", hud_obj.transform, new Vector2(560, 300), 1, game);
-		button("btn_continue", pause.transform.Find("canvas"), new Vector2(-150, -150), 3, game);
-		button("btn_home", pause.transform.Find("canvas"), new Vector2(150, -150), 2, game);
+	static void buttons(Transform game, Transform hud, Transform pause) {
+		button("btn_pause", hud, new Vector2(560, 300), 1, game);
+		button("btn_continue", pause, new Vector2(-150, -150), 3, game);
+		button("btn_home", pause, new Vector2(150, -150), 2, game);
 	}
 
 	static void button(string name, Transform parent, Vector2 pos, int fn, Transform receiver) {
 		GameObject b = build.ui(name, parent, pos, new Vector2(120, 120));
-		b.AddComponent<Image>();
 		b.AddComponent<input>();
 		canvas_button_b cb = b.AddComponent<canvas_button_b>();
 		cb.working = true;
@@ -199,7 +195,6 @@ public static class polar_max_cocca {
 		Transform[] t = new Transform[names.Length];
 		for (int i = 0; i < names.Length; i++) {
 			GameObject f = build.prefab(names[i]);
-			f.AddComponent<MeshRenderer>().sharedMaterial = build.mat(names[i]);
 			if (run_obj) f.AddComponent<run_object>().type = (int)e_run_type.apple;
 			t[i] = f.transform;
 		}
