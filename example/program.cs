@@ -44,7 +44,7 @@ public static class program {
 		switch (w[0]) {
 		case "wait": Host.Frame(w.Length > 1 ? int.Parse(w[1]) : 1); break;
 		case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
-		case "down": Host.SetPointer(point(w)); Host.SetButton(0, true); break;
+		case "down": Host.SetPointer(point(w)); Host.SetButton(0, true); Host.Frame(1); break;
 		case "move": Host.SetPointer(point(w)); break;
 		case "up": Host.SetButton(0, false); break;
 		case "tap": Host.SetPointer(point(w)); Host.SetButton(0, true); Host.Frame(1); Host.SetButton(0, false); break;
@@ -56,7 +56,7 @@ public static class program {
 	}
 
 	static Vector2 point(string[] w) {
-		if (w.Length > 2) return new Vector2(float.Parse(w[1]), float.Parse(w[2]));
+		if (w.Length > 2) return new Vector2(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(w[2], System.Globalization.CultureInfo.InvariantCulture));
 		GameObject go = Host.FindPath(w[1]);
 		if (go == null) throw new Exception("no object " + w[1]);
 		return Host.ScreenPointOf(go);
