@@ -4,8 +4,9 @@ using UnityEngine.UI;
 using Xunit;
 
 public class polar_max_cocca_tests : game_test {
-	// loads the game, waits out the fade and taps through the instructions
+	// loads the game (seeded), waits out the fade and leaves the instructions with Space
 	void start(string scene) {
+		Random.InitState(1);
 		load(scene, 62);
 		Host.PressKey(KeyCode.Space);
 		Host.Frame(2);
