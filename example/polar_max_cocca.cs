@@ -54,7 +54,7 @@ public static class polar_max_cocca {
 	// a penguin (or the orca): max_penguin, a collider the beam's ray hits, its Animator
 	static void target(string name, Transform game, Vector3 pos) {
 		GameObject p = build.obj(name, game, pos);
-		p.AddComponent<Animator>();
+		p.AddComponent<Animator>().Play("Idle");	// the controller's entry state
 		BoxCollider c = p.AddComponent<BoxCollider>();
 		c.center = new Vector3(0, 0.25f, 0);
 		c.size = new Vector3(0.8f, 1.2f, 0.8f);
@@ -132,7 +132,7 @@ public static class polar_max_cocca {
 	// the player: Animator and its "_power" particles (a second system as its first child)
 	static void player(string name, Vector3 pos) {
 		GameObject p = build.obj(name, null, pos);
-		p.AddComponent<Animator>();
+		p.AddComponent<Animator>().Play("Idle");	// the controller's entry state
 		GameObject pw = build.obj("_power", p.transform);
 		pw.AddComponent<ParticleSystem>();
 		build.obj("glow", pw.transform).AddComponent<ParticleSystem>();
