@@ -83,7 +83,9 @@ public static class polar_max_cocca {
 		for (int i = 0; i < cocca_pots.Length; i++) {
 			GameObject pot = build.obj("flower_" + (i + 1), go.transform, cocca_pots[i]);
 			Animation a = pot.AddComponent<Animation>();
-			a.AddClip(new AnimationClip { name = "wilt" }, "wilt");
+			var wilt = new AnimationClip { name = "wilt" };
+			Host.SetClipLength(wilt, 2);
+			a.AddClip(wilt, "wilt");
 			build.obj("ptc", pot.transform).AddComponent<ParticleSystem>();
 			pot.AddComponent<vaso>();
 		}

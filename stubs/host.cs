@@ -390,6 +390,7 @@ namespace UnityEngine {
 		}
 
 		public static void SetStateLength(Animator a, string state, float seconds) => a.lengths[state] = seconds;
+		public static void SetClipLength(AnimationClip clip, float seconds) => clip.length = seconds;
 		public static void AddStateBehaviour(Animator a, string state, StateMachineBehaviour b) => a.add_behaviour(state, b);
 	}
 }
