@@ -33,10 +33,7 @@ public static class ar_scenes {
 		Image rec_dot = build.image("rec_dot", rec.transform);
 		canvas_button back = button("back_button", ui, new Vector2(-560f, 280f), 255);
 		// the white fade over everything (fader, game_data.fade_white)
-		Image quad = build.ui("Quad", ui, Vector2.zero, new Vector2(1280f, 720f)).AddComponent<Image>();
-		quad.material = build.mat("fade_pattern");
-		build.ui("White", ui, Vector2.zero, new Vector2(1280f, 720f)).AddComponent<RawImage>();
-		canvas.gameObject.AddComponent<fader>().textures = new Texture[] { build.tex("fade_pattern") };
+		build.fade(ui);
 
 		// the two characters on the marker, and what plays over them
 		GameObject target = character("target");

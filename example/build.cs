@@ -60,4 +60,15 @@ public static class build {
 		GameObject g = ui(name, parent, new Vector2(Screen.width / 2, Screen.height / 2), new Vector2(Screen.width, Screen.height));
 		return g.AddComponent<Canvas>();
 	}
+
+	// the white fade (fader, game_data.fade_white): the patterned "Quad" and the plain "White" over the scene
+	public static fader fade(Transform canvas = null) {
+		if (canvas == null) canvas = build.canvas("fade").transform;
+		build.image("Quad", canvas).material = mat("fade");
+		((RectTransform)canvas.Find("Quad")).sizeDelta = new Vector2(Screen.width, Screen.height);
+		ui("White", canvas, Vector2.zero, new Vector2(Screen.width, Screen.height)).AddComponent<RawImage>().texture = tex("white");
+		fader f = canvas.gameObject.AddComponent<fader>();
+		f.textures = new Texture[] { tex("fade_pattern") };
+		return f;
+	}
 }

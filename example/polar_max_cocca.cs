@@ -18,7 +18,7 @@ public static class polar_max_cocca {
 	public static void polarmax() {
 		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -5), new Vector3(55, 0, 0));
 		music();
-		fade();
+		build.fade();
 
 		GameObject go = build.obj("game");
 		go.AddComponent<input>();
@@ -75,7 +75,7 @@ public static class polar_max_cocca {
 	public static void polarcocca() {
 		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -4), new Vector3(60, 0, 0));
 		music();
-		fade();
+		build.fade();
 
 		GameObject go = build.obj("game");
 		go.AddComponent<input>();
@@ -120,15 +120,6 @@ public static class polar_max_cocca {
 
 	static void music() {
 		build.obj("GameMusic").AddComponent<AudioSource>();
-	}
-
-	// the white fade: fader with its Quad (Image with a material) and White (RawImage)
-	static void fade() {
-		Canvas c = build.canvas("fade");
-		c.gameObject.AddComponent<fader>().textures = new Texture[] { build.tex("fade_pattern") };
-		Image quad = build.image("Quad", c.transform);
-		quad.material = build.mat("fade");
-		build.ui("White", c.transform, Vector2.zero, new Vector2(1280, 720)).AddComponent<RawImage>();
 	}
 
 	// the player: Animator and its "_power" particles (a second system as its first child)

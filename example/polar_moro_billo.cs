@@ -14,7 +14,7 @@ public static class polar_moro_billo {
 		// game_billo moves the camera; the builder gives its angle
 		Camera cam = build.camera("Main Camera", new Vector3(0, 3, -1.5f), new Vector3(45, 0, 0));
 		music();
-		fade();
+		build.fade();
 
 		build.obj("lake").AddComponent<MeshRenderer>().sharedMaterial = build.mat("lake");
 
@@ -72,7 +72,7 @@ public static class polar_moro_billo {
 	static void polarmoro() {
 		build.camera("Main Camera", new Vector3(0, 3.5f, -4), new Vector3(40, 0, 0));
 		music();
-		fade();
+		build.fade();
 
 		build.obj("water").AddComponent<MeshRenderer>().sharedMaterial = build.mat("water");
 		// top at 0.1, from z -1 to 0.5: the saved creatures rest at z 0, the lanes start at z 1
@@ -122,14 +122,6 @@ public static class polar_moro_billo {
 
 	static void music() {
 		build.obj("GameMusic").AddComponent<AudioSource>();
-	}
-
-	// the white fade: fader with its Quad (Image with a material) and White (RawImage)
-	static void fade() {
-		Canvas c = build.canvas("fade");
-		c.gameObject.AddComponent<fader>().textures = new Texture[] { build.tex("fade_pattern") };
-		build.image("Quad", c.transform).material = build.mat("fade");
-		build.ui("White", c.transform, Vector2.zero, new Vector2(1280, 720)).AddComponent<RawImage>();
 	}
 
 	// HUD: the three counters and the instructions

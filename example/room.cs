@@ -13,10 +13,7 @@ public static class room_scene {
 
 		// fade (fader) and the selfie flash
 		Canvas ui = build.canvas("Interface");
-		fader fd = ui.gameObject.AddComponent<fader>();
-		fd.textures = new Texture[] { build.tex("fade_pattern") };
-		build.image("Quad", ui.transform).material = build.mat("fade");
-		build.ui("White", ui.transform, Vector2.zero, new Vector2(1280, 720)).AddComponent<RawImage>();
+		build.fade(ui.transform);
 		Image flash = build.image("white_flash", ui.transform);
 		flash.color = new Color(1, 1, 1, 0);
 

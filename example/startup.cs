@@ -22,7 +22,7 @@ public static class startup_scenes {
 		quad("loading_bar", go.transform, new Vector3(-2.5f, -2.5f, 1f));
 		Canvas canvas = build.canvas("canvas");
 		build.text("text", canvas.transform, "str_loading").gameObject.AddComponent<localized_text>();
-		fade();
+		build.fade();
 	}
 
 	[scene("intro")]
@@ -37,7 +37,7 @@ public static class startup_scenes {
 		quad("logo_game", go.transform, new Vector3(0f, 2f, 0f));
 		Canvas canvas = build.canvas("canvas", go.transform);
 		build.text("legal", canvas.transform);
-		fade();
+		build.fade();
 	}
 
 	[scene("moregames")]
@@ -57,7 +57,7 @@ public static class startup_scenes {
 			cb.data = n;
 			cb.receiver = receiver;
 		}
-		fade();
+		build.fade();
 	}
 
 	// language broadcasts the pack's strings to its object and children
@@ -79,7 +79,7 @@ public static class startup_scenes {
 		cb.working = true;
 		cb.data = 1;
 		cb.receiver = receiver;
-		fade();
+		build.fade();
 	}
 
 	[scene("collider_button")]
@@ -94,7 +94,7 @@ public static class startup_scenes {
 		cb.data = 3;
 		cb.camera = cam;
 		cb.receiver = receiver;
-		fade();
+		build.fade();
 	}
 
 	[scene("floating_button")]
@@ -113,25 +113,12 @@ public static class startup_scenes {
 		fb.texture_id = 5;
 		fb.data = 4;
 		fb.receiver = receiver;
-		fade();
+		build.fade();
 	}
 
 	// the music player that game_data.set_music finds by name
 	static void music() {
 		build.obj("GameMusic").AddComponent<AudioSource>();
-	}
-
-	// the white fade: fader, the pattern "Quad" and the plain "White" on a canvas over the scene
-	static void fade() {
-		Canvas canvas = build.canvas("fade");
-		Image q = build.image("Quad", canvas.transform);
-		q.material = build.mat("fade_pattern");
-		((RectTransform)q.transform).sizeDelta = new Vector2(1280f, 720f);
-		RawImage w = build.ui("White", canvas.transform, Vector2.zero, new Vector2(1280f, 720f)).AddComponent<RawImage>();
-		w.texture = build.tex("white");
-		fader f = build.obj("fader").AddComponent<fader>();
-		f.textures = new Texture[5];
-		for (int n = 0; n < 5; n++) f.textures[n] = build.tex("fade_" + n);
 	}
 
 	// moregames and its input: opens the store page of a button's data
