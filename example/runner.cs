@@ -13,7 +13,7 @@ public static class runner_scene {
 		GameObject game = build.obj("game");
 		GameObject music = build.obj("GameMusic");
 		music.AddComponent<AudioSource>();
-		fade();
+		build.fade();
 
 		Camera cam = build.camera("Main Camera", new Vector3(0, 2, -2.5f), new Vector3(30, 0, 0));
 		cam.gameObject.AddComponent<camera_run>();
@@ -292,14 +292,6 @@ public static class runner_scene {
 		build.image("icn", s.transform);
 		build.text("pos", s.transform, "");
 		return s.transform;
-	}
-
-	static void fade() {
-		Transform c = build.canvas("fade").transform;
-		Image quad = build.image("Quad", c);
-		quad.material = build.mat("fade_pattern");
-		build.ui("White", c, Vector2.zero, new Vector2(1280, 720)).AddComponent<RawImage>();
-		c.gameObject.AddComponent<fader>().textures = new Texture[] { build.tex("fade_pattern") };
 	}
 
 	static canvas_button button(string name, Transform parent, Vector2 pos, int fn, Transform receiver, int data = 0) {
