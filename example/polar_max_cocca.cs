@@ -17,7 +17,7 @@ public static class polar_max_cocca {
 	[scene("polarmax")]
 	public static void polarmax() {
 		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -5), new Vector3(55, 0, 0));
-		music();
+		polar.music();
 		build.fade();
 
 		GameObject go = build.obj("game");
@@ -28,16 +28,16 @@ public static class polar_max_cocca {
 
 		player("max", new Vector3(0, 0, -2));
 		beam();
-		Transform hud = hud_canvas(false);
-		Transform pause = pause_canvas();
+		Transform hud = polar.hud_canvas(false);
+		Transform pause = polar.pause_canvas();
 
 		// the controller with its prefabs and sounds
 		game_max g = go.AddComponent<game_max>();
 		g.camera = cam.transform;
-		g.prefab_fruits = fruits(false);
+		g.prefab_fruits = polar.fruits(false, false);
 		g.prefab_ice = build.prefab("ice").transform;
-		g.prefab_splash = effect("splash");
-		g.prefab_icebreak = effect("icebreak");
+		g.prefab_splash = polar.effect("splash");
+		g.prefab_icebreak = polar.effect("icebreak");
 		g.music = build.clip("music_max");
 		g.sound_freeze = build.clip("freeze");
 		g.sound_splash = build.clip("splash");
@@ -48,7 +48,7 @@ public static class polar_max_cocca {
 		g.sound_death = build.clip("death");
 		g.sound_click = build.clip("click");
 		g.sound_select = build.clip("select");
-		buttons(go.transform, hud, pause);
+		polar.buttons(go.transform, hud, pause);
 	}
 
 	// a penguin (or the orca): max_penguin, a collider the beam's ray hits, its Animator
@@ -74,7 +74,7 @@ public static class polar_max_cocca {
 	[scene("polarcocca")]
 	public static void polarcocca() {
 		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -4), new Vector3(60, 0, 0));
-		music();
+		polar.music();
 		build.fade();
 
 		GameObject go = build.obj("game");
@@ -97,13 +97,13 @@ public static class polar_max_cocca {
 
 		player("cocca", new Vector3(0, 0, -2));
 		beam();
-		Transform hud = hud_canvas(true);
-		Transform pause = pause_canvas();
+		Transform hud = polar.hud_canvas(true);
+		Transform pause = polar.pause_canvas();
 
 		game_cocca g = go.AddComponent<game_cocca>();
 		g.camera = cam.transform;
-		g.prefab_fruits = fruits(true);
-		g.prefab_revive = effect("revive");
+		g.prefab_fruits = polar.fruits(true, false);
+		g.prefab_revive = polar.effect("revive");
 		g.music = build.clip("music_cocca");
 		g.sound_death = build.clip("death");
 		g.sound_freeze = build.clip("freeze");
@@ -113,14 +113,10 @@ public static class polar_max_cocca {
 		g.sound_score = build.clip("score");
 		g.sound_click = build.clip("click");
 		g.sound_select = build.clip("select");
-		buttons(go.transform, hud, pause);
+		polar.buttons(go.transform, hud, pause);
 	}
 
 	// ---- shared parts
-
-	static void music() {
-		build.obj("GameMusic").AddComponent<AudioSource>();
-	}
 
 	// the player: Animator and its "_power" particles (a second system as its first child)
 	static void player(string name, Vector3 pos) {
@@ -136,69 +132,5 @@ public static class polar_max_cocca {
 		GameObject pw = build.obj("power");
 		pw.AddComponent<AudioSource>();
 		build.obj("ptc", pw.transform).AddComponent<ParticleSystem>();
-	}
-
-	// HUD: the counters, the instructions, the pause button; polarcocca's power meter (Panel_r)
-	static Transform hud_canvas(bool meter) {
-		Canvas c = build.canvas("HUD");
-		panel("Panel_m", c.transform, new Vector2(-520, 320));
-		panel("Panel_f", c.transform, new Vector2(-320, 320));
-		panel("Panel_h", c.transform, new Vector2(320, 320));
-		GameObject ins = build.ui("instructions", c.transform, Vector2.zero, new Vector2(800, 400));
-		build.text("text", ins.transform);
-		if (meter) {
-			GameObject r = build.ui("Panel_r", c.transform, new Vector2(0, -300), new Vector2(100, 60));
-			build.image("rainbow", r.transform);
-			build.image("icn_pow", r.transform);
-		}
-		return c.transform;
-	}
-
-	static void panel(string name, Transform hud, Vector2 pos) {
-		GameObject p = build.ui(name, hud, pos, new Vector2(160, 60));
-		build.text("txt", p.transform, "0");
-	}
-
-	// PAUSE: the message, resume/retry (3) and home (2); the controller hides it at start
-	static Transform pause_canvas() {
-		Canvas c = build.canvas("PAUSE");
-		GameObject cv = build.ui("canvas", c.transform, Vector2.zero, new Vector2(1280, 720));
-		build.text("txt", cv.transform);
-		return cv.transform;
-	}
-
-	static void buttons(Transform game, Transform hud, Transform pause) {
-		button("btn_pause", hud, new Vector2(560, 300), 1, game);
-		button("btn_continue", pause, new Vector2(-150, -150), 3, game);
-		button("btn_home", pause, new Vector2(150, -150), 2, game);
-	}
-
-	static void button(string name, Transform parent, Vector2 pos, int fn, Transform receiver) {
-		GameObject b = build.ui(name, parent, pos, new Vector2(120, 120));
-		b.AddComponent<input>();
-		canvas_button_b cb = b.AddComponent<canvas_button_b>();
-		cb.working = true;
-		cb.function_id = fn;
-		cb.receiver = receiver;
-	}
-
-	// fruit templates; polarcocca's carry the runner's run_object, which game_cocca removes
-	static Transform[] fruits(bool run_obj) {
-		string[] names = { "apple", "pear", "banana" };
-		Transform[] t = new Transform[names.Length];
-		for (int i = 0; i < names.Length; i++) {
-			GameObject f = build.prefab(names[i]);
-			if (run_obj) f.AddComponent<run_object>().type = (int)e_run_type.apple;
-			t[i] = f.transform;
-		}
-		return t;
-	}
-
-	// a particle effect template that removes itself (ptc_kill)
-	static Transform effect(string name) {
-		GameObject e = build.prefab(name);
-		e.AddComponent<ParticleSystem>();
-		e.AddComponent<ptc_kill>();
-		return e.transform;
 	}
 }

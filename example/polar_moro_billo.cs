@@ -13,7 +13,7 @@ public static class polar_moro_billo {
 	static void polarbillo() {
 		// game_billo moves the camera; the builder gives its angle
 		Camera cam = build.camera("Main Camera", new Vector3(0, 3, -1.5f), new Vector3(45, 0, 0));
-		music();
+		polar.music();
 		build.fade();
 
 		build.obj("lake").AddComponent<MeshRenderer>().sharedMaterial = build.mat("lake");
@@ -32,14 +32,14 @@ public static class polar_moro_billo {
 		billo.AddComponent<input>();
 		billo.AddComponent<player_billo>().shadow = shadow.transform;
 
-		Transform hud = hud_canvas();
-		GameObject pause = pause_canvas();
+		Transform hud = polar.hud_canvas(false);
+		Transform pause = polar.pause_canvas();
 
 		game_billo g = go.AddComponent<game_billo>();
 		g.camera = cam;
 		g.ice_prefabs = new Transform[] { floe() };
-		g.prefab_fruits = fruits(true);
-		g.prefab_splash = effect("splash");
+		g.prefab_fruits = polar.fruits(true, true);
+		g.prefab_splash = polar.effect("splash");
 		g.lake_uv_speed = new Vector2(0.02f, 0.01f);
 		g.music = build.clip("music_billo");
 		g.snd_fruit = build.clip("fruit_add");
@@ -49,7 +49,7 @@ public static class polar_moro_billo {
 		g.snd_icebreak = build.clip("icebreak");
 		g.sound_click = build.clip("click");
 		g.sound_select = build.clip("select");
-		buttons(go.transform, hud, pause);
+		polar.buttons(go.transform, hud, pause);
 	}
 
 	// a floe: ice_float, the collider billo lands on, its crack clips, the fruit's shadow and timer
@@ -71,7 +71,7 @@ public static class polar_moro_billo {
 	[scene("polarmoro")]
 	static void polarmoro() {
 		build.camera("Main Camera", new Vector3(0, 3.5f, -4), new Vector3(40, 0, 0));
-		music();
+		polar.music();
 		build.fade();
 
 		build.obj("water").AddComponent<MeshRenderer>().sharedMaterial = build.mat("water");
@@ -86,13 +86,13 @@ public static class polar_moro_billo {
 		moro.AddComponent<Animator>();
 		moro.AddComponent<player_moro>();
 
-		Transform hud = hud_canvas();
-		GameObject pause = pause_canvas();
+		Transform hud = polar.hud_canvas(false);
+		Transform pause = polar.pause_canvas();
 
 		game_moro g = go.AddComponent<game_moro>();
 		g.prefab_moro = creature();
-		g.prefab_fruits = fruits(false);
-		g.prefab_splash = effect("splash");
+		g.prefab_fruits = polar.fruits(false, true);
+		g.prefab_splash = polar.effect("splash");
 		g.music = build.clip("music_moro");
 		g.sound_release = build.clip("release");
 		g.sound_teleport = build.clip("teleport");
@@ -102,7 +102,7 @@ public static class polar_moro_billo {
 		g.sound_fruit_add = build.clip("fruit_add");
 		g.sound_click = build.clip("click");
 		g.sound_select = build.clip("select");
-		buttons(go.transform, hud, pause);
+		polar.buttons(go.transform, hud, pause);
 	}
 
 	// a creature: moro_float, its Animator, the collider the pointer's ray picks, its shadow and water ring
@@ -116,69 +116,5 @@ public static class polar_moro_billo {
 		build.obj("water", m.transform).AddComponent<MeshRenderer>().sharedMaterial = build.mat("water_ring");
 		m.AddComponent<moro_float>();
 		return m.transform;
-	}
-
-	// ---- shared parts
-
-	static void music() {
-		build.obj("GameMusic").AddComponent<AudioSource>();
-	}
-
-	// HUD: the three counters and the instructions
-	static Transform hud_canvas() {
-		Canvas c = build.canvas("HUD");
-		string[] panels = { "Panel_m", "Panel_f", "Panel_h" };
-		for (int i = 0; i < panels.Length; i++)
-			build.text("txt", build.ui(panels[i], c.transform, new Vector2(-520 + 300 * i, 320), new Vector2(160, 60)).transform, "0");
-		build.text("text", build.ui("instructions", c.transform, Vector2.zero, new Vector2(800, 400)).transform);
-		return c.transform;
-	}
-
-	// PAUSE: its canvas with the message; the controller hides it at start
-	static GameObject pause_canvas() {
-		Canvas c = build.canvas("PAUSE");
-		build.text("txt", build.ui("canvas", c.transform, Vector2.zero, new Vector2(1280, 720)).transform);
-		return c.gameObject;
-	}
-
-	// pause (1) on the HUD; continue or retry (3) and home (2) on the pause screen
-	static void buttons(Transform game, Transform hud, GameObject pause) {
-		Transform pc = pause.transform.Find("canvas");
-		button("btn_pause", hud, new Vector2(560, 300), 1, game);
-		button("btn_continue", pc, new Vector2(-150, -150), 3, game);
-		button("btn_home", pc, new Vector2(150, -150), 2, game);
-	}
-
-	static void button(string name, Transform parent, Vector2 pos, int fn, Transform receiver) {
-		GameObject b = build.ui(name, parent, pos, new Vector2(120, 120));
-		b.AddComponent<Image>();
-		b.AddComponent<input>();
-		canvas_button_b cb = b.AddComponent<canvas_button_b>();
-		cb.working = true;
-		cb.function_id = fn;
-		cb.receiver = receiver;
-	}
-
-	// fruit templates; polarbillo's carry the runner's run_object, which game_billo removes;
-	// polarmoro's turn with spin_moro_fruit
-	static Transform[] fruits(bool billo) {
-		string[] names = { "apple", "pear", "banana" };
-		Transform[] t = new Transform[names.Length];
-		for (int i = 0; i < names.Length; i++) {
-			GameObject f = build.prefab(names[i]);
-			f.AddComponent<MeshRenderer>().sharedMaterial = build.mat(names[i]);
-			if (billo) f.AddComponent<run_object>().type = (int)e_run_type.apple;
-			else f.AddComponent<spin_moro_fruit>();
-			t[i] = f.transform;
-		}
-		return t;
-	}
-
-	// a particle effect template that removes itself (ptc_kill)
-	static Transform effect(string name) {
-		GameObject e = build.prefab(name);
-		e.AddComponent<ParticleSystem>();
-		e.AddComponent<ptc_kill>();
-		return e.transform;
 	}
 }
