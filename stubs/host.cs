@@ -384,6 +384,8 @@ namespace UnityEngine {
 				case Renderer r: s.Append(" renderer " + (r.enabled ? "enabled" : "disabled") + (r.has_material ? " color " + r.material.color : "")); break;
 				case Animator a: s.Append(" animator " + a.state_name); break;
 				case MeshFilter mf: s.Append(" mesh " + (mf.sharedMesh != null ? mf.sharedMesh.vertices.Length : 0) + " vertices"); break;
+				case ParticleSystem ps: s.Append(" particles " + (ps.enableEmission ? "on" : "off")); break;
+				case Animation an: s.Append(" animation " + (an.isPlaying ? "playing" : "stopped")); break;
 				}
 				if (c is Renderer rr && rr.has_material && rr.material.mainTextureOffset != Vector2.zero) s.Append(" offset " + rr.material.mainTextureOffset);
 				if (c is MonoBehaviour mb && methods(mb.GetType(), "OnGUI").Length > 0) foreach (string d in GUI.drawn) s.Append(" gui \"" + d + "\"");
@@ -393,6 +395,7 @@ namespace UnityEngine {
 		}
 
 		public static void SetStateLength(Animator a, string state, float seconds) => a.lengths[state] = seconds;
+		public static void SetClipLength(AnimationClip clip, float seconds) => clip.length = seconds;
 		public static void AddStateBehaviour(Animator a, string state, StateMachineBehaviour b) => a.add_behaviour(state, b);
 	}
 }
