@@ -25,9 +25,9 @@ public static class tools_scenes {
 		build.obj("layer_0", go.transform);
 		build.obj("layer_1", go.transform);
 		napsmap map = go.AddComponent<napsmap>();
-		map.map_file = "tools";
-		map.tilemapWidth = 16;
-		map.tilemapHeight = 8;
+		map.map_file = "runner_map";
+		map.tilemapWidth = 60;
+		map.tilemapHeight = 20;
 		map.tile_file = "";
 		map.tile_file_2 = "";
 		map.tile_file_3 = "";
@@ -37,7 +37,7 @@ public static class tools_scenes {
 		map.sky_prefab = sky.transform;
 
 		// the tile-set picker: a child map showing the whole atlas, one cell per tile
-		GameObject pg = build.obj("picker", go.transform, new Vector3(0f, -6f, 0f));
+		GameObject pg = build.obj("picker", go.transform, new Vector3(0f, -7.5f, 0f));
 		napsmap picker = pg.AddComponent<napsmap>();
 		picker.map_file = "";
 		picker.tile_file = "";

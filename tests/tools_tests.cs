@@ -19,15 +19,15 @@ public class tools_tests : game_test {
 	[Fact]
 	public void napsmap_paste_undo_and_drag() {
 		load("napsmap", 2);
-		Assert.Equal(17, map.get_tile_at(2, 1, 0));
-		Assert.Equal(140, vertices("map/layer_0"));
-		click(581, 202);	// picker cell (1,1): atlas tile 17
-		click(649, 351);	// map cell (8,4)
+		Assert.Equal(31, map.get_tile_at(0, 4, 0));
+		Assert.Equal(1396, vertices("map/layer_0"));
+		click(581, 148);	// picker cell (1,1): atlas tile 17
+		click(253, 459);	// map cell (8,4)
 		Assert.True(logged("paste 17 at 8,4 layer 0"));
-		Assert.Equal(144, vertices("map/layer_0"));
+		Assert.Equal(1400, vertices("map/layer_0"));
 		map.undo();
 		Assert.Equal(0, map.get_tile_at(8, 4, 0));
-		Assert.Equal(140, vertices("map/layer_0"));
+		Assert.Equal(1396, vertices("map/layer_0"));
 
 		Host.SetPointer(new Vector2(640, 360));
 		Host.SetButton(1, true);
@@ -98,16 +98,16 @@ public class tools_tests : game_test {
 	public void undo_swaps_with_the_last_saved_map() {
 		load("napsmap", 2);
 		map.save_undo();
-		map.paste(2, 1, 1, 0, new ushort[] { 0, 9 }, 1, false);
-		Assert.Equal(10, map.get_tile_at(1, 0, 1));
-		Assert.Equal(9, map.get_tile_at(2, 0, 1));
+		map.paste(2, 1, 1, 1, new ushort[] { 0, 9 }, 1, false);
+		Assert.Equal(0, map.get_tile_at(1, 1, 1));
+		Assert.Equal(9, map.get_tile_at(2, 1, 1));
 		map.undo();
-		Assert.Equal(11, map.get_tile_at(2, 0, 1));
+		Assert.Equal(12, map.get_tile_at(2, 1, 1));
 		map.undo();
-		Assert.Equal(9, map.get_tile_at(2, 0, 1));
+		Assert.Equal(9, map.get_tile_at(2, 1, 1));
 		map.allow_undo = false;
 		map.undo();
-		Assert.Equal(9, map.get_tile_at(2, 0, 1));
+		Assert.Equal(9, map.get_tile_at(2, 1, 1));
 	}
 
 	// loaded data keeps the map's size; reloadAndCommit reads the file again on the next Update
@@ -115,14 +115,14 @@ public class tools_tests : game_test {
 	public void map_data_keeps_the_size_and_reload_reads_the_file() {
 		load("napsmap", 2);
 		map.load_map_data(new byte[] { 3, 0, 1, 0, 4, 0, 5, 0, 6, 0, 0, 0, 0, 0, 7, 0 }, true);
-		Assert.Equal(16, map.tilemapWidth);
+		Assert.Equal(60, map.tilemapWidth);
 		Assert.Equal(6, map.get_tile_at(2, 0, 0));
 		Assert.Equal(7, map.get_tile_at(2, 0, 1));
-		Assert.Equal(0, map.get_tile_at(2, 1, 0));
+		Assert.Equal(0, map.get_tile_at(0, 4, 0));
 		map.reloadAndCommit = true;
 		Host.Frame();
 		Assert.False(map.reloadAndCommit);
-		Assert.Equal(17, map.get_tile_at(2, 1, 0));
+		Assert.Equal(31, map.get_tile_at(0, 4, 0));
 	}
 
 	// a layer out of the enabled mask reads empty, takes no writes and is hidden
@@ -130,12 +130,12 @@ public class tools_tests : game_test {
 	public void the_enabled_mask_shuts_a_layer() {
 		load("napsmap", 2);
 		map.set_enabled_mask(1);
-		map.set_tile_at(6, 4, 9, 1);
+		map.set_tile_at(13, 4, 9, 1);
 		Host.Frame();
-		Assert.Equal(0, map.get_tile_at(1, 0, 1));
+		Assert.Equal(0, map.get_tile_at(13, 4, 1));
 		Assert.False(Host.FindPath("map/layer_1").GetComponent<Renderer>().enabled);
 		map.set_enabled_mask(3);
-		Assert.Equal(3, map.get_tile_at(6, 4, 1));
+		Assert.Equal(28, map.get_tile_at(13, 4, 1));
 	}
 
 	// the atlas reaches the layers and the child maps; one sky at a time
