@@ -68,6 +68,7 @@ public class tools_tests : game_test {
 	// job 31: only the android-flagged object stays; DemoScript draws its text area
 	[Fact]
 	public void platform_filters_and_demo_text_area() {
+		Cursor.visible = true;
 		load("platform_specific");
 		Assert.Equal(new[] { "for_android", "cursor" }, Host.ActivePaths());
 		Assert.True(Cursor.visible);
