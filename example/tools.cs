@@ -1,6 +1,6 @@
 // The level map tool (napsmap with dragger and map_editor; its sky drifts with map_drag), the moving parts
 // that no game scene holds, each in a scene of its own name (circle_bar, screen_align, death_cue,
-// LocalAnimation, btn_jump, btn_squash, entering, uv_scroller, mtl_uv, ptc_kill), the platform filters
+// LocalAnimation, btn_jump, btn_squash, entering, uv_scroller, mtl_uv), the platform filters
 // (platform_specific, pc_only, iphone_only, CustomCursor) and DemoScript.
 using UnityEngine;
 
@@ -123,14 +123,6 @@ public static class tools_scenes {
 		GameObject go = build.obj("clouds", null, new Vector3(0f, 0f, 5f));
 		go.AddComponent<MeshRenderer>().sharedMaterial = build.mat("clouds");
 		go.AddComponent<mtl_uv>().uv_speed = new Vector2(0.1f, -0.05f);
-	}
-
-	[scene("ptc_kill")]
-	static void ptc_kill_scene() {
-		camera();
-		GameObject go = build.obj("ptc", null, new Vector3(0f, 0f, 5f));
-		go.AddComponent<ParticleSystem>();
-		go.AddComponent<ptc_kill>();
 	}
 
 	[scene("platform_specific")]

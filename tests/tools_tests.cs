@@ -52,10 +52,6 @@ public class tools_tests : game_test {
 		Vector2 o = Host.FindPath("clouds").GetComponent<Renderer>().material.mainTextureOffset;
 		Assert.Equal(0.1f, o.x, 4);
 		Assert.Equal(-0.05f, o.y, 4);
-		load("ptc_kill", 89);
-		Assert.NotNull(Host.FindPath("ptc"));
-		Host.Frame(2);
-		Assert.Null(Host.FindPath("ptc"));
 		load("napsmap", 2);
 		map.create_sky(0);
 		Host.Frame();
