@@ -41,13 +41,16 @@ public static class program {
 	}
 
 	static void run(string[] w) {
+		// a trailing "right" uses the right mouse button (1), as the map's dragger wants
+		int b = w[w.Length - 1] == "right" ? 1 : 0;
+		if (b == 1) w = w.Take(w.Length - 1).ToArray();
 		switch (w[0]) {
 		case "wait": Host.Frame(w.Length > 1 ? int.Parse(w[1]) : 1); break;
 		case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
-		case "down": Host.SetPointer(point(w)); Host.SetButton(0, true); Host.Frame(1); break;
+		case "down": Host.SetPointer(point(w)); Host.SetButton(b, true); Host.Frame(1); break;
 		case "move": Host.SetPointer(point(w)); break;
-		case "up": Host.SetButton(0, false); break;
-		case "tap": Host.SetPointer(point(w)); Host.SetButton(0, true); Host.Frame(1); Host.SetButton(0, false); break;
+		case "up": Host.SetButton(b, false); break;
+		case "tap": Host.SetPointer(point(w)); Host.SetButton(0, true); Host.Frame(1); Host.SetButton(0, false); Host.Frame(1); break;
 		case "send": send(w); break;
 		case "show": show(w[1]); break;
 		case "tree": foreach (string p in Host.ActivePaths()) Console.WriteLine(p); break;

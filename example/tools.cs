@@ -1,4 +1,4 @@
-// The level map tool (napsmap with dragger and map_editor; its sky drifts with map_drag), the moving parts
+// The level map tool (napsmap with dragger and the editor's map_editor; its sky drifts with map_drag), the moving parts
 // that no game scene holds, each in a scene of its own name (circle_bar, screen_align, death_cue,
 // LocalAnimation, btn_jump, btn_squash, entering, uv_scroller, mtl_uv), the platform filters
 // (platform_specific, pc_only, iphone_only, CustomCursor) and DemoScript.

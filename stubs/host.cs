@@ -36,7 +36,7 @@ namespace UnityEngine {
 			objects.Clear(); components.Clear(); coroutines.Clear(); destroy_queue.Clear(); awoken.Clear();
 			Log.Clear(); QuitRequested = false; CurrentScene = null; pending_scene = null; PrefsFolder = null;
 			time = realtime = 0; frame = 0;
-			Input.reset(); PlayerPrefs.reset(); Shader.reset(); GUI.drawn.Clear();
+			Input.reset(); PlayerPrefs.reset(); Cursor.visible = true; Shader.reset(); GUI.drawn.Clear();
 		}
 
 		public static void print(string line) { Log.Add(line); Output?.Invoke(line); }

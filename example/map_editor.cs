@@ -1,3 +1,4 @@
+// The editor's part for the level map tool: napsmap runs in edit mode, where the editor paints it.
 using UnityEngine;
 
 /// <summary>
