@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,14 +11,6 @@ public class ar_tests : game_test {
 		b.overwrite_hour = hour;
 		Host.Frame(200);
 		return b;
-	}
-
-	void tap(Vector2 p) {
-		Host.SetPointer(p);
-		Host.SetButton(0, true);
-		Host.Frame();
-		Host.SetButton(0, false);
-		Host.Frame();
 	}
 
 	string last_sound() => Host.Log.Last(l => l.StartsWith("[sound]"));
@@ -112,13 +103,11 @@ public class ar_tests : game_test {
 
 	[Fact]
 	public void the_voice_is_italian_on_an_italian_device() {
-		CultureInfo was = CultureInfo.CurrentUICulture;
-		try {
-			CultureInfo.CurrentUICulture = new CultureInfo("it-IT");
+		italian(() => {
 			bracelet b = start_bracelet(10);
 			b.SendMessage("found", 0);
 			Assert.EndsWith("_it", last_sound());
-		} finally { CultureInfo.CurrentUICulture = was; }
+		});
 	}
 
 	[Fact]

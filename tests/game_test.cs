@@ -1,8 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine stand-in is one global world: the tests run one at a time.
@@ -39,5 +41,27 @@ public abstract class game_test : IDisposable {
 
 	protected bool logged(string text) {
 		return Host.Log.Any(l => l.Contains(text));
+	}
+
+	// the pointer pressed and released at a screen point (or on an object), then the frames after
+	protected static void tap(Vector2 p, int frames = 1) {
+		Host.SetPointer(p);
+		Host.SetButton(0, true);
+		Host.Frame(1);
+		Host.SetButton(0, false);
+		Host.Frame(frames);
+	}
+
+	protected static void tap(string path, int frames = 1) => tap(at(path), frames);
+
+	protected static Vector2 at(string path) => Host.ScreenPointOf(Host.FindPath(path));
+
+	protected static string text(string path) => Host.FindPath(path).GetComponent<Text>().text;
+
+	// runs a on a device set to Italian
+	protected static void italian(Action a) {
+		CultureInfo was = CultureInfo.CurrentUICulture;
+		CultureInfo.CurrentUICulture = new CultureInfo("it-IT");
+		try { a(); } finally { CultureInfo.CurrentUICulture = was; }
 	}
 }

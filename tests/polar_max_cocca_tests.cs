@@ -12,8 +12,6 @@ public class polar_max_cocca_tests : game_test {
 		Host.Frame(2);
 	}
 
-	string text(string path) { return Host.FindPath(path).GetComponent<Text>().text; }
-
 	// holds the beam on an object for n frames
 	void beam(GameObject target, int frames) {
 		Host.SetPointer(Host.ScreenPointOf(target));

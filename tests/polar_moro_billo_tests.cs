@@ -15,16 +15,6 @@ public class polar_moro_billo_tests : game_test {
 		Host.Frame(2);
 	}
 
-	static string text(string path) { return Host.FindPath(path).GetComponent<Text>().text; }
-
-	static void tap(string path) {
-		Host.SetPointer(Host.ScreenPointOf(Host.FindPath(path)));
-		Host.SetButton(0, true);
-		Host.Frame(1);
-		Host.SetButton(0, false);
-		Host.Frame(1);
-	}
-
 	// ---- polarbillo
 
 	Transform billo { get { return GameObject.Find("billo").transform; } }

@@ -14,13 +14,6 @@ public class room_tests : game_test {
 		return null;
 	}
 
-	static Vector2 at(string path) => Host.ScreenPointOf(Host.FindPath(path));
-
-	static void tap(Vector2 p) {
-		Host.SetPointer(p); Host.SetButton(0, true); Host.Frame();
-		Host.SetButton(0, false); Host.Frame(20);
-	}
-
 	// the pointer goes down on one place, moves to the other and lets go there
 	static void drag(Vector2 from, Vector2 to, int frames = 20) {
 		Host.SetPointer(from); Host.SetButton(0, true); Host.Frame(2);
@@ -48,7 +41,7 @@ public class room_tests : game_test {
 	public void job9_each_body_part_plays_its_animation() {
 		load("room", 40);
 		foreach (string part in new[] { "hand_L", "hand_R", "foot_L", "foot_R", "head", "belly", "papillon" }) {
-			tap(at(pet + "/" + part));
+			tap(pet + "/" + part, 20);
 			Assert.True(playing(part), part);
 		}
 		Assert.True(Host.FindPath("room/layer/stunned").GetComponent<ParticleSystem>().isPlaying);
@@ -100,17 +93,17 @@ public class room_tests : game_test {
 	[Fact]
 	public void job10_toys_cycle_and_wrap() {
 		load("room", 40);
-		tap(at("btn_right"));
+		tap("btn_right", 20);
 		Assert.Equal(10, toy().type);
-		tap(at("btn_left"));
-		tap(at("btn_left"));
+		tap("btn_left", 20);
+		tap("btn_left", 20);
 		Assert.Equal(0, toy().type);
 	}
 
 	[Fact]
 	public void job10_ball_is_placed_watched_and_picked_up_again() {
 		load("room", 40);
-		tap(at("btn_left"));
+		tap("btn_left", 20);
 		drag(at("toy_container"), new Vector2(400, 500));
 		Host.Frame(30);
 		GameObject ball = Host.FindPath("bouncing_ball");
@@ -124,7 +117,7 @@ public class room_tests : game_test {
 	[Fact]
 	public void job10_pillow_puts_the_pet_to_sleep_and_dims_the_light() {
 		load("room", 40);
-		for (int i = 0; i < 4; i++) tap(at("btn_left"));
+		for (int i = 0; i < 4; i++) tap("btn_left", 20);
 		drag(at("toy_container"), new Vector2(400, 500));
 		Host.Frame(30);
 		Assert.True(logged("[sound] snore"));
@@ -135,7 +128,7 @@ public class room_tests : game_test {
 	[Fact]
 	public void job10_camera_takes_selfies_with_the_white_flash() {
 		load("room", 40);
-		for (int i = 0; i < 6; i++) tap(at("btn_left"));
+		for (int i = 0; i < 6; i++) tap("btn_left", 20);
 		Host.SetPointer(at("toy_container")); Host.SetButton(0, true); Host.Frame(2);
 		Host.SetPointer(new Vector2(400, 500));
 		for (int i = 0; i < 90 && !logged("[sound] camera_shot"); i++) Host.Frame();
@@ -147,7 +140,7 @@ public class room_tests : game_test {
 	[Fact]
 	public void job10_box_lands_opens_and_the_pet_reacts() {
 		load("room", 40);
-		tap(at("btn_right"));
+		tap("btn_right", 20);
 		drag(at("toy_container"), new Vector2(640, 500));
 		Host.Frame(70);
 		Assert.NotNull(Host.FindPath("prefab_open(Clone)"));
@@ -158,12 +151,12 @@ public class room_tests : game_test {
 	public void job11_a_swipe_left_and_a_tap_enter_polarbillo() {
 		Host.RegisterScene("polarbillo", () => { });
 		load("room", 40);
-		tap(at("btn_mission"));
+		tap("btn_mission", 20);
 		Host.Frame(70);
 		Assert.True(Host.FindPath("room/MINI").activeSelf);
 		drag(new Vector2(800, 360), new Vector2(600, 360), 1);
 		Host.Frame(30);
-		tap(new Vector2(640, 360));
+		tap(new Vector2(640, 360), 20);
 		Host.Frame(40);
 		Assert.Equal("polarbillo", Host.CurrentScene);
 	}
@@ -171,14 +164,14 @@ public class room_tests : game_test {
 	[Fact]
 	public void job11_escape_and_the_back_button_leave_the_missions() {
 		load("room", 40);
-		tap(at("btn_mission"));
+		tap("btn_mission", 20);
 		Host.Frame(70);
 		Host.PressKey(KeyCode.Escape);
 		Host.Frame(70);
 		Assert.True(Host.FindPath("room/layer").activeSelf);
-		tap(at("btn_mission"));
+		tap("btn_mission", 20);
 		Host.Frame(70);
-		tap(at("room/canvas/btn_back"));
+		tap("room/canvas/btn_back", 20);
 		Host.Frame(70);
 		Assert.True(Host.FindPath("room/layer").activeSelf);
 		Assert.False(Host.FindPath("room/MINI").activeSelf);
@@ -188,7 +181,7 @@ public class room_tests : game_test {
 	public void job12_bracelet_button_loads_the_bracelet() {
 		Host.RegisterScene("bracelet", () => { });
 		load("room", 40);
-		tap(at("btn_bracelet"));
+		tap("btn_bracelet", 20);
 		Host.Frame(40);
 		Assert.Equal("bracelet", Host.CurrentScene);
 	}
@@ -197,8 +190,8 @@ public class room_tests : game_test {
 	public void job12_store_button_opens_the_next_page_and_escape_goes_to_intro() {
 		Host.RegisterScene("intro", () => { });
 		load("room", 40);
-		tap(at("btn_naps"));
-		tap(at("btn_naps"));
+		tap("btn_naps", 20);
+		tap("btn_naps", 20);
 		var urls = Host.Log.FindAll(l => l.StartsWith("[url] "));
 		Assert.Equal(2, urls.Count);
 		Assert.NotEqual(urls[0], urls[1]);

@@ -9,18 +9,9 @@ public class runner_tests : game_test {
 	static runner game => Host.FindPath("game").GetComponent<runner>();
 	static game_data data => game_data.Instance();
 	static Transform player => Host.FindPath("game/game_layer/player").transform;
-	static string text(string path) => Host.FindPath(path).GetComponent<Text>().text;
 	static bool active(string path) => Host.FindPath(path).activeInHierarchy;
 
 	static void key(KeyCode k, int frames) { Host.PressKey(k); Host.Frame(frames); }
-
-	static void tap(string path, int frames = 20) {
-		Host.SetPointer(Host.ScreenPointOf(Host.FindPath(path)));
-		Host.SetButton(0, true);
-		Host.Frame(1);
-		Host.SetButton(0, false);
-		Host.Frame(frames);
-	}
 
 	// the runner is chosen: the corridor screen with its buttons
 	void to_corridor(bool tutorial = true) {
@@ -37,10 +28,10 @@ public class runner_tests : game_test {
 	}
 
 	void enter_code(int code) {
-		tap("INTRO/buttons_code/btn_codes");
+		tap("INTRO/buttons_code/btn_codes", 20);
 		for (int c = 0; c < 6; c++, code /= 10)
-			for (int n = 0; n < code % 10; n++) tap("INTRO/codes/cypher_" + c);
-		tap("INTRO/codes/btn_check");
+			for (int n = 0; n < code % 10; n++) tap("INTRO/codes/cypher_" + c, 20);
+		tap("INTRO/codes/btn_check", 20);
 	}
 
 	[Fact]
@@ -49,7 +40,7 @@ public class runner_tests : game_test {
 		Assert.True(active("SELECT"));
 		key(KeyCode.RightArrow, 2);
 		Assert.Equal(1, data.current_runner);
-		tap("SELECT/canvas/btn_char_4");
+		tap("SELECT/canvas/btn_char_4", 20);
 		Assert.Equal(3, data.current_runner);
 		Assert.Equal("Selection enter", Host.Describe(Host.FindPath("SELECT/hero/man")).Split("animator ")[1]);
 		key(KeyCode.Space, 80);
@@ -69,7 +60,7 @@ public class runner_tests : game_test {
 		foreach (int q in new[] { 1, 2, 3 }) tap("INTRO/questionario/answer_1", 60);
 		Assert.Equal(3, data.power);
 		Assert.False(Host.FindPath("INTRO/buttons_code/btn_questions").activeSelf);
-		tap("INTRO/buttons_code/btn_scores");
+		tap("INTRO/buttons_code/btn_scores", 20);
 		Assert.True(active("SCORES"));
 		tap("INTRO/buttons_code/btn_room", 40);
 		Assert.Equal("room", Host.CurrentScene);
@@ -89,11 +80,11 @@ public class runner_tests : game_test {
 	[Fact]
 	public void the_shop_sells_only_for_fruit() {
 		to_corridor();
-		tap("INTRO/buttons_code/btn_shop");
-		tap("INTRO/shop/buy_lives");
+		tap("INTRO/buttons_code/btn_shop", 20);
+		tap("INTRO/shop/buy_lives", 20);
 		Assert.Equal(3, data.lives);
 		data.fruits = 1600;
-		tap("INTRO/shop/buy_lives");
+		tap("INTRO/shop/buy_lives", 20);
 		Assert.Equal(4, data.lives);
 		Assert.Equal(100, data.fruits);
 	}
@@ -160,9 +151,9 @@ public class runner_tests : game_test {
 	[Fact]
 	public void a_power_bought_in_the_corridor_gives_the_shield_that_breaks_the_post() {
 		to_corridor(false);
-		tap("INTRO/buttons_code/btn_shop");
+		tap("INTRO/buttons_code/btn_shop", 20);
 		data.fruits = 25000;
-		tap("INTRO/shop/buy_power");
+		tap("INTRO/shop/buy_power", 20);
 		key(KeyCode.Space, 160);
 		Assert.Equal("x2", text("HUD/power"));
 		key(KeyCode.Space, 2);

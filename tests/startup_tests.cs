@@ -6,8 +6,6 @@ using Xunit;
 // Jobs 1–7 and 28: the start-up scenes, the fade, the texts, saved progress and the buttons.
 public class startup_tests : game_test {
 
-	static string text(string path) { return Host.FindPath(path).GetComponent<Text>().text; }
-
 	[Fact]
 	public void about_return_loads_loading_and_escape_quits() {
 		load("about");
@@ -37,13 +35,13 @@ public class startup_tests : game_test {
 		load("intro", 2);
 		Assert.True(logged("boot"));
 		Assert.Equal("(c) The makers. All rights reserved.", text("intro/canvas/legal"));
-		tap(640, 360, 200);
+		tap(new Vector2(640, 360), 200);
 		Assert.Equal("intro", Host.CurrentScene);
 		Assert.False(Host.FindPath("intro/logo_brilebex").activeSelf);
 		Host.Frame(300);
 		Assert.False(Host.FindPath("intro/logo_naps").activeSelf);
 		Assert.True(Host.FindPath("intro/logo_team").activeSelf);
-		tap(640, 360, 70);
+		tap(new Vector2(640, 360), 70);
 		Assert.True(loaded("room"));
 	}
 
@@ -134,7 +132,7 @@ public class startup_tests : game_test {
 	public void every_button_kind_sends_its_click() {
 		// canvas_button fires when pressed on it
 		load("canvas_button", 70);
-		tap(640, 360, 2);
+		tap(new Vector2(640, 360), 2);
 		Assert.True(logged("[url] market://details?id=com.example.knightb"));
 		// canvas_button_b fires on release, only when the press began on it
 		load("moregames", 70);
@@ -145,13 +143,13 @@ public class startup_tests : game_test {
 		Host.SetButton(0, false);
 		Host.Frame(2);
 		Assert.False(logged("click_tropical"));
-		tap(Host.ScreenPointOf(Host.FindPath("canvas/btn_0")), 2);
+		tap("canvas/btn_0", 2);
 		Assert.True(logged("click_tropical"));
 		// collider_button casts a ray on its own collider
 		load("collider_button", 70);
-		tap(100, 100, 2);
+		tap(new Vector2(100, 100), 2);
 		Assert.False(logged("click_maria"));
-		tap(640, 360, 2);
+		tap(new Vector2(640, 360), 2);
 		Assert.True(logged("click_maria"));
 		// floating_button with drag-avoid: a drag does nothing, a press and release does
 		load("floating_button", 70);
@@ -176,10 +174,10 @@ public class startup_tests : game_test {
 	[Fact]
 	public void moregames_opens_the_stores_and_escape_goes_back() {
 		load("moregames", 2);
-		tap(Host.ScreenPointOf(Host.FindPath("canvas/btn_2")), 2);
+		tap("canvas/btn_2", 2);
 		Assert.False(logged("[url]"));
 		Host.Frame(60);
-		tap(Host.ScreenPointOf(Host.FindPath("canvas/btn_2")), 2);
+		tap("canvas/btn_2", 2);
 		Assert.True(logged("[url] market://details?id=com.example.popislandspremium"));
 		Assert.True(logged("click_popisland"));
 		Host.PressKey(KeyCode.Escape);
@@ -190,21 +188,6 @@ public class startup_tests : game_test {
 	// the scene was loaded, or asked for while another issue's builder is missing
 	bool loaded(string scene) { return logged("[scene] " + scene) || logged("Scene '" + scene + "'"); }
 
-	static void italian(System.Action a) {
-		System.Globalization.CultureInfo c = System.Globalization.CultureInfo.CurrentUICulture;
-		System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("it-IT");
-		try { a(); } finally { System.Globalization.CultureInfo.CurrentUICulture = c; }
-	}
-
-	void tap(float x, float y, int frames) { tap(new Vector2(x, y), frames); }
-
-	void tap(Vector2 p, int frames) {
-		Host.SetPointer(p);
-		Host.SetButton(0, true);
-		Host.Frame(1);
-		Host.SetButton(0, false);
-		Host.Frame(frames);
-	}
 }
 
 // stands in for a receiver of language's broadcast

@@ -6,14 +6,6 @@ public class tools_tests : game_test {
 	napsmap map => Host.FindPath("map").GetComponent<napsmap>();
 	int vertices(string path) => Host.FindPath(path).GetComponent<MeshFilter>().sharedMesh.vertices.Length;
 
-	void click(float x, float y) {
-		Host.SetPointer(new Vector2(x, y));
-		Host.SetButton(0, true);
-		Host.Frame();
-		Host.SetButton(0, false);
-		Host.Frame();
-	}
-
 	// job 29: the map comes from its file; a tile picked from the atlas is pasted at the pointer and
 	// undo takes the paste back; button 1 drags the map in whole tiles
 	[Fact]
@@ -21,8 +13,8 @@ public class tools_tests : game_test {
 		load("napsmap", 2);
 		Assert.Equal(31, map.get_tile_at(0, 4, 0));
 		Assert.Equal(1396, vertices("map/layer_0"));
-		click(581, 148);	// picker cell (1,1): atlas tile 17
-		click(253, 459);	// map cell (8,4)
+		tap(new Vector2(581, 148));	// picker cell (1,1): atlas tile 17
+		tap(new Vector2(253, 459));	// map cell (8,4)
 		Assert.True(logged("paste 17 at 8,4 layer 0"));
 		Assert.Equal(1400, vertices("map/layer_0"));
 		map.undo();
