@@ -11,7 +11,7 @@ public static class ar_scenes {
 
 	[scene("bracelet")]
 	static void bracelet_scene() {
-		build.obj("GameMusic").AddComponent<AudioSource>();
+		build.music();
 		Camera cam = build.camera("ARCamera", new Vector3(0f, 0f, -500f), Vector3.zero);
 
 		// the UI: the buttons come before the bracelet object, so that a button's tap is seen first

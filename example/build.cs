@@ -61,6 +61,9 @@ public static class build {
 		return g.AddComponent<Canvas>();
 	}
 
+	// the music player that game_data.set_music finds by name
+	public static AudioSource music() => obj("GameMusic").AddComponent<AudioSource>();
+
 	// the white fade (fader, game_data.fade_white): the patterned "Quad" and the plain "White" over the scene
 	public static fader fade(Transform canvas = null) {
 		if (canvas == null) canvas = build.canvas("fade").transform;

@@ -1,12 +1,8 @@
-// The parts that the four polar games' scenes share: music, HUD, pause screen, buttons, fruit and effects.
+// The parts that the four polar games' scenes share: HUD, pause screen, buttons, fruit and effects.
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class polar {
-	public static void music() {
-		build.obj("GameMusic").AddComponent<AudioSource>();
-	}
-
 	// HUD: the counters (Panel_m, Panel_f, Panel_h), the instructions; polarcocca's power meter (Panel_r)
 	public static Transform hud_canvas(bool meter) {
 		Canvas c = build.canvas("HUD");

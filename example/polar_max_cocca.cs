@@ -17,7 +17,7 @@ public static class polar_max_cocca {
 	[scene("polarmax")]
 	public static void polarmax() {
 		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -5), new Vector3(55, 0, 0));
-		polar.music();
+		build.music();
 		build.fade();
 
 		GameObject go = build.obj("game");
@@ -74,7 +74,7 @@ public static class polar_max_cocca {
 	[scene("polarcocca")]
 	public static void polarcocca() {
 		Camera cam = build.camera("Main Camera", new Vector3(0, 7, -4), new Vector3(60, 0, 0));
-		polar.music();
+		build.music();
 		build.fade();
 
 		GameObject go = build.obj("game");

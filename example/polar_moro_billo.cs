@@ -13,7 +13,7 @@ public static class polar_moro_billo {
 	static void polarbillo() {
 		// game_billo moves the camera; the builder gives its angle
 		Camera cam = build.camera("Main Camera", new Vector3(0, 3, -1.5f), new Vector3(45, 0, 0));
-		polar.music();
+		build.music();
 		build.fade();
 
 		build.obj("lake").AddComponent<MeshRenderer>().sharedMaterial = build.mat("lake");
@@ -71,7 +71,7 @@ public static class polar_moro_billo {
 	[scene("polarmoro")]
 	static void polarmoro() {
 		build.camera("Main Camera", new Vector3(0, 3.5f, -4), new Vector3(40, 0, 0));
-		polar.music();
+		build.music();
 		build.fade();
 
 		build.obj("water").AddComponent<MeshRenderer>().sharedMaterial = build.mat("water");

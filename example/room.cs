@@ -8,7 +8,7 @@ public static class room_scene {
 	static void build_room() {
 		// camera looks along +z at the pet, which stands at the origin
 		build.camera("Main Camera", new Vector3(0, 0.35f, -1.5f), Vector3.zero);
-		build.obj("GameMusic").AddComponent<AudioSource>();
+		build.music();
 		build.obj("dummy");
 
 		// fade (fader) and the selfie flash

@@ -11,8 +11,7 @@ public static class runner_scene {
 		// "game" first, so that the buttons can name it; its runner is added last, so that the
 		// canvases' scripts start before the runner turns them off
 		GameObject game = build.obj("game");
-		GameObject music = build.obj("GameMusic");
-		music.AddComponent<AudioSource>();
+		build.music();
 		build.fade();
 
 		Camera cam = build.camera("Main Camera", new Vector3(0, 2, -2.5f), new Vector3(30, 0, 0));

@@ -1,5 +1,5 @@
 // The start-up scenes: about (AboutScreen), 2-Loading (loading), intro (intro, logo_team),
-// moregames; the white fade (fader) the scenes share; the texts (localized_text, localized_rawimage,
+// moregames; the texts (localized_text, localized_rawimage,
 // language); and the button kinds no other of these scenes holds, each in a scene of its own name.
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,7 +15,7 @@ public static class startup_scenes {
 
 	[scene("2-Loading")]
 	static void loading_scene() {
-		music();
+		build.music();
 		GameObject go = build.obj("loading");
 		go.AddComponent<input>();
 		go.AddComponent<loading>().music = build.clip("music_loading");
@@ -27,7 +27,7 @@ public static class startup_scenes {
 
 	[scene("intro")]
 	static void intro_scene() {
-		music();
+		build.music();
 		GameObject go = build.obj("intro");
 		go.AddComponent<input>();
 		go.AddComponent<intro>().music = build.clip("music_intro");
@@ -42,7 +42,7 @@ public static class startup_scenes {
 
 	[scene("moregames")]
 	static void moregames_scene() {
-		music();
+		build.music();
 		Canvas canvas = build.canvas("canvas");
 		build.text("title", canvas.transform, "str_more_games").gameObject.AddComponent<localized_text>();
 		RawImage banner = build.ui("banner", canvas.transform, new Vector2(0f, 240f), new Vector2(600f, 120f)).AddComponent<RawImage>();
@@ -69,7 +69,7 @@ public static class startup_scenes {
 	// a store button of each kind that no other of these scenes holds; the receiver is moregames
 	[scene("canvas_button")]
 	static void canvas_button_scene() {
-		music();
+		build.music();
 		Transform receiver = store().transform;
 		Canvas canvas = build.canvas("canvas");
 		GameObject b = build.ui("button", canvas.transform, Vector2.zero, new Vector2(200f, 200f));
@@ -85,7 +85,7 @@ public static class startup_scenes {
 	[scene("collider_button")]
 	static void collider_button_scene() {
 		Camera cam = build.camera("Main Camera", new Vector3(0f, 0f, -10f), Vector3.zero);
-		music();
+		build.music();
 		Transform receiver = store().transform;
 		GameObject b = build.box("button", null, Vector3.zero, new Vector3(2f, 2f, 0.2f)).gameObject;
 		b.AddComponent<input>();
@@ -100,7 +100,7 @@ public static class startup_scenes {
 	[scene("floating_button")]
 	static void floating_button_scene() {
 		build.camera("Main Camera", new Vector3(0f, 0f, -10f), Vector3.zero);
-		music();
+		build.music();
 		Transform receiver = store().transform;
 		// a quad aligned to the screen's centre, 10 in front of the camera
 		GameObject b = quad("button", null, new Vector3(0f, 0f, 10f));
@@ -114,11 +114,6 @@ public static class startup_scenes {
 		fb.data = 4;
 		fb.receiver = receiver;
 		build.fade();
-	}
-
-	// the music player that game_data.set_music finds by name
-	static void music() {
-		build.obj("GameMusic").AddComponent<AudioSource>();
 	}
 
 	// moregames and its input: opens the store page of a button's data
