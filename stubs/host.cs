@@ -282,43 +282,21 @@ namespace UnityEngine {
 		// ---- coroutines ----
 		internal static Coroutine start_coroutine(MonoBehaviour owner, IEnumerator routine) {
 			var co = new Coroutine { owner = owner, routine = routine };
-			co.stack.Push(routine);
 			advance(co);
 			if (!co.done) coroutines.Add(co);
 			return co;
 		}
 
-		internal static void stop_coroutines(MonoBehaviour owner) { coroutines.RemoveAll(c => c.owner == owner); }
-
-		static bool ready(Coroutine co) {
-			switch (co.waiting) {
-			case null: return true;
-			case float at: return time >= at - 1e-5f;
-			case WWW w: return w.isDone;
-			case Coroutine c: return c.done;
-			default: return true;
-			}
-		}
-
+		// runs the routine to its next yield: null waits a frame, a WWW until it is done
 		static void advance(Coroutine co) {
-			while (co.stack.Count > 0) {
-				IEnumerator e = co.stack.Peek();
-				bool more;
-				try { more = e.MoveNext(); }
-				catch (Exception ex) { Debug.LogException(ex); more = false; co.stack.Clear(); break; }
-				if (!more) { co.stack.Pop(); continue; }
-				object y = e.Current;
-				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
-				co.waiting = y is WaitForSeconds ws ? (object)(time + ws.seconds) : y is YieldInstruction ? null : y;
-				return;
-			}
-			co.done = true;
+			try { co.done = !co.routine.MoveNext(); }
+			catch (Exception ex) { Debug.LogException(ex); co.done = true; }
 		}
 
 		static void step_coroutines() {
 			foreach (Coroutine co in coroutines.ToArray()) {
 				if (co.owner.destroyed) { coroutines.Remove(co); continue; }
-				if (!ready(co)) continue;
+				if (co.routine.Current is WWW w && !w.isDone) continue;
 				advance(co);
 				if (co.done) coroutines.Remove(co);
 			}

@@ -7,14 +7,10 @@ namespace UnityEngine {
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static Vector2 zero => new Vector2(0, 0);
-		public static Vector2 one => new Vector2(1, 1);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y);
 		public float sqrMagnitude => x * x + y * y;
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public float this[int i] { get => i == 0 ? x : y; set { if (i == 0) x = value; else y = value; } }
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
@@ -37,16 +33,12 @@ namespace UnityEngine {
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
-		public static Vector3 down => new Vector3(0, -1, 0);
-		public static Vector3 left => new Vector3(-1, 0, 0);
 		public static Vector3 right => new Vector3(1, 0, 0);
 		public static Vector3 forward => new Vector3(0, 0, 1);
-		public static Vector3 back => new Vector3(0, 0, -1);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public void Normalize() { this = normalized; }
-		public void Set(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 		public float this[int i] {
 			get => i == 0 ? x : i == 1 ? y : z;
 			set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
@@ -54,14 +46,9 @@ namespace UnityEngine {
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 		public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
-		public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) {
-			Vector3 v = b - a; float m = v.magnitude;
-			return m <= d || m == 0 ? b : a + v / m * d;
-		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -73,11 +60,6 @@ namespace UnityEngine {
 		public override bool Equals(object o) => o is Vector3 v && x == v.x && y == v.y && z == v.z;
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
-	}
-
-	public struct Vector4 {
-		public float x, y, z, w;
-		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 	}
 
 	public struct Quaternion {
@@ -117,7 +99,6 @@ namespace UnityEngine {
 				}
 				return new Vector3(wrap(ax * Deg), wrap(ay * Deg), wrap(az * Deg));
 			}
-			set { this = Euler(value); }
 		}
 		static float wrap(float a) { a %= 360; if (a < 0) a += 360; return a >= 359.9999f ? 0 : a; }
 
@@ -147,18 +128,6 @@ namespace UnityEngine {
 			return q;
 		}
 		public static Quaternion Inverse(Quaternion q) { q = q.safe; return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-			a = a.safe; b = b.safe; t = Mathf.Clamp01(t);
-			float d = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-			if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			float ka, kb;
-			if (d > 0.9995f) { ka = 1 - t; kb = t; }
-			else { float th = (float)Math.Acos(d), s = (float)Math.Sin(th); ka = (float)Math.Sin((1 - t) * th) / s; kb = (float)Math.Sin(t * th) / s; }
-			Quaternion q = new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb);
-			float m = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Slerp(a, b, t);
 		public static Quaternion operator *(Quaternion a, Quaternion b) {
 			a = a.safe; b = b.safe;
 			return new Quaternion(
@@ -181,18 +150,7 @@ namespace UnityEngine {
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1, 1);
-		public static Color black => new Color(0, 0, 0, 1);
 		public static Color red => new Color(1, 0, 0, 1);
-		public static Color green => new Color(0, 1, 0, 1);
-		public static Color blue => new Color(0, 0, 1, 1);
-		public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1);
-		public static Color gray => grey;
-		public static Color clear => new Color(0, 0, 0, 0);
-		public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
-		public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-		public static Color operator *(Color c, Color d) => new Color(c.r * d.r, c.g * d.g, c.b * d.b, c.a * d.a);
-		public static Color operator +(Color c, Color d) => new Color(c.r + d.r, c.g + d.g, c.b + d.b, c.a + d.a);
 		public static bool operator ==(Color c, Color d) => c.r == d.r && c.g == d.g && c.b == d.b && c.a == d.a;
 		public static bool operator !=(Color c, Color d) => !(c == d);
 		public override bool Equals(object o) => o is Color c && c == this;
@@ -203,12 +161,8 @@ namespace UnityEngine {
 	public struct Rect {
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public float xMin => x; public float yMin => y; public float xMax => x + width; public float yMax => y + height;
-		public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-		public Vector2 min { get => new Vector2(x, y); set { width += x - value.x; height += y - value.y; x = value.x; y = value.y; } }
-		public Vector2 max { get => new Vector2(x + width, y + height); set { width = value.x - x; height = value.y - y; } }
-		public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
-		public bool Contains(Vector3 p) => Contains((Vector2)p);
+		public Vector2 min => new Vector2(x, y);
+		public Vector2 max => new Vector2(x + width, y + height);
 	}
 
 	public struct Ray {
@@ -229,46 +183,31 @@ namespace UnityEngine {
 		}
 	}
 
-	public struct Resolution { public int width, height, refreshRate; }
+	public struct Resolution { public int width, height; }
 
 	public static class Mathf {
 		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
+		public const float Deg2Rad = PI / 180f;
 		public const float Infinity = float.PositiveInfinity;
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int f) => Math.Abs(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
-		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-		public static float Asin(float f) => (float)Math.Asin(f);
-		public static float Acos(float f) => (float)Math.Acos(f);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Exp(float f) => (float)Math.Exp(f);
-		public static float Log(float f) => (float)Math.Log(f);
-		public static float Sign(float f) => f >= 0 ? 1 : -1;
-		public static float Min(float a, float b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
-		public static int Min(int a, int b) => a < b ? a : b;
-		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Floor(float f) => (float)Math.Floor(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
-		public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
-		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-		public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0, 1);
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
 		public static float DeltaAngle(float current, float target) {
 			float d = Repeat(target - current, 360f);
 			return d > 180f ? d - 360f : d;
 		}
-		public static float MoveTowards(float c, float t, float d) => Math.Abs(t - c) <= d ? t : c + Sign(t - c) * d;
 		public static float SmoothStep(float from, float to, float t) {
 			t = Clamp01(t); t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);

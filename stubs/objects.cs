@@ -42,8 +42,6 @@ namespace UnityEngine {
 		public RequireComponent(Type t) { type = t; }
 	}
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 
 	public class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
@@ -91,7 +89,6 @@ namespace UnityEngine {
 		public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
 		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 		public T GetComponentInParent<T>() {
 			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
 			return default;
@@ -124,8 +121,6 @@ namespace UnityEngine {
 		public void BroadcastMessage(string method, object value) => Host.broadcast(this, method, value, true);
 
 		public static GameObject Find(string name) => Host.find_active(name);
-		public static GameObject FindWithTag(string tag) => Host.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 	}
 
 	public class Component : Object {
@@ -136,11 +131,6 @@ namespace UnityEngine {
 		public string tag { get => go.tag; set => go.tag = value; }
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public Component GetComponent(Type t) => go.GetComponent(t);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
-		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public void SendMessage(string method) => go.SendMessage(method);
 		public void SendMessage(string method, object value) => go.SendMessage(method, value);
 		public void BroadcastMessage(string method) => go.BroadcastMessage(method);
@@ -159,19 +149,12 @@ namespace UnityEngine {
 		public bool isActiveAndEnabled => _enabled && go != null && go.activeInHierarchy;
 	}
 
-	public sealed class Coroutine { internal IEnumerator routine; internal bool done; internal MonoBehaviour owner; internal Stack<IEnumerator> stack = new Stack<IEnumerator>(); internal object waiting; }
-	public class YieldInstruction { }
-	public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float s) { seconds = s; } }
-	public class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class Coroutine { internal IEnumerator routine; internal bool done; internal MonoBehaviour owner; }
 
 	public class MonoBehaviour : Behaviour {
 		internal bool started;
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.start_coroutine(this, routine);
-		public void StopAllCoroutines() => Host.stop_coroutines(this);
-		public static void print(object message) => Debug.Log(message);
 	}
-
-	public enum Space { World, Self }
 
 	public class Transform : Component, IEnumerable {
 		internal Vector3 local_position;
@@ -189,7 +172,6 @@ namespace UnityEngine {
 		public Vector3 localPosition { get => local_position; set => local_position = value; }
 		public Quaternion localRotation { get => local_rotation; set => local_rotation = value.safe; }
 		public Vector3 localScale { get => local_scale; set => local_scale = value; }
-		public Vector3 localEulerAngles { get => local_rotation.eulerAngles; set => local_rotation = Quaternion.Euler(value); }
 
 		public Vector3 position {
 			get => parent_t == null ? local_position : parent_t.TransformPoint(local_position);
@@ -202,8 +184,6 @@ namespace UnityEngine {
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parent_t == null ? local_scale : Vector3.Scale(parent_t.lossyScale, local_scale);
 		public Vector3 forward => rotation * Vector3.forward;
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 v = local_position + local_rotation * Vector3.Scale(local_scale, p);
@@ -216,22 +196,8 @@ namespace UnityEngine {
 		}
 		static float div(float a, float b) => b == 0 ? 0 : a / b;
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-		public void Translate(Vector3 v) => Translate(v, Space.Self);
-		public void Translate(Vector3 v, Space space) => position += space == Space.Self ? rotation * v : v;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-		public void Rotate(Vector3 euler, Space space) {
-			Quaternion q = Quaternion.Euler(euler);
-			if (space == Space.Self) local_rotation = local_rotation * q; else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-		public void LookAt(Transform target) => LookAt(target.position);
-		public void LookAt(Vector3 p) { Vector3 d = p - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d); }
 
 		public Transform parent { get => parent_t; set => SetParent(value, true); }
-		public Transform root => parent_t == null ? this : parent_t.root;
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) {
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 sc = lossyScale;
@@ -264,7 +230,6 @@ namespace UnityEngine {
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get => local_position; set => local_position = new Vector3(value.x, value.y, local_position.z); }
 		public Vector3 anchoredPosition3D { get => local_position; set => local_position = value; }
-		public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
 		// bottom-left, top-left, top-right, bottom-right, in world space
 		public void GetWorldCorners(Vector3[] corners) {
 			float w = sizeDelta.x / 2, h = sizeDelta.y / 2;

@@ -12,10 +12,8 @@ namespace UnityEngine {
 		public float fieldOfView = 60;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000;
-		public float depth;
 		public bool orthographic;
 		public float orthographicSize = 5;
-		public Color backgroundColor = Color.black;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main => Host.components.OfType<Camera>().FirstOrDefault(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera");
 
@@ -44,17 +42,12 @@ namespace UnityEngine {
 		public float distance;
 		public Collider collider;
 		public Transform transform => collider?.transform;
-		public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
 	}
-
-	public class Rigidbody : Component { public bool isKinematic; public bool useGravity = true; public Vector3 velocity; }
 
 	public struct Bounds {
 		public Vector3 min, max;
 		public Bounds(Vector3 center, Vector3 size) { min = center - size / 2; max = center + size / 2; }
-		public Vector3 center => (min + max) / 2;
 		public Vector3 size => max - min;
-		public Vector3 extents => size / 2;
 		public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
 		public void Encapsulate(Vector3 p) { min = Vector3.Min(min, p); max = Vector3.Max(max, p); }
 	}
@@ -133,7 +126,6 @@ namespace UnityEngine {
 
 	public class MeshCollider : Collider {
 		public Mesh sharedMesh;
-		public bool convex;
 		public override Bounds bounds {
 			get {
 				if (sharedMesh == null || sharedMesh.vertices.Length == 0) return base.bounds;
@@ -170,41 +162,25 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
 	public class ControllerColliderHit {
 		public Collider collider;
 		public Vector3 normal, point, moveDirection;
-		public float moveLength;
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-		public CharacterController controller;
 	}
 
-	public class Collision {
-		public Collider collider;
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
-	}
+	public class Collision { public Collider collider; }
 
 	// its capsule is taken as the box that holds it
 	public class CharacterController : Collider {
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f, height = 2f;
-		public float slopeLimit = 45, stepOffset = 0.3f, skinWidth = 0.08f;
-		public bool isGrounded { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
-		public Vector3 velocity { get; private set; }
 		readonly HashSet<Collider> triggers = new HashSet<Collider>();
 
 		Vector3 box_size => new Vector3(radius * 2, Math.Max(height, radius * 2), radius * 2);
 		public override Bounds bounds => box_bounds(center, box_size);
 		internal override bool raycast(Ray ray, float max, out RaycastHit hit) => raycast_box(ray, max, center, box_size, out hit);
 
-		public CollisionFlags Move(Vector3 motion) {
-			Vector3 start = transform.position;
+		public void Move(Vector3 motion) {
 			transform.position += motion;
-			CollisionFlags flags = CollisionFlags.None;
 			var hits = new List<ControllerColliderHit>();
 			var inside = new HashSet<Collider>();
 			foreach (Collider c in Host.components.OfType<Collider>().ToArray()) {
@@ -221,12 +197,8 @@ namespace UnityEngine {
 				}
 				transform.position += push;
 				Vector3 n = push.normalized;
-				if (n.y > 0.5f) flags |= CollisionFlags.Below; else if (n.y < -0.5f) flags |= CollisionFlags.Above; else flags |= CollisionFlags.Sides;
-				hits.Add(new ControllerColliderHit { collider = c, controller = this, normal = n, point = transform.position - n * (me.size.magnitude / 2), moveDirection = motion.normalized, moveLength = motion.magnitude });
+				hits.Add(new ControllerColliderHit { collider = c, normal = n, point = transform.position - n * (me.size.magnitude / 2), moveDirection = motion.normalized });
 			}
-			isGrounded = (flags & CollisionFlags.Below) != 0;
-			collisionFlags = flags;
-			velocity = (transform.position - start) / Time.deltaTime;
 			foreach (ControllerColliderHit h in hits) Host.notify(gameObject, "OnControllerColliderHit", h);
 			foreach (Collider c in inside) {
 				if (!triggers.Contains(c)) { Host.notify(gameObject, "OnTriggerEnter", c); Host.notify(c.gameObject, "OnTriggerEnter", this); }
@@ -237,21 +209,16 @@ namespace UnityEngine {
 				Host.notify(gameObject, "OnTriggerExit", c);
 			}
 			triggers.Clear(); triggers.UnionWith(inside);
-			return flags;
 		}
-		public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }
 	}
 
 	public static class Physics {
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -1) {
 			var hits = new List<RaycastHit>();
 			foreach (Collider c in Host.components.OfType<Collider>().ToArray())
 				if (c.live && (layerMask & (1 << c.gameObject.layer)) != 0 && c.raycast(ray, maxDistance, out RaycastHit h)) hits.Add(h);
 			return hits.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) =>
-			RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = -1) {
 			RaycastHit[] all = RaycastAll(ray, maxDistance, layerMask);
 			hit = all.OrderBy(h => h.distance).FirstOrDefault();

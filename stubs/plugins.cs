@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace Vuforia {
 	public class CameraDevice {
-		public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO, FOCUS_MODE_INFINITY, FOCUS_MODE_MACRO }
+		public enum FocusMode { FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO }
 		public static CameraDevice Instance { get; } = new CameraDevice();
 		public FocusMode focus_mode { get; private set; }
 		public bool SetFocusMode(FocusMode mode) {
@@ -52,5 +52,4 @@ public static class GoogleAnalytics {
 
 public class HeadLookController : UnityEngine.MonoBehaviour {
 	public UnityEngine.Vector3 target;
-	public float effect = 1;
 }

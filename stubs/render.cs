@@ -8,27 +8,24 @@ using System.Linq;
 using System.Text;
 
 namespace UnityEngine {
-	public class Texture : Object { public int width = 1, height = 1; }
+	public class Texture : Object { }
 	// a blank placeholder: every pixel is white
 	public class Texture2D : Texture {
-		public Texture2D() { }
-		public Texture2D(int w, int h) { width = w; height = h; }
 		public Color GetPixel(int x, int y) => Color.white;
 	}
-	public class Sprite : Object { public Texture2D texture; }
+	public class Sprite : Object { }
 
 	public class Material : Object {
 		public Color color = Color.white;
 		public Texture mainTexture;
-		public Vector2 mainTextureOffset = Vector2.zero, mainTextureScale = Vector2.one;
+		public Vector2 mainTextureOffset = Vector2.zero, mainTextureScale = new Vector2(1, 1);
 		public Material() { }
 		public Material(Material m) { name = m.name; color = m.color; mainTexture = m.mainTexture; mainTextureOffset = m.mainTextureOffset; mainTextureScale = m.mainTextureScale; }
-		public void SetColor(string n, Color c) { if (n == "_Color") color = c; }
 	}
 
 	public class Renderer : Component {
 		public bool enabled = true;
-		public bool receiveShadows = true, castShadows = true;
+		public bool receiveShadows = true;
 		public Material sharedMaterial;
 		Material own;
 		internal bool has_material => own != null || sharedMaterial != null;
@@ -38,11 +35,8 @@ namespace UnityEngine {
 			set { own = value; sharedMaterial = value; }
 		}
 		public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
-		public Material[] sharedMaterials { get => new[] { sharedMaterial }; set => sharedMaterial = value.Length > 0 ? value[0] : null; }
-		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
 
 	public class Mesh : Object {
 		public Vector3[] vertices = new Vector3[0];
@@ -51,7 +45,6 @@ namespace UnityEngine {
 		public Color[] colors = new Color[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
 		public void RecalculateNormals() {
 			normals = new Vector3[vertices.Length];
 			for (int i = 0; i + 2 < triangles.Length; i += 3) {
@@ -71,27 +64,22 @@ namespace UnityEngine {
 		public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
 	}
 
-	public class TextMesh : Component { public string text = ""; public Color color = Color.white; }
+	public class TextMesh : Component { public string text = ""; }
 
 	public class ParticleSystem : Component {
 		public bool enableEmission = true;
 		public float startSize = 1;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Emit(int count) { }
 	}
 
 	// ---- Animator ----
 	public struct AnimatorStateInfo {
 		public int fullPathHash, nameHash, shortNameHash;
-		public float normalizedTime, length;
-		public bool IsName(string n) => Animator.StringToHash(n) == shortNameHash || Animator.StringToHash(n) == fullPathHash;
 	}
 
 	public abstract class StateMachineBehaviour : Object {
 		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
 	public class Animator : Behaviour, IFrameStep {
@@ -125,7 +113,6 @@ namespace UnityEngine {
 			if (behaviours.TryGetValue(state, out var list))
 				foreach (StateMachineBehaviour b in list) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
-		public void CrossFade(string state, float t) => Play(state);
 
 		// a played state other than the default ends after its length, and the default comes back
 		void IFrameStep.step() {
@@ -138,7 +125,7 @@ namespace UnityEngine {
 			string s = state_name ?? "";
 			return new AnimatorStateInfo {
 				fullPathHash = StringToHash("Base Layer." + s), nameHash = StringToHash("Base Layer." + s),
-				shortNameHash = StringToHash(s), length = length_of(s), normalizedTime = state_time / length_of(s)
+				shortNameHash = StringToHash(s)
 			};
 		}
 
@@ -161,7 +148,7 @@ namespace UnityEngine {
 
 	public class AnimationState {
 		public string name;
-		public float time, speed = 1, length = 1, weight = 1;
+		public float time, speed = 1, length = 1;
 		public bool enabled;
 		public WrapMode wrapMode;
 		public AnimationClip clip;
@@ -169,7 +156,6 @@ namespace UnityEngine {
 
 	public class Animation : Behaviour, IEnumerable, IFrameStep {
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		List<AnimationState> states = new List<AnimationState>();
 
@@ -179,9 +165,7 @@ namespace UnityEngine {
 		}
 		public AnimationState this[string n] => states.FirstOrDefault(s => s.name == n);
 		public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
-		public int GetClipCount() => states.Count;
 		public bool isPlaying => states.Any(s => s.enabled);
-		public bool IsPlaying(string n) => this[n]?.enabled ?? false;
 
 		public bool Play() { AnimationState s = clip != null ? states.FirstOrDefault(x => x.clip == clip) : states.FirstOrDefault(); return s != null && Play(s.name); }
 		public bool Play(string n) {
@@ -192,8 +176,6 @@ namespace UnityEngine {
 			return true;
 		}
 		public void Stop() { foreach (AnimationState s in states) { s.enabled = false; s.time = 0; } }
-		public void Stop(string n) { AnimationState s = this[n]; if (s != null) { s.enabled = false; s.time = 0; } }
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
 
 		// a playing state's time moves with its speed; past its length or below 0 it stops and rewinds
 		void IFrameStep.step() {
@@ -211,18 +193,15 @@ namespace UnityEngine {
 	}
 
 	// ---- sound ----
-	public class AudioClip : Object { public float length = 1; }
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public bool loop, playOnAwake = true, mute;
-		public float volume = 1, pitch = 1, spatialBlend;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; if (clip != null) Host.print("[sound] " + clip.name); }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public bool loop;
+		public float volume = 1, spatialBlend;
+		public void Play() { if (clip != null) Host.print("[sound] " + clip.name); }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip c) { if (c != null) Host.print("[sound] " + c.name); }
 		public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
 	}
-	public class AudioListener : Behaviour { }
 }

@@ -10,21 +10,10 @@ using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-	public enum KeyCode {
-		None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3,
-		Mouse0, Mouse1, Mouse2
-	}
+	public enum KeyCode { None, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, F1, F2, JoystickButton0 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch {
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public int fingerId;
-		public TouchPhase phase;
 	}
 
 	public static class Input {
@@ -63,19 +52,16 @@ namespace UnityEngine {
 		// the desktop player has no touch screen
 		public static int touchCount => 0;
 		public static Touch[] touches => new Touch[0];
-		public static Touch GetTouch(int i) => touches[i];
 	}
 
 	public static class Time {
 		public static float deltaTime => 1f / 60f;
-		public static float time => Host.time;
 		public static float realtimeSinceStartup => Host.realtime;
 		public static int frameCount => Host.frame;
-		public static float timeScale = 1;
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer }
-	public enum SystemLanguage { English, Italian, French, German, Spanish, Unknown }
+	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+	public enum SystemLanguage { English, Italian }
 
 	public static class Application {
 		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
@@ -88,26 +74,23 @@ namespace UnityEngine {
 		public static int levelCount => Host.scene_count;
 		// every scene is local
 		public static float GetStreamProgressForLevel(int level) => 1f;
-		public static bool isMobilePlatform => false;
 	}
 
 	public static class Screen {
 		public static int width => 1280;
 		public static int height => 720;
 		public static float dpi => 96;
-		public static Resolution currentResolution => new Resolution { width = 1280, height = 720, refreshRate = 60 };
+		public static Resolution currentResolution => new Resolution { width = 1280, height = 720 };
 	}
 
 	public static class Cursor { public static bool visible = true; }
 
 	public static class Debug {
 		public static void Log(object message) => Host.print(message?.ToString() ?? "Null");
-		public static void LogWarning(object message) => Host.print("[warning] " + message);
 		public static void LogError(object message) => Host.print("[error] " + message);
 		public static void LogException(Exception e) => Host.print("[error] " + e);
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
 	}
 
 	// kept in a file per user, as Unity does on Linux (~/.config/unity3d/); Host.PrefsFolder moves it
@@ -131,13 +114,9 @@ namespace UnityEngine {
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int def) => all().TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def;
 		public static void SetInt(string key, int value) { all()[key] = value.ToString(CultureInfo.InvariantCulture); }
-		public static float GetFloat(string key) => all().TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0;
-		public static void SetFloat(string key, float value) { all()[key] = value.ToString(CultureInfo.InvariantCulture); }
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string def) => all().TryGetValue(key, out string v) ? v : def;
 		public static void SetString(string key, string value) { all()[key] = value; }
-		public static bool HasKey(string key) => all().ContainsKey(key);
-		public static void DeleteAll() { all().Clear(); Save(); }
 		public static void Save() {
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			File.WriteAllLines(file, all().Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
@@ -162,20 +141,17 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 	}
 
 	// a real HTTP GET on a background task
 	public class WWW {
 		readonly Task task;
-		public string url { get; }
 		public bool isDone => task.IsCompleted;
 		public string error { get; private set; }
 		public string text { get; private set; }
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
 		public WWW(string url) {
-			this.url = url;
 			task = Task.Run(async () => {
 				try {
 					HttpResponseMessage r = await client.GetAsync(url);
@@ -191,7 +167,7 @@ namespace UnityEngine {
 		internal static void reset() { globals.Clear(); }
 		public static void SetGlobalColor(string name, Color c) { globals[name] = c; }
 		public static void SetGlobalFloat(string name, float f) { globals[name] = f; }
-		public static Color GetGlobalColor(string name) => globals.TryGetValue(name, out object v) ? (Color)v : Color.clear;
+		public static Color GetGlobalColor(string name) => globals.TryGetValue(name, out object v) ? (Color)v : new Color(0, 0, 0, 0);
 		public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out object v) ? (float)v : 0;
 	}
 }

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine {
 	public class Canvas : Behaviour {
 		public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-		public Camera worldCamera;
-		public int sortingOrder;
 	}
 
 	public interface ICanvasRaycastFilter {
@@ -22,12 +20,12 @@ namespace UnityEngine {
 			var c = new Vector3[4];
 			rect.GetWorldCorners(c);
 			Vector2 a = WorldToScreenPoint(cam, c[0]), b = WorldToScreenPoint(cam, c[2]);
-			return screenPoint.x >= Mathf.Min(a.x, b.x) && screenPoint.x <= Mathf.Max(a.x, b.x) && screenPoint.y >= Mathf.Min(a.y, b.y) && screenPoint.y <= Mathf.Max(a.y, b.y);
+			return screenPoint.x >= Math.Min(a.x, b.x) && screenPoint.x <= Math.Max(a.x, b.x) && screenPoint.y >= Math.Min(a.y, b.y) && screenPoint.y <= Math.Max(a.y, b.y);
 		}
 	}
 
-	public class GUIStyle { public string name = ""; }
-	public class GUISkin : Object { public GUIStyle textArea = new GUIStyle { name = "textarea" }; }
+	public class GUIStyle { }
+	public class GUISkin : Object { public GUIStyle textArea = new GUIStyle(); }
 
 	public static class GUI {
 		// what OnGUI drew this frame, for the host to read
@@ -41,20 +39,14 @@ namespace UnityEngine.UI {
 	public class Graphic : Behaviour {
 		public Color color = Color.white;
 		public Material material;
-		public RectTransform rectTransform => transform as RectTransform;
 	}
-	public class MaskableGraphic : Graphic { }
-	public class Image : MaskableGraphic {
+	public class Image : Graphic {
 		public Sprite sprite, overrideSprite;
-		public float fillAmount = 1;
 	}
-	public class RawImage : MaskableGraphic {
+	public class RawImage : Graphic {
 		public Texture texture;
-		public Rect uvRect = new Rect(0, 0, 1, 1);
 	}
-	public class Text : MaskableGraphic {
+	public class Text : Graphic {
 		public string text = "";
-		public int fontSize = 14;
 	}
-	public class Button : Behaviour { }
 }
