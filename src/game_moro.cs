@@ -262,11 +262,11 @@ public class game_moro : MonoBehaviour
 		// ** DRAG **
 		bool click = input_class.get_click(0);
 		Vector2 click_pos = input_class.get_click_pos();
+		Ray ray = Camera.main.ScreenPointToRay(new Vector3(click_pos.x, click_pos.y, 0.1f));
 
 		if(click && !last_click && captured == null)
 		{
 			// A press picks the nearest creature under the pointer that is not saved yet.
-			Ray ray = Camera.main.ScreenPointToRay(new Vector3(click_pos.x, click_pos.y, 0.1f));
 			RaycastHit[] hits = Physics.RaycastAll(ray, 500);
 			float dist = 500;
 
@@ -287,13 +287,12 @@ public class game_moro : MonoBehaviour
 			if(click)
 			{
 				// Follows the pointer's point on the water.
-				Ray plane_ray = Camera.main.ScreenPointToRay(new Vector3(click_pos.x, click_pos.y, 0.1f));
 				Plane plane = new Plane(new Vector3(0.0f, 0.0f, 0.0f), new Vector3(-10.0f, 0.0f, 10), new Vector3(10, 0.0f, 10.0f));
 				float dist = 0.0f;
 
-				if(plane.Raycast(plane_ray, out dist))
+				if(plane.Raycast(ray, out dist))
 				{
-					captured.capture(plane_ray.GetPoint(dist));
+					captured.capture(ray.GetPoint(dist));
 				}
 			}
 			else
