@@ -48,11 +48,9 @@ public static class ar_scenes {
 		e.textures = new Texture[emotions.Length];
 		for (int i = 0; i < emotions.Length; i++) e.textures[i] = build.tex("emo_" + emotions[i]);
 
-		GameObject ptc = build.prefab("ptc_cloud");
-		ptc.AddComponent<ParticleSystem>();
-		ptc.AddComponent<ptc_kill>();
-		build.obj("cloud", ptc.transform).AddComponent<ParticleSystem>();
-		build.obj("stars", ptc.transform).AddComponent<ParticleSystem>();
+		Transform ptc = build.effect("ptc_cloud");
+		build.obj("cloud", ptc).AddComponent<ParticleSystem>();
+		build.obj("stars", ptc).AddComponent<ParticleSystem>();
 
 		GameObject voice = build.obj("audio_source");
 		AudioSource audio_source = voice.AddComponent<AudioSource>();
@@ -75,7 +73,7 @@ public static class ar_scenes {
 		b.text = text;
 		b.target = target;
 		b.target_emozioni = target_emozioni;
-		b.ptc_cloud = ptc.transform;
+		b.ptc_cloud = ptc;
 		b.audio_source = audio_source;
 		b.zzz = zzz.transform;
 		b.crunch = crunch.transform;
@@ -104,14 +102,12 @@ public static class ar_scenes {
 		text.gameObject.AddComponent<localized_text>();
 		((RectTransform)text.transform).anchoredPosition = new Vector2(0f, -250f);
 
-		GameObject boom = build.prefab("boom");
-		boom.AddComponent<ParticleSystem>();
-		boom.AddComponent<ptc_kill>();
+		Transform boom = build.effect("boom");
 
 		core c = build.obj("core").AddComponent<core>();
 		c.instructions = instructions;
 		c.text = text;
-		c.boom = boom.transform;
+		c.boom = boom;
 		c.elements = new GameObject[2];
 		for (int i = 0; i < c.elements.Length; i++) {
 			c.elements[i] = build.obj("element_" + i, null, new Vector3(i * 100f - 50f, 0f, 0f));

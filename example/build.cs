@@ -61,6 +61,14 @@ public static class build {
 		return g.AddComponent<Canvas>();
 	}
 
+	// a particle effect template that removes itself (ptc_kill)
+	public static Transform effect(string name) {
+		GameObject e = prefab(name);
+		e.AddComponent<ParticleSystem>();
+		e.AddComponent<ptc_kill>();
+		return e.transform;
+	}
+
 	// the music player that game_data.set_music finds by name
 	public static AudioSource music() => obj("GameMusic").AddComponent<AudioSource>();
 

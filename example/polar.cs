@@ -1,4 +1,4 @@
-// The parts that the four polar games' scenes share: HUD, pause screen, buttons, fruit and effects.
+// The parts that the four polar games' scenes share: HUD, pause screen, buttons and fruit.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -56,13 +56,5 @@ public static class polar {
 			t[i] = f.transform;
 		}
 		return t;
-	}
-
-	// a particle effect template that removes itself (ptc_kill)
-	public static Transform effect(string name) {
-		GameObject e = build.prefab(name);
-		e.AddComponent<ParticleSystem>();
-		e.AddComponent<ptc_kill>();
-		return e.transform;
 	}
 }

@@ -36,8 +36,8 @@ public static class polar_max_cocca {
 		g.camera = cam.transform;
 		g.prefab_fruits = polar.fruits(false, false);
 		g.prefab_ice = build.prefab("ice").transform;
-		g.prefab_splash = polar.effect("splash");
-		g.prefab_icebreak = polar.effect("icebreak");
+		g.prefab_splash = build.effect("splash");
+		g.prefab_icebreak = build.effect("icebreak");
 		g.music = build.clip("music_max");
 		g.sound_freeze = build.clip("freeze");
 		g.sound_splash = build.clip("splash");
@@ -103,7 +103,7 @@ public static class polar_max_cocca {
 		game_cocca g = go.AddComponent<game_cocca>();
 		g.camera = cam.transform;
 		g.prefab_fruits = polar.fruits(true, false);
-		g.prefab_revive = polar.effect("revive");
+		g.prefab_revive = build.effect("revive");
 		g.music = build.clip("music_cocca");
 		g.sound_death = build.clip("death");
 		g.sound_freeze = build.clip("freeze");

@@ -39,7 +39,7 @@ public static class polar_moro_billo {
 		g.camera = cam;
 		g.ice_prefabs = new Transform[] { floe() };
 		g.prefab_fruits = polar.fruits(true, true);
-		g.prefab_splash = polar.effect("splash");
+		g.prefab_splash = build.effect("splash");
 		g.lake_uv_speed = new Vector2(0.02f, 0.01f);
 		g.music = build.clip("music_billo");
 		g.snd_fruit = build.clip("fruit_add");
@@ -92,7 +92,7 @@ public static class polar_moro_billo {
 		game_moro g = go.AddComponent<game_moro>();
 		g.prefab_moro = creature();
 		g.prefab_fruits = polar.fruits(false, true);
-		g.prefab_splash = polar.effect("splash");
+		g.prefab_splash = build.effect("splash");
 		g.music = build.clip("music_moro");
 		g.sound_release = build.clip("release");
 		g.sound_teleport = build.clip("teleport");

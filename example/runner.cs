@@ -127,8 +127,8 @@ public static class runner_scene {
 		GameObject dj = build.prefab("double_jump_ptc");
 		dj.AddComponent<ParticleSystem>();
 		pr.prefab_double_jump = dj.transform;
-		pr.prefab_dust = particles("dust");
-		pr.prefab_destroy = particles("destroy");
+		pr.prefab_dust = build.effect("dust");
+		pr.prefab_destroy = build.effect("destroy");
 		pr.prefab_magnet = build.prefab("magnet_hand").transform;
 
 		// tutorial signs ride with the camera
@@ -239,15 +239,11 @@ public static class runner_scene {
 	}
 
 	static Transform obstacle(string name, int type, Vector3 size, int sub = 0) {
-		GameObject o = build.prefab(name);
-		BoxCollider bx = o.AddComponent<BoxCollider>();
+		Transform o = item(name, type, sub);
+		BoxCollider bx = o.gameObject.AddComponent<BoxCollider>();
 		bx.center = new Vector3(0, size.y / 2, size.z / 2);
 		bx.size = size;
-		o.AddComponent<MeshRenderer>();
-		run_object ro = o.AddComponent<run_object>();
-		ro.type = type;
-		ro.sub_type = sub;
-		return o.transform;
+		return o;
 	}
 
 	static Transform item(string name, int type, int sub = 0) {
@@ -257,13 +253,6 @@ public static class runner_scene {
 		ro.type = type;
 		ro.sub_type = sub;
 		return o.transform;
-	}
-
-	static Transform particles(string name) {
-		GameObject p = build.prefab(name);
-		p.AddComponent<ParticleSystem>();
-		p.AddComponent<ptc_kill>();
-		return p.transform;
 	}
 
 	// the corridor before the run: the orca, its camera and where that camera goes
