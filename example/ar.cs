@@ -1,4 +1,4 @@
-// The AR screens' scenes: bracelet (bracelet, emozione, start_sleep, start_eat), core and winter_test.
+// The AR screens' scenes: bracelet (bracelet, emozione, start_sleep, start_eat), core (and the `pass` scene its Escape loads) and winter_test.
 // The Vuforia tracker is not here: its found/lost messages come from the `send` command.
 using UnityEngine;
 using UnityEngine.UI;
@@ -115,6 +115,10 @@ public static class ar_scenes {
 			c.elements[i].AddComponent<core_element>();
 		}
 	}
+
+	// core's Escape loads it; nothing says what it holds
+	[scene("pass")]
+	static void pass_scene() { }
 
 	[scene("winter_test")]
 	static void winter_test_scene() {

@@ -108,7 +108,7 @@ public static class polar_moro_billo {
 	// a creature: moro_float, its Animator, the collider the pointer's ray picks, its shadow and water ring
 	static Transform creature() {
 		GameObject m = build.prefab("creature");
-		m.AddComponent<Animator>();
+		m.AddComponent<Animator>().Play("Idle");	// the controller's entry state
 		BoxCollider c = m.AddComponent<BoxCollider>();
 		c.center = new Vector3(0, 0.2f, 0);
 		c.size = new Vector3(0.7f, 0.6f, 0.7f);

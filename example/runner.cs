@@ -180,7 +180,11 @@ public static class runner_scene {
 		r.prefab_runners = new Transform[4];
 		for (int c = 0; c < 4; c++) {
 			GameObject man = build.prefab("runner_" + (c + 1));
-			man.AddComponent<Animator>();
+			Animator a = man.AddComponent<Animator>();
+			a.Play("Run");	// the controller's entry state
+			// the selection screen's poses hold until another state plays
+			Host.SetStateLength(a, "Selection pose", float.MaxValue);
+			Host.SetStateLength(a, "Selection enter", float.MaxValue);
 			build.obj("L Hand", man.transform, new Vector3(-0.3f, 0.8f, 0));
 			r.prefab_runners[c] = man.transform;
 		}

@@ -49,7 +49,7 @@ public static class tools_scenes {
 		picker.tileWidth = 0.25f;
 		picker.tileHeight = 0.25f;
 		picker._generateMeshCollider = false;
-		picker.Materials = new Material[] { build.mat("picker_tiles") };
+		picker.Materials = materials;	// the map's atlas
 
 		go.AddComponent<input>();
 		go.AddComponent<dragger>();
@@ -85,7 +85,9 @@ public static class tools_scenes {
 	static void local_animation_scene() {
 		camera();
 		GameObject go = build.obj("animated", null, new Vector3(1f, 2f, 5f));
-		go.AddComponent<Animation>().AddClip(new AnimationClip { name = "bob" }, "bob");
+		Animation anim = go.AddComponent<Animation>();
+		anim.AddClip(new AnimationClip { name = "bob" }, "bob");
+		anim.Play();	// Unity's "Play Automatically": the clip starts with the scene
 		go.AddComponent<LocalAnimation>();
 	}
 

@@ -14,9 +14,7 @@ public class LocalAnimation : MonoBehaviour {
 	}
 
 	void LateUpdate () {
-		// wasPlaying starts false and is set only past this check, so the offset is never applied
-		// as written.
-		if (!GetComponent<Animation>().isPlaying || !wasPlaying) {
+		if (!GetComponent<Animation>().isPlaying && !wasPlaying) {
 			return;
 		}
 		transform.localPosition += localPos;

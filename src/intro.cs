@@ -121,6 +121,7 @@ public class intro : MonoBehaviour {
 				logo_brilebex.transform.localScale = s;
 			}			
 			if(time_team <= 0.0f && time_game > 0.0f) {
+				logo_game.gameObject.SetActive(true);
 				time_game-= Time.deltaTime;
 				logo_game.gameObject.GetComponent<Renderer>().material.color = new Color(1.0f,1.0f,1.0f,Mathf.Cos(time_game * 1.57f));
 			}			

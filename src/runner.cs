@@ -263,7 +263,7 @@ public class runner : MonoBehaviour
 	public bool consume_power()
 	{
 		bool asdf=false;
-		if(power>0 || state==20) 	{asdf=true;if(state!=20) {_gamedata.power=--power; _gamedata.save_player_stuff();}power_on=5.0f;}
+		if((power>0 && state==0) || state==20) 	{asdf=true;if(state!=20) {power=--_gamedata.power; _gamedata.save_player_stuff();}power_on=5.0f;}
 		return(asdf);
 	}
 	
@@ -2432,7 +2432,7 @@ public class runner : MonoBehaviour
 			//scores
 			if(_gamedata.fade_white<=0)
 			{
-				enter_state_scores();
+				state=21;
 			}
 			break;
 		case 310:

@@ -16,7 +16,7 @@ public class ar_tests : game_test {
 	string last_sound() => Host.Log.Last(l => l.StartsWith("[sound]"));
 
 	// the scene load was asked for (the host says so even while no builder makes that scene)
-	bool loading(string scene) => logged("[scene] " + scene) || logged("'" + scene + "'");
+	bool loading(string scene) => logged("[scene] " + scene);
 
 	[Fact]
 	public void bracelet_plays_what_the_tracker_finds_and_escape_goes_to_the_room() {

@@ -135,6 +135,8 @@ public class polar_moro_billo_tests : game_test {
 		Host.Frame(30);
 		Assert.NotEqual(x, m.transform.position.x);
 		Assert.Equal("0", text("HUD/Panel_m/txt"));
+		Host.Frame(30);
+		Assert.Contains("animator Idle", Host.Describe(m.gameObject));
 	}
 
 	[Fact]

@@ -12,6 +12,7 @@ public class runner_tests : game_test {
 	static bool active(string path) => Host.FindPath(path).activeInHierarchy;
 
 	static void key(KeyCode k, int frames) { Host.PressKey(k); Host.Frame(frames); }
+	static string animator(string path) => Host.Describe(Host.FindPath(path)).Split("animator ")[1];
 
 	// the runner is chosen: the corridor screen with its buttons
 	void to_corridor(bool tutorial = true) {
@@ -42,7 +43,7 @@ public class runner_tests : game_test {
 		Assert.Equal(1, data.current_runner);
 		tap("SELECT/canvas/btn_char_4", 20);
 		Assert.Equal(3, data.current_runner);
-		Assert.Equal("Selection enter", Host.Describe(Host.FindPath("SELECT/hero/man")).Split("animator ")[1]);
+		Assert.Equal("Selection enter", animator("SELECT/hero/man"));
 		key(KeyCode.Space, 80);
 		Assert.True(active("INTRO"));
 		Assert.False(active("SELECT"));
@@ -56,12 +57,17 @@ public class runner_tests : game_test {
 		enter_code(721910);
 		Assert.Equal(data.get_string("str_power_add"), text("INTRO/prize_txt/text"));
 		Assert.Equal("x2", text("INTRO/Panel_power/text"));
+		// the scores fade in in place of the corridor; Space there spends no power and brings one corridor back
+		tap("INTRO/buttons_code/btn_scores", 80);
+		Assert.True(active("SCORES"));
+		Assert.False(active("INTRO"));
+		key(KeyCode.Space, 120);
+		Assert.Equal(2, data.power);
+		Assert.Single(Host.ActivePaths(), "intro(Clone)");
 		tap("INTRO/buttons_code/btn_questions", 60);
 		foreach (int q in new[] { 1, 2, 3 }) tap("INTRO/questionario/answer_1", 60);
 		Assert.Equal(3, data.power);
 		Assert.False(Host.FindPath("INTRO/buttons_code/btn_questions").activeSelf);
-		tap("INTRO/buttons_code/btn_scores", 20);
-		Assert.True(active("SCORES"));
 		tap("INTRO/buttons_code/btn_room", 40);
 		Assert.Equal("room", Host.CurrentScene);
 	}
@@ -187,14 +193,17 @@ public class runner_tests : game_test {
 		key(KeyCode.Space, 60);
 		Assert.Equal(2, data.lives);
 		Assert.Equal(0, game.get_state());
+		Assert.Equal("Run", animator("game/game_layer/player/man"));
 		Host.Frame(120);
 		Assert.Equal(1, game.get_state());
 		Host.Frame(300);
 		Assert.True(active("SCORES"));
 		Assert.Equal(((int)game.meters).ToString(), text("SCORES/canvas/score/txt"));
 		Assert.Equal(20, Host.FindPath("SCORES/canvas/score_table").transform.childCount);
-		key(KeyCode.Space, 40);
+		key(KeyCode.Space, 80);
 		Assert.True(active("INTRO"));
+		key(KeyCode.Space, 160);
+		Assert.StartsWith("Run", animator("game/game_layer/player/man"));
 	}
 
 	[Fact]

@@ -41,6 +41,7 @@ public class startup_tests : game_test {
 		Host.Frame(300);
 		Assert.False(Host.FindPath("intro/logo_naps").activeSelf);
 		Assert.True(Host.FindPath("intro/logo_team").activeSelf);
+		Assert.True(Host.FindPath("intro/logo_game").activeSelf);
 		tap(new Vector2(640, 360), 70);
 		Assert.True(loaded("room"));
 	}

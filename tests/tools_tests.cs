@@ -13,6 +13,7 @@ public class tools_tests : game_test {
 		load("napsmap", 2);
 		Assert.Equal(31, map.get_tile_at(0, 4, 0));
 		Assert.Equal(1396, vertices("map/layer_0"));
+		Assert.Equal(1020, Host.FindPath("map/picker/layer").GetComponent<MeshFilter>().sharedMesh.uv.Distinct().Count());	// each cell its own atlas tile
 		tap(new Vector2(581, 148));	// picker cell (1,1): atlas tile 17
 		tap(new Vector2(253, 459));	// map cell (8,4)
 		Assert.True(logged("paste 17 at 8,4 layer 0"));
@@ -40,6 +41,12 @@ public class tools_tests : game_test {
 		Assert.NotEqual(y, Host.FindPath("canvas/btn").transform.localPosition.y);
 		load("entering", 61);
 		Assert.InRange(Host.ScreenPointOf(Host.FindPath("canvas/panel")).x, 630, 650);
+		load("LocalAnimation");
+		Assert.Equal(new Vector3(2f, 4f, 10f), Host.FindPath("animated").transform.position);
+		Host.Frame(70);
+		Vector3 stopped = Host.FindPath("animated").transform.position;
+		Host.Frame();
+		Assert.Equal(stopped, Host.FindPath("animated").transform.position);
 		load("mtl_uv", 60);
 		Vector2 o = Host.FindPath("clouds").GetComponent<Renderer>().material.mainTextureOffset;
 		Assert.Equal(0.1f, o.x, 4);
