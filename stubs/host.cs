@@ -17,7 +17,7 @@ namespace UnityEngine {
 		internal static readonly List<Component> components = new List<Component>();
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<(Object obj, float at)> destroy_queue = new List<(Object, float)>();
+		static readonly List<Object> destroy_queue = new List<Object>();
 		static readonly HashSet<Component> awoken = new HashSet<Component>();
 		static bool building;
 		static string pending_scene;
@@ -80,8 +80,7 @@ namespace UnityEngine {
 			foreach (MonoBehaviour b in live_behaviours()) if (b.started && b.isActiveAndEnabled) call(b, "LateUpdate");
 			GUI.drawn.Clear();
 			foreach (MonoBehaviour b in live_behaviours()) if (b.started && b.isActiveAndEnabled) call(b, "OnGUI");
-			foreach (var d in destroy_queue.ToArray())
-				if (d.at <= time) { destroy_queue.Remove(d); destroy_now(d.obj, true); }
+			foreach (Object o in destroy_queue.ToArray()) { destroy_queue.Remove(o); destroy_now(o, true); }
 			if (pending_scene != null) { string s = pending_scene; pending_scene = null; LoadScene(s); }
 		}
 
@@ -126,7 +125,7 @@ namespace UnityEngine {
 			call(b, b.enabled ? "OnEnable" : "OnDisable");
 		}
 
-		internal static void destroy_later(Object o, float delay = 0) { destroy_queue.Add((o, time + delay)); }
+		internal static void destroy_later(Object o) { destroy_queue.Add(o); }
 
 		internal static void destroy_now(Object o, bool messages = true) {
 			if (o.destroyed) return;
@@ -304,7 +303,6 @@ namespace UnityEngine {
 
 		// ---- host input ----
 		public static void PressKey(KeyCode k) => Input.press(k);
-		public static void SetKey(KeyCode k, bool down) => Input.set_key(k, down);
 		public static void SetPointer(Vector2 pixels) => Input.pointer = pixels;
 		public static void SetButton(int button, bool down) => Input.set_button(button, down);
 

@@ -9,11 +9,9 @@ namespace UnityEngine {
 		public static Vector2 zero => new Vector2(0, 0);
 		public float magnitude => (float)Math.Sqrt(x * x + y * y);
 		public float sqrMagnitude => x * x + y * y;
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
 		public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
 		public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
@@ -29,7 +27,6 @@ namespace UnityEngine {
 	public struct Vector3 {
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; this.z = 0; }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
@@ -142,13 +139,11 @@ namespace UnityEngine {
 			Vector3 t = 2 * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1}, {w:F1})");
 	}
 
 	public struct Color {
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color white => new Color(1, 1, 1, 1);
 		public static Color red => new Color(1, 0, 0, 1);
 		public static bool operator ==(Color c, Color d) => c.r == d.r && c.g == d.g && c.b == d.b && c.a == d.a;
@@ -173,7 +168,6 @@ namespace UnityEngine {
 
 	public struct Plane {
 		public Vector3 normal; public float distance;
-		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
 		public Plane(Vector3 a, Vector3 b, Vector3 c) { normal = Vector3.Cross(b - a, c - a).normalized; distance = -Vector3.Dot(normal, a); }
 		public bool Raycast(Ray ray, out float enter) {
 			float vdot = Vector3.Dot(ray.direction, normal), ndot = -Vector3.Dot(ray.origin, normal) - distance;
@@ -188,12 +182,10 @@ namespace UnityEngine {
 	public static class Mathf {
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
-		public const float Infinity = float.PositiveInfinity;
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int f) => Math.Abs(f);
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Cos(float f) => (float)Math.Cos(f);
-		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
@@ -212,8 +204,6 @@ namespace UnityEngine {
 			t = Clamp01(t); t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);
 		}
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) =>
-			SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed) =>
 			SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 		// critically damped spring, as Unity documents it (Game Programming Gems 4, 1.10)
@@ -234,8 +224,6 @@ namespace UnityEngine {
 			}
 			return output;
 		}
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime) =>
-			SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
 		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed) =>
 			SmoothDampAngle(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
@@ -248,8 +236,5 @@ namespace UnityEngine {
 		static System.Random rng = new System.Random();
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static float value => (float)rng.NextDouble();
-		// float: [min, max]; int: [min, max)
-		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 	}
 }

@@ -24,7 +24,6 @@ namespace UnityEngine {
 		public override string ToString() => name + " (" + GetType().Name + ")";
 
 		public static void Destroy(Object o) { if (o) Host.destroy_later(o); }
-		public static void Destroy(Object o, float t) { if (o) Host.destroy_later(o, t); }
 		public static void DestroyImmediate(Object o) { if (o) Host.destroy_now(o); }
 
 		public static Object Instantiate(Object original) => Host.instantiate(original, null, null, null);
@@ -55,14 +54,12 @@ namespace UnityEngine {
 			attach(new Transform());
 			Host.register(this);
 		}
-		public GameObject(string name, params Type[] types) : this(name) { foreach (Type t in types) AddComponent(t); }
 
 		public Transform transform => (Transform)components[0];
 		public GameObject gameObject => this;
 		public bool activeSelf => active_self;
 		public bool activeInHierarchy => !destroyed && active_self && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 		// Unity's old flag: reads activeSelf, sets as SetActive does
-		public bool active { get => activeSelf; set => SetActive(value); }
 
 		public void SetActive(bool value) {
 			if (active_self == value) return;
@@ -87,7 +84,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
 		public T GetComponentInParent<T>() {
 			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
@@ -128,16 +124,12 @@ namespace UnityEngine {
 		public GameObject gameObject => go;
 		public virtual Transform transform => go?.transform;
 		public override string name { get => go?.name ?? base.name; set { if (go != null) go.name = value; else base.name = value; } }
-		public string tag { get => go.tag; set => go.tag = value; }
+		public string tag => go.tag;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type t) => go.GetComponent(t);
 		public void SendMessage(string method) => go.SendMessage(method);
 		public void SendMessage(string method, object value) => go.SendMessage(method, value);
 		public void BroadcastMessage(string method) => go.BroadcastMessage(method);
 		public void BroadcastMessage(string method, object value) => go.BroadcastMessage(method, value);
-		public Renderer renderer => go.GetComponent<Renderer>();
-		public Collider collider => go.GetComponent<Collider>();
-		public Camera camera => go.GetComponent<Camera>();
 	}
 
 	public class Behaviour : Component {
@@ -181,7 +173,6 @@ namespace UnityEngine {
 			get => parent_t == null ? local_rotation : parent_t.rotation * local_rotation;
 			set => local_rotation = parent_t == null ? value.safe : Quaternion.Inverse(parent_t.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parent_t == null ? local_scale : Vector3.Scale(parent_t.lossyScale, local_scale);
 		public Vector3 forward => rotation * Vector3.forward;
 
@@ -229,7 +220,7 @@ namespace UnityEngine {
 	public class RectTransform : Transform {
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 anchoredPosition { get => local_position; set => local_position = new Vector3(value.x, value.y, local_position.z); }
-		public Vector3 anchoredPosition3D { get => local_position; set => local_position = value; }
+		public Vector3 anchoredPosition3D { set => local_position = value; }
 		// bottom-left, top-left, top-right, bottom-right, in world space
 		public void GetWorldCorners(Vector3[] corners) {
 			float w = sizeDelta.x / 2, h = sizeDelta.y / 2;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay }
 
 	public class Camera : Behaviour {
 		public float fieldOfView = 60;
@@ -54,7 +54,7 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		bool _enabled = true;
-		public bool enabled { get => _enabled; set => _enabled = value; }
+		public bool enabled { set => _enabled = value; }
 		public bool isTrigger;
 		internal bool live => !destroyed && _enabled && gameObject.activeInHierarchy;
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);

@@ -1,4 +1,4 @@
-// Stand-ins for the outside plug-ins the scripts call: Vuforia's camera device (keeps and prints the focus mode;
+// Stand-ins for the outside plug-ins the scripts call: Vuforia's camera device (prints the focus mode;
 // marker detection is the tracker's part, the host sends its messages), MiniJSON (handing on to System.Text.Json),
 // the analytics service (prints each hit, sends nothing), the head-look plug-in (keeps its target), and the
 // TextMesh Pro and localization namespaces that the scripts import and don't use.
@@ -9,9 +9,7 @@ namespace Vuforia {
 	public class CameraDevice {
 		public enum FocusMode { FOCUS_MODE_TRIGGERAUTO, FOCUS_MODE_CONTINUOUSAUTO }
 		public static CameraDevice Instance { get; } = new CameraDevice();
-		public FocusMode focus_mode { get; private set; }
 		public bool SetFocusMode(FocusMode mode) {
-			focus_mode = mode;
 			UnityEngine.Host.print("[focus] " + mode);
 			return true;
 		}

@@ -34,7 +34,7 @@ namespace UnityEngine {
 			get { if (own == null) { own = sharedMaterial != null ? new Material(sharedMaterial) : new Material(); sharedMaterial = own; } return own; }
 			set { own = value; sharedMaterial = value; }
 		}
-		public Material[] materials { get => new[] { material }; set => material = value.Length > 0 ? value[0] : null; }
+		public Material[] materials { set => material = value.Length > 0 ? value[0] : null; }
 	}
 	public class MeshRenderer : Renderer { }
 
@@ -61,7 +61,7 @@ namespace UnityEngine {
 	}
 	public class MeshFilter : Component {
 		public Mesh sharedMesh;
-		public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
+		public Mesh mesh { set => sharedMesh = value; }
 	}
 
 	public class TextMesh : Component { public string text = ""; }
@@ -104,7 +104,6 @@ namespace UnityEngine {
 		float length_of(string s) => lengths.TryGetValue(s, out float l) ? l : 1f;
 
 		public void Play(string state) => Play(state, -1, 0);
-		public void Play(string state, int layer) => Play(state, layer, 0);
 		public void Play(string state, int layer, float normalizedTime) {
 			if (state.StartsWith("Base Layer.")) state = state.Substring(11);
 			if (default_state == null) default_state = state;
@@ -130,7 +129,6 @@ namespace UnityEngine {
 		}
 
 		public void SetFloat(string n, float v) { floats[n] = v; }
-		public float GetFloat(string n) => floats.TryGetValue(n, out float v) ? v : 0;
 		public void SetBool(string n, bool v) { bools[n] = v; }
 		public bool GetBool(string n) => bools.TryGetValue(n, out bool v) && v;
 
@@ -142,7 +140,7 @@ namespace UnityEngine {
 	}
 
 	// ---- legacy Animation ----
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, ClampForever = 8 }
 
 	public class AnimationClip : Object { public float length { get; internal set; } = 1f; }
 
@@ -202,6 +200,5 @@ namespace UnityEngine {
 		public void Play() { if (clip != null) Host.print("[sound] " + clip.name); }
 		public void Stop() { }
 		public void PlayOneShot(AudioClip c) { if (c != null) Host.print("[sound] " + c.name); }
-		public void PlayOneShot(AudioClip c, float volumeScale) => PlayOneShot(c);
 	}
 }

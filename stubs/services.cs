@@ -10,7 +10,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-	public enum KeyCode { None, Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, F1, F2, JoystickButton0 }
+	public enum KeyCode { Return, Escape, Space, UpArrow, DownArrow, RightArrow, LeftArrow, F1, F2, JoystickButton0 }
 
 	public struct Touch {
 		public Vector2 position;
@@ -28,7 +28,6 @@ namespace UnityEngine {
 			pointer = Vector2.zero;
 		}
 		internal static void press(KeyCode k) { pressing.Add(k); }
-		internal static void set_key(KeyCode k, bool down) { if (down) held.Add(k); else held.Remove(k); }
 		internal static void set_button(int b, bool down) { buttons_held[b] = down; }
 
 		// once a frame: a pressed key goes down this frame and up the next
@@ -42,12 +41,10 @@ namespace UnityEngine {
 			for (int i = 0; i < 3; i++) { buttons_prev[i] = buttons_now[i]; buttons_now[i] = buttons_held[i]; }
 		}
 
-		public static bool GetKey(KeyCode k) => now.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => now.Contains(k) && !prev.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => !now.Contains(k) && prev.Contains(k);
 		public static bool GetMouseButton(int b) => buttons_now[b];
 		public static bool GetMouseButtonDown(int b) => buttons_now[b] && !buttons_prev[b];
-		public static bool GetMouseButtonUp(int b) => !buttons_now[b] && buttons_prev[b];
 		public static Vector3 mousePosition => new Vector3(pointer.x, pointer.y, 0);
 		// the desktop player has no touch screen
 		public static int touchCount => 0;
@@ -89,7 +86,6 @@ namespace UnityEngine {
 		public static void Log(object message) => Host.print(message?.ToString() ?? "Null");
 		public static void LogError(object message) => Host.print("[error] " + message);
 		public static void LogException(Exception e) => Host.print("[error] " + e);
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
@@ -148,14 +144,12 @@ namespace UnityEngine {
 		readonly Task task;
 		public bool isDone => task.IsCompleted;
 		public string error { get; private set; }
-		public string text { get; private set; }
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
 		public WWW(string url) {
 			task = Task.Run(async () => {
 				try {
 					HttpResponseMessage r = await client.GetAsync(url);
-					text = await r.Content.ReadAsStringAsync();
 					if (!r.IsSuccessStatusCode) error = ((int)r.StatusCode) + " " + r.ReasonPhrase;
 				} catch (Exception e) { error = e.GetBaseException().Message; }
 			});
@@ -168,7 +162,6 @@ namespace UnityEngine {
 		public static void SetGlobalColor(string name, Color c) { globals[name] = c; }
 		public static void SetGlobalFloat(string name, float f) { globals[name] = f; }
 		public static Color GetGlobalColor(string name) => globals.TryGetValue(name, out object v) ? (Color)v : new Color(0, 0, 0, 0);
-		public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out object v) ? (float)v : 0;
 	}
 }
 

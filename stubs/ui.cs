@@ -15,7 +15,6 @@ namespace UnityEngine {
 	public static class RectTransformUtility {
 		// on an overlay canvas (no camera) world positions are screen pixels
 		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 world) => cam == null ? (Vector2)world : (Vector2)cam.WorldToScreenPoint(world);
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
 		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) {
 			var c = new Vector3[4];
 			rect.GetWorldCorners(c);
@@ -31,7 +30,6 @@ namespace UnityEngine {
 		// what OnGUI drew this frame, for the host to read
 		public static readonly List<string> drawn = new List<string>();
 		public static string TextArea(Rect position, string text, GUIStyle style) { drawn.Add(text + FormattableString.Invariant($" at {position.x},{position.y} size {position.width}x{position.height}")); return text; }
-		public static string TextArea(Rect position, string text) => TextArea(position, text, null);
 	}
 }
 
