@@ -26,12 +26,6 @@ namespace UnityEngine {
 		public static void Destroy(Object o) { if (o) Host.destroy_later(o); }
 		public static void DestroyImmediate(Object o) { if (o) Host.destroy_now(o); }
 
-		public static Object Instantiate(Object original) => Host.instantiate(original, null, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Host.instantiate(original, null, null, parent);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Host.instantiate(original, position, rotation, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Host.instantiate(original, position, rotation, parent);
-		public static T Instantiate<T>(T original) where T : Object => (T)Host.instantiate(original, null, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Host.instantiate(original, null, null, parent);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Host.instantiate(original, position, rotation, null);
 	}
 
