@@ -15,9 +15,6 @@ public class ar_tests : game_test {
 
 	string last_sound() => Host.Log.Last(l => l.StartsWith("[sound]"));
 
-	// the scene load was asked for (the host says so even while no builder makes that scene)
-	bool loading(string scene) => logged("[scene] " + scene);
-
 	[Fact]
 	public void bracelet_plays_what_the_tracker_finds_and_escape_goes_to_the_room() {
 		bracelet b = start_bracelet(10);
@@ -41,7 +38,7 @@ public class ar_tests : game_test {
 
 		Host.PressKey(KeyCode.Escape);
 		Host.Frame(2);
-		Assert.True(loading("room"));
+		Assert.True(loaded("room"));
 	}
 
 	[Fact]
@@ -63,7 +60,7 @@ public class ar_tests : game_test {
 
 		Host.PressKey(KeyCode.Escape);
 		Host.Frame(2);
-		Assert.True(loading("pass"));
+		Assert.True(loaded("pass"));
 	}
 
 	[Fact]
@@ -134,6 +131,6 @@ public class ar_tests : game_test {
 		Assert.True(logged("[focus] FOCUS_MODE_TRIGGERAUTO"));
 		b.SendMessage("button_click", new int[] { 255, 0, 0, 0 });
 		Host.Frame();
-		Assert.True(loading("room"));
+		Assert.True(loaded("room"));
 	}
 }

@@ -43,6 +43,8 @@ public abstract class game_test : IDisposable {
 		return Host.Log.Any(l => l.Contains(text));
 	}
 
+	protected bool loaded(string scene) => logged("[scene] " + scene);
+
 	// the pointer pressed and released at a screen point (or on an object), then the frames after
 	protected static void tap(Vector2 p, int frames = 1) {
 		Host.SetPointer(p);

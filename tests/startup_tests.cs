@@ -185,10 +185,6 @@ public class startup_tests : game_test {
 		Host.Frame(70);
 		Assert.True(loaded("room"));
 	}
-
-	// the scene was loaded, or asked for while another issue's builder is missing
-	bool loaded(string scene) { return logged("[scene] " + scene) || logged("Scene '" + scene + "'"); }
-
 }
 
 // stands in for a receiver of language's broadcast
