@@ -121,7 +121,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 	{
 		// If the atlas is not loaded yet, the request is stored and Update retries it on the next
 		// frame.
-		if ( (tiles_textures == null) || (col_tiles_texture == null) || (tiles_textures[t] == null) || (col_tiles_textures[t] == null) )
+		if ( (tiles_textures == null) || (col_tiles_textures == null) || (tiles_textures[t] == null) || (col_tiles_textures[t] == null) )
 		{
 			book_assign_tiles = t;
 			return;
@@ -211,7 +211,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 	public void save_undo()
 	{
 		if ( !allow_undo ) return;
-		if ( undo_tiles == null ) undo_tiles = new ushort[tilemapWidth * tilemapHeight*2];
+		if ( (undo_tiles == null) || (undo_tiles.Length != tilemapWidth * tilemapHeight*2) ) undo_tiles = new ushort[tilemapWidth * tilemapHeight*2];
 		System.Buffer.BlockCopy( tiles , 0 , undo_tiles , 0 , tilemapWidth * tilemapHeight*2 * (2));
 	}
 	
@@ -407,15 +407,15 @@ public class napsmap : UnityEngine.MonoBehaviour
 		{
 		case 0:
 			if ( sky_prefab )
-				map_sky = UnityEngine.Object.Instantiate(sky_prefab, new UnityEngine.Vector3( 0.0f , 0.0f , 0.0f ) , new UnityEngine.Quaternion(0.0f,0.0f,0.0f,0.0f) );
+				map_sky = UnityEngine.Object.Instantiate(sky_prefab, new UnityEngine.Vector3( 0.0f , 0.0f , 0.0f ) , UnityEngine.Quaternion.identity );
 			break;
 		case 1:
 			if ( sky_prefab_2 )
-				map_sky = UnityEngine.Object.Instantiate(sky_prefab_2, new UnityEngine.Vector3( 0.0f , 0.0f , 0.0f ) ,  new UnityEngine.Quaternion(0.0f,0.0f,0.0f,0.0f));
+				map_sky = UnityEngine.Object.Instantiate(sky_prefab_2, new UnityEngine.Vector3( 0.0f , 0.0f , 0.0f ) ,  UnityEngine.Quaternion.identity);
 			break;
 		case 2:
 			if ( sky_prefab_3 )
-				map_sky = UnityEngine.Object.Instantiate(sky_prefab_3, new UnityEngine.Vector3( 0.0f , 0.0f , 0.0f ) ,  new UnityEngine.Quaternion(0.0f,0.0f,0.0f,0.0f));
+				map_sky = UnityEngine.Object.Instantiate(sky_prefab_3, new UnityEngine.Vector3( 0.0f , 0.0f , 0.0f ) ,  UnityEngine.Quaternion.identity);
 			break;
 		}
 
@@ -580,7 +580,8 @@ public class napsmap : UnityEngine.MonoBehaviour
 		{
             UnityEngine.Object.DestroyImmediate(t.gameObject.GetComponent<UnityEngine.MeshFilter>());
 			// DestroyImmediate so the new MeshFilter can be added in the same frame, also in edit
-			// mode.
+			// mode; the old mesh goes with it.
+			if ( mesh[layer] != null ) UnityEngine.Object.DestroyImmediate( mesh[layer] );
 			mesh[layer] = null;
 		}
 
@@ -661,7 +662,7 @@ public class napsmap : UnityEngine.MonoBehaviour
        		tiles[ x + y*tilemapWidth ] = (ushort)(0XFF);
 		
 		for ( int y = 0 ; y < tilemapHeight*tilemapWidth ; y++ )
-			tiles[ y + layr ] &= T_MASK;
+			tiles[ y + layr ] &= M_MASK;
 
 
 		//Create the mesh

@@ -104,6 +104,25 @@ public class tools_tests : game_test {
 		map.allow_undo = false;
 		map.undo();
 		Assert.Equal(9, map.get_tile_at(2, 1, 1));
+		// a larger map gets an undo copy of its own size
+		map.allow_undo = true;
+		map.create(70, 20, null, true);
+		map.set_tile_at(65, 1, 9, 1);
+		map.undo();
+		Assert.Equal(0, map.get_tile_at(65, 1, 1));
+	}
+
+	// a rebuild keeps the flip bits and mirrors the tile; the mesh it replaces is destroyed
+	[Fact]
+	public void a_rebuild_keeps_the_flips_and_drops_the_old_mesh() {
+		load("napsmap", 2);
+		Mesh old = Host.FindPath("map/layer_0").GetComponent<MeshFilter>().sharedMesh;
+		ushort flipped = (ushort)(5 | napsmap._FLIP_X);
+		map.create(2, 1, new ushort[] { flipped, 0, 0, 0 }, true);
+		Assert.True(old == null);
+		Assert.Equal(flipped, map.get_tile_at(0, 0, 0));
+		Vector2[] uv = Host.FindPath("map/layer_0").GetComponent<MeshFilter>().sharedMesh.uv;
+		Assert.True(uv[0].x > uv[1].x);	// the lower left corner takes the tile's right edge
 	}
 
 	// loaded data keeps the map's size; reloadAndCommit reads the file again on the next Update
