@@ -556,6 +556,7 @@ public class player_run : MonoBehaviour
 								}
 								break;
 							case OBJ_DOUBLE_JUMP:
+								if(doublejump != null) Destroy(doublejump.gameObject);
 								doublejump = (Transform)Instantiate(prefab_double_jump, new Vector3(0, 0, 0), Quaternion.Euler(0,0,0));
 								doublejump.transform.parent = transform;
 								doublejump.transform.localPosition = prefab_double_jump.transform.localPosition;

@@ -2056,7 +2056,7 @@ public class runner : MonoBehaviour
 			off2*=0.5f; off2+=0.5f;
 			
 			nw2.x=parms.curve_min_x/10000.0f+off*((parms.curve_max_x-parms.curve_min_x)/10000.0f);
-			nw2.y=parms.curve_min_y/10000.0f+off*((parms.curve_max_y-parms.curve_min_y)/10000.0f);
+			nw2.y=parms.curve_min_y/10000.0f+off2*((parms.curve_max_y-parms.curve_min_y)/10000.0f);
 			
 			if(flying_time<=0)
 			{
