@@ -46,7 +46,11 @@ public static class program {
 		if (b == 1) w = w.Take(w.Length - 1).ToArray();
 		switch (w[0]) {
 		case "wait": Host.Frame(w.Length > 1 ? int.Parse(w[1]) : 1); break;
-		case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+		// `key NAME down` / `key NAME up` hold a key and let it go
+		case "key":
+			KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]);
+			if (w.Length > 2) Host.SetKey(k, w[2] == "down"); else Host.PressKey(k);
+			break;
 		case "down": Host.SetPointer(point(w)); Host.SetButton(b, true); Host.Frame(1); break;
 		case "move": Host.SetPointer(point(w)); break;
 		case "up": Host.SetButton(b, false); break;

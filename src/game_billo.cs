@@ -206,9 +206,8 @@ public class game_billo : MonoBehaviour
 			cam_pos.z = Mathf.SmoothDamp(cam_pos.z, -1.5f + offset_cam, ref cam_spd, 0.5f, 500.0f);
 		}
 
-		// Once the fade has cleared, Escape forces the pause screen from any state except pause
-		// itself.
-		if ((_gamedata.fade_white <= 0) && (Input.GetKeyDown(KeyCode.Escape)) && (state != 2))
+		// Once the fade has cleared, Escape pauses play, as the pause button does.
+		if ((_gamedata.fade_white <= 0) && (Input.GetKeyDown(KeyCode.Escape)) && (state == 0))
 		{
 			state = 2;
 			pause.transform.Find("canvas").transform.Find("txt").GetComponent<UnityEngine.UI.Text>().text = _gamedata.get_string("str_paused");

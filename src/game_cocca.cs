@@ -144,9 +144,9 @@ public class game_cocca : MonoBehaviour {
 		if(_gamedata.fade_white<=0) {
 
 			if(Input.GetKeyDown(KeyCode.Escape)) {
-				// Escape pauses from any state other than 2, including dying and the retry prompt.
-				// Resuming from pause then always returns to play.
-				if(state!=2) {
+				// Escape pauses play only, as the pause button does, since resuming from pause
+				// always returns to play.
+				if(state==0) {
 					state =2;
 					pause.transform.Find("canvas").transform.Find("txt").GetComponent<Text>().text=_gamedata.get_string("str_paused");
 					pause.gameObject.SetActive(true);
@@ -347,16 +347,16 @@ public class game_cocca : MonoBehaviour {
 			if(fruit_time<=0) {
 
 				int rf;
-				// Random.value can return exactly 1.0, which would give an index equal to Length.
-				// The same pattern is used for the prefab and pot picks.
-				rf = (int)(Random.value * fruit_slots.Length);
+				// Random.value can return exactly 1.0, so the index wraps to stay below Length. The
+				// same pattern is used for the prefab and pot picks.
+				rf = (int)(Random.value * fruit_slots.Length) % fruit_slots.Length;
 				
 				// If the chosen slot still holds a fruit, this spawn is skipped rather than
 				// retried. The timer is rearmed anyway.
 				if(!fruit_slots[rf].gameObject.GetComponent<falling_fruit>().get_busy()) {
 					Vector3 v = fruit_slots[rf].transform.localPosition;
 					v.y = 5;
-					Transform f = Instantiate(prefab_fruits[(int)(Random.value *prefab_fruits.Length)], new Vector3(0,0,0) , Quaternion.Euler(0,0,0)) as Transform;
+					Transform f = Instantiate(prefab_fruits[(int)(Random.value *prefab_fruits.Length) % prefab_fruits.Length], new Vector3(0,0,0) , Quaternion.Euler(0,0,0)) as Transform;
 					// run_object is removed from the fruit copy, so the falling_fruit slot alone
 					// drives its motion.
 					Destroy(f.gameObject.GetComponent<run_object>());
@@ -377,7 +377,7 @@ public class game_cocca : MonoBehaviour {
 			if(wait_time<=0) {
 				
 				int rf;
-				rf = (int)(Random.value * vasi.Length);
+				rf = (int)(Random.value * vasi.Length) % vasi.Length;
 				// A pot's wilt time shrinks with speed. For example, 3–6 s at speed 1 becomes
 				// 0.75–1.5 s at speed 4.
 				vasi[rf].GetComponent<vaso>().malus((3+Random.value*3.0f)/get_speed());
@@ -386,7 +386,7 @@ public class game_cocca : MonoBehaviour {
 		}
 
 		// The tap is checked every frame, so this branch runs for as long as the press holds.
-		if(Input.GetKeyDown(KeyCode.Space) || input_class.get_click (0)) {
+		if(Input.GetKey(KeyCode.Space) || input_class.get_click (0)) {
 
 			// Power particles are turned on before the power check, and the empty-power branch
 			// below turns them off again in the same frame.

@@ -203,11 +203,11 @@ public class game_max : MonoBehaviour
 	
 	void Update () 
 	{
-		// Escape only pauses once the screen has fully faded in, and never while already paused;
-		// in the pause state (2) Update runs no state handler, so play is frozen.
+		// Escape only pauses play, once the screen has fully faded in; in the pause state (2)
+		// Update runs no state handler, so play is frozen.
 		if(_gamedata.fade_white <= 0)
 		if(Input.GetKeyDown(KeyCode.Escape))
-		if(state != 2)
+		if(state == 0)
 		{
 			state = 2;
 			pause.gameObject.SetActive(true);
@@ -469,7 +469,7 @@ public class game_max : MonoBehaviour
 		
 		Vector2 click_pos = input_class.get_click_pos();
 		
-		if(Input.GetKeyDown(KeyCode.Space)|| input_class.get_click(0))
+		if(Input.GetKey(KeyCode.Space)|| input_class.get_click(0))
 		{
 			player.transform.Find("_power").GetComponent<ParticleSystem>().enableEmission = true;
 			player.transform.Find("_power").GetChild(0).GetComponent<ParticleSystem>().enableEmission = true;

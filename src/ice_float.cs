@@ -116,6 +116,7 @@ public class ice_float : MonoBehaviour {
 
                 collect_timer = 0.25f;
                 game.add_fruit();
+                f_fruit.GetComponent<Renderer>().enabled = true;
 
                 // Setting the parent keeps the world position, so from here the fruit travels with
                 // the camera.
@@ -211,7 +212,7 @@ public class ice_float : MonoBehaviour {
                 collect_timer -= Time.deltaTime;
                 if (collect_timer <= 0)
                 {
-                    game.add_fruit();
+                    if (fruit_counter > 0) game.add_fruit();
                     fruit_counter--;
                     collect_timer = 0.125f;
 

@@ -109,7 +109,7 @@ public class moro_float : MonoBehaviour {
 	public void spawn(float _spd) {
 		// Projects the screen corner at the creature's depth, so lim_x is the half-width visible
 		// there.
-		Vector3 _p = new Vector3 (Screen.width, Screen.height, _pos.z-Camera.main.transform.localPosition.z);
+		Vector3 _p = new Vector3 (Screen.width, Screen.height, transform.localPosition.z-Camera.main.transform.localPosition.z);
 		Vector3 p = Camera.main.ScreenToWorldPoint (_p);
 		lim_x = Mathf.Abs (p.x);
 		speed = _spd;

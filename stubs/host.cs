@@ -303,6 +303,7 @@ namespace UnityEngine {
 
 		// ---- host input ----
 		public static void PressKey(KeyCode k) => Input.press(k);
+		public static void SetKey(KeyCode k, bool down) => Input.set_key(k, down);
 		public static void SetPointer(Vector2 pixels) => Input.pointer = pixels;
 		public static void SetButton(int button, bool down) => Input.set_button(button, down);
 

@@ -29,6 +29,7 @@ namespace UnityEngine {
 		}
 		internal static void press(KeyCode k) { pressing.Add(k); }
 		internal static void set_button(int b, bool down) { buttons_held[b] = down; }
+		internal static void set_key(KeyCode k, bool down) { if (down) held.Add(k); else held.Remove(k); }
 
 		// once a frame: a pressed key goes down this frame and up the next
 		internal static void sample() {
@@ -41,6 +42,7 @@ namespace UnityEngine {
 			for (int i = 0; i < 3; i++) { buttons_prev[i] = buttons_now[i]; buttons_now[i] = buttons_held[i]; }
 		}
 
+		public static bool GetKey(KeyCode k) => now.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => now.Contains(k) && !prev.Contains(k);
 		public static bool GetKeyUp(KeyCode k) => !now.Contains(k) && prev.Contains(k);
 		public static bool GetMouseButton(int b) => buttons_now[b];

@@ -76,6 +76,34 @@ public class polar_max_cocca_tests : game_test {
 		Assert.True(logged("[sound] fruit_add"));
 	}
 
+	// Escape pauses play only, so continue can't skip the instructions
+	[Fact]
+	public void escape_on_the_instructions_does_not_pause() {
+		foreach (string scene in new[] { "polarmax", "polarcocca" }) {
+			load(scene, 62);
+			Host.PressKey(KeyCode.Escape);
+			Host.Frame(2);
+			Assert.False(Host.FindPath("PAUSE").activeSelf);
+			Assert.True(Host.FindPath("HUD/instructions").activeSelf);
+		}
+	}
+
+	// the beam stays on while Space is held, as it does while the pointer is held
+	[Fact]
+	public void the_beam_holds_on_space() {
+		start("polarmax");
+		Host.SetPointer(Host.ScreenPointOf(up("minorca").gameObject));
+		Host.SetKey(KeyCode.Space, true);
+		Host.Frame(50);
+		Host.SetKey(KeyCode.Space, false);
+		Host.Frame(1);
+		Assert.Equal("1", text("HUD/Panel_m/txt"));
+		start("polarcocca");
+		Host.SetKey(KeyCode.Space, true);
+		Host.Frame(30);
+		Assert.True(Host.FindPath("HUD/Panel_r/rainbow").transform.localScale.x < 0.8f);
+	}
+
 	[Fact]
 	public void job22_polarcocca_the_beam_revives_a_wilting_pot() {
 		start("polarcocca");

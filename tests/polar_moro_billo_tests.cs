@@ -66,6 +66,16 @@ public class polar_moro_billo_tests : game_test {
 		Assert.NotNull(billo.parent.GetComponent<ice_float>());
 	}
 
+	// Escape pauses play only, so continue can't skip the instructions
+	[Fact]
+	public void billo_escape_on_the_instructions_does_not_pause() {
+		load("polarbillo", 62);
+		Host.PressKey(KeyCode.Escape);
+		Host.Frame(2);
+		Assert.Equal(10, billo_game.get_state());
+		Assert.False(Host.FindPath("PAUSE").activeSelf);
+	}
+
 	[Fact]
 	public void the_orcas_jump_kills_a_player_standing_close() {
 		play("polarbillo");
