@@ -39,6 +39,7 @@ public class canvas_button : MonoBehaviour, ICanvasRaycastFilter
 	{
 		selected = false;
 		pressed = true;
+		start_inside = false;
 		// A brief 0.025 s dead time after each reset.
 		inactive_time = 0.025f;
 		rectTransform = GetComponent<RectTransform>();

@@ -112,7 +112,7 @@ public class canvas_button_b : MonoBehaviour
 		if ( selected ) { return; }
 			
 		// Sends button_over every frame the pointer is over the rect, whether pressed or not.
-		if ( signal_button_over )
+		if ( signal_button_over && input_class != null )
 		{
 			bool over = false;
 			
@@ -177,8 +177,9 @@ public class canvas_button_b : MonoBehaviour
 
 				RectTransform img = gameObject.GetComponent<RectTransform>();
 				
-				// Fires only when the press both started and ended inside the rect.
-				if ( RectTransformUtility.RectangleContainsScreenPoint( img, mousePos, camera ) && start_inside )
+				// Fires only when the press both started and ended inside the rect, once the dead
+				// time after the last click is over.
+				if ( RectTransformUtility.RectangleContainsScreenPoint( img, mousePos, camera ) && start_inside && inactive_time <= 0 )
 				{
 					call_function();
 				}

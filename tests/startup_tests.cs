@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -135,6 +136,12 @@ public class startup_tests : game_test {
 		load("canvas_button", 70);
 		tap(new Vector2(640, 360), 2);
 		Assert.True(logged("[url] market://details?id=com.example.knightb"));
+		// an inside_only one fires on release, once
+		load("canvas_button", 70);
+		Host.FindPath("canvas/button").GetComponent<canvas_button>().inside_only = true;
+		int urls = Host.Log.Count(l => l.StartsWith("[url]"));
+		tap(new Vector2(640, 360), 30);
+		Assert.Equal(urls + 1, Host.Log.Count(l => l.StartsWith("[url]")));
 		// canvas_button_b fires on release, only when the press began on it
 		load("moregames", 70);
 		Host.SetPointer(new Vector2(640, 650));
