@@ -414,6 +414,7 @@ public class bracelet : MonoBehaviour {
 				pressed = true;
 				// A tap during the intro hold jumps straight to the final one-second fade.
 				if ( time_front > 1f ) {
+					time_wait_front = 0f;
 					time_front = 1f;
 					transform.GetChild(0).GetComponent<AudioSource>().PlayOneShot( sound_select );
 				}
@@ -600,7 +601,8 @@ public class bracelet : MonoBehaviour {
 		{
 			Animator anim = target_emozioni.gameObject.GetComponent<Animator>();
 
-			factor_idle		= Mathf.SmoothDamp( factor_idle, target_idle, ref dmp_fct, 0.5f, 500f );
+			// With both characters on, the value was already damped above for this frame.
+			if ( !target.gameObject.activeSelf ) factor_idle	= Mathf.SmoothDamp( factor_idle, target_idle, ref dmp_fct, 0.5f, 500f );
 			
 			anim.SetFloat( "ar_idle", factor_idle );
 		}

@@ -11,7 +11,7 @@ public class emozione : MonoBehaviour {
 
 	private void  Start () {
 	  ison = false;
-	  timer = 0.0f;
+	  timer = 1.0f;
 	  
 	  opos = transform.localPosition;
 	  GetComponent<Renderer>().sharedMaterial.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);

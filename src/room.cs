@@ -524,7 +524,7 @@ public class room : MonoBehaviour {
 		}
 		if (fcamera != null) {
 			Destroy (fcamera.gameObject);
-			pillow = null;
+			fcamera = null;
 		}
 		
 		toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;

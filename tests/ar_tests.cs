@@ -89,6 +89,13 @@ public class ar_tests : game_test {
 		Assert.False(b.zzz.GetComponent<ParticleSystem>().enableEmission);
 	}
 
+	// the emotion image stays hidden until an emotion turns it on
+	[Fact]
+	public void the_emotion_image_starts_hidden() {
+		load("bracelet", 30);
+		Assert.True(Host.FindPath("emozione").GetComponent<Renderer>().sharedMaterial.color.a < 0.01f);
+	}
+
 	[Fact]
 	public void after_three_emotions_the_character_plays_the_regular_animations() {
 		bracelet b = start_bracelet(22);
