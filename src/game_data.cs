@@ -312,9 +312,7 @@ public class game_data {
 			
 			string json_string = file.ToString();
 			
-			System.Collections.ArrayList deserializedData = new System.Collections.ArrayList();
-			
-			deserializedData = (System.Collections.ArrayList)MiniJSON.jsonDecode(json_string);
+			System.Collections.ArrayList deserializedData = (System.Collections.ArrayList)MiniJSON.jsonDecode(json_string);
 			
 			// The JSON is a flat array. Element 0 is the count, and each string takes 6 entries
 			// (name and five languages) starting at offset 6.

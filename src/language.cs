@@ -14,12 +14,11 @@ public class language : MonoBehaviour {
 		if(language_pack != null) {		
 			string json=language_pack.ToString();
 			
-			ArrayList temp = new ArrayList();
-			temp = (ArrayList)MiniJSON.jsonDecode(json);
+			ArrayList entries = (ArrayList)MiniJSON.jsonDecode(json);
 
 			// The first entry holds the string count; each string takes num_indent entries,
 			// starting at offset num_indent.
-			int num = int.Parse(temp[0].ToString());
+			int num = int.Parse(entries[0].ToString());
 			int num_indent = 6;
 			int count = num_indent;
 			// Capacity hint: six entries per string plus a margin of 10.
@@ -40,7 +39,7 @@ public class language : MonoBehaviour {
 				};
 				
 				for(int j=0;j<num_indent;j++) {
-					strings[j] = temp[count + i*num_indent +j].ToString();
+					strings[j] = entries[count + i*num_indent +j].ToString();
 				}
 				
 				BroadcastMessage("add_language_string",strings);
