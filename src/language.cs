@@ -16,15 +16,15 @@ public class language : MonoBehaviour {
 			
 			ArrayList entries = (ArrayList)MiniJSON.jsonDecode(json);
 
-			// The first entry holds the string count; each string takes num_indent entries,
-			// starting at offset num_indent.
+			// The first entry holds the string count; each string takes item_per_string entries,
+			// starting at offset item_per_string.
 			int num = int.Parse(entries[0].ToString());
-			int num_indent = 6;
-			int count = num_indent;
+			int item_per_string = 6;
+			int string_offset = item_per_string;
 			// Capacity hint: six entries per string plus a margin of 10.
-			BroadcastMessage("init_language_strings",num*num_indent + 10);
+			BroadcastMessage("init_language_strings",num*item_per_string + 10);
 			for(int i=0;i<num;i++) {
-				// Nine slots, but only the first num_indent (6) are overwritten; the rest keep
+				// Nine slots, but only the first item_per_string (6) are overwritten; the rest keep
 				// their placeholder letters.
 				string[] strings = {
 					"a",
@@ -38,8 +38,8 @@ public class language : MonoBehaviour {
 					"i"
 				};
 				
-				for(int j=0;j<num_indent;j++) {
-					strings[j] = entries[count + i*num_indent +j].ToString();
+				for(int j=0;j<item_per_string;j++) {
+					strings[j] = entries[string_offset + i*item_per_string +j].ToString();
 				}
 				
 				BroadcastMessage("add_language_string",strings);
