@@ -365,15 +365,15 @@ public class game_data {
 			// zero-padded. load must build the same keys.
 			string id = string.Format("hi{00}", n);
 			
-			string id2 = id + "_n";
-			string id3 = id + "_s";
-			string id4 = id + "_f";
-			string id5 = id + "_p";
+			string name_key = id + "_n";
+			string score_key = id + "_s";
+			string face_key = id + "_f";
+			string player_key = id + "_p";
 			
-			PlayerPrefs.SetString(id2, hiscores[n].name);
-			PlayerPrefs.SetInt(id3, hiscores[n].score);
-			PlayerPrefs.SetInt(id4, hiscores[n].face);
-			PlayerPrefs.SetInt(id5, hiscores[n].player?1:0);
+			PlayerPrefs.SetString(name_key, hiscores[n].name);
+			PlayerPrefs.SetInt(score_key, hiscores[n].score);
+			PlayerPrefs.SetInt(face_key, hiscores[n].face);
+			PlayerPrefs.SetInt(player_key, hiscores[n].player?1:0);
 			
 		}
 		
@@ -395,15 +395,15 @@ public class game_data {
 		
 		for(int n=0; n<hiscores.Length; n++) {
 			string id = string.Format("hi{00}", n);
-			string id2 = id + "_n";
-			string id3 = id + "_s";
-			string id4 = id + "_f";
-			string id5 = id + "_p";
+			string name_key = id + "_n";
+			string score_key = id + "_s";
+			string face_key = id + "_f";
+			string player_key = id + "_p";
 			
-			hiscores[n].name= PlayerPrefs.GetString(id2);
-			hiscores[n].score= PlayerPrefs.GetInt(id3);
-			hiscores[n].face= PlayerPrefs.GetInt(id4);
-			hiscores[n].player= PlayerPrefs.GetInt(id5)>0?true:false;
+			hiscores[n].name= PlayerPrefs.GetString(name_key);
+			hiscores[n].score= PlayerPrefs.GetInt(score_key);
+			hiscores[n].face= PlayerPrefs.GetInt(face_key);
+			hiscores[n].player= PlayerPrefs.GetInt(player_key)>0;
 			
 		}
 
