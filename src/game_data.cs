@@ -274,9 +274,9 @@ public class game_data {
 			for(int n=0; n<_instance.hiscores.Length; n++) {
 				// The name index is 0..9, to match the 10 entries in names (Random.value = 1.0
 				// would give 10, so it wraps to 0).
-				int nm =(int)(UnityEngine.Random.value*10)%10;
+				int name_index =(int)(UnityEngine.Random.value*10)%10;
 				int score=50+150*n;
-				_instance.insert_score(_instance.names[nm], score, (int)(UnityEngine.Random.value*255%3), false);
+				_instance.insert_score(_instance.names[name_index], score, (int)(UnityEngine.Random.value*255%3), false);
 			}
 
 
