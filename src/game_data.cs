@@ -224,16 +224,14 @@ public class game_data {
 		return 0;
 	}
 
-	public string get_string(string nm) {
-		SystemLanguage ar = Application.systemLanguage;
-
+	public string get_string(string key) {
 		// The lookup is a linear search by name. Italian uses column 1 and every other language
 		// uses column 0. An unknown key returns "----". strings is null if language_pack is
 		// missing, so this lookup would then throw.
 		for(int k=0; k<strings.Length; k++) {
-			if(strings[k].name == nm) {
+			if(strings[k].name == key) {
 
-				switch(ar) {
+				switch(Application.systemLanguage) {
 				case SystemLanguage.Italian:
 					return  strings[k].text[1];
 				default:
