@@ -18,9 +18,7 @@ public class localized_rawimage : MonoBehaviour {
 			
 		// Italian uses index 0 and every other language index 1, so both arrays need at least two
 		// entries.
-		SystemLanguage a = Application.systemLanguage;
-		
-		switch(a) {
+		switch(Application.systemLanguage) {
 			case SystemLanguage.Italian:
 				if(img != null) {img.sprite = sprites[0];}
 				if(rimg != null) {rimg.texture = images[0];}

@@ -7,13 +7,12 @@ public class localized_text : MonoBehaviour {
 	void Start () {
 		_gamedata = game_data.Instance();
 
-		UnityEngine.UI.Text a = this.gameObject.GetComponent<UnityEngine.UI.Text>();
+		UnityEngine.UI.Text label = this.gameObject.GetComponent<UnityEngine.UI.Text>();
 		
 		// The text typed into the component is used as the lookup key and is replaced by the
 		// translated string.
-		if(a){
-			string t = _gamedata.get_string(a.text);
-			a.text = t;
+		if(label){
+			label.text = _gamedata.get_string(label.text);
 		}
 	}
 	
