@@ -7,7 +7,7 @@ public class fader : MonoBehaviour {
 	GameObject white;
 
     float fade_value;
-    int ttx_counter;
+    int texture_index;
 
     public Texture[] textures;
 
@@ -20,7 +20,7 @@ public class fader : MonoBehaviour {
 
         quad = null;
         white = null;
-        ttx_counter = (int)(Random.value * 5);
+        texture_index = (int)(Random.value * 5);
 	}
 	
     void Awake() {
@@ -40,7 +40,7 @@ public class fader : MonoBehaviour {
         if (quad) {
             // A counter from 0 to 4 is wrapped by the texture count; an empty array would divide
             // by zero.
-            quad.GetComponent<Image>().material.mainTexture = textures[ttx_counter % textures.Length];
+            quad.GetComponent<Image>().material.mainTexture = textures[texture_index % textures.Length];
         }
 
 		// A quarter sine eases the fade; fade_white 1 gives 1, and 0 or less gives 0.
@@ -58,9 +58,9 @@ public class fader : MonoBehaviour {
             }
 
             // While hidden, a new texture is picked for the next fade.
-            ttx_counter = (int)(Random.value * 5);
+            texture_index = (int)(Random.value * 5);
             if (quad) {
-				quad.GetComponent<Image>().material.mainTexture = textures[ttx_counter % textures.Length];
+				quad.GetComponent<Image>().material.mainTexture = textures[texture_index % textures.Length];
             }
 
 		} else {
