@@ -28,8 +28,8 @@ public class intro : MonoBehaviour {
 	float time_naps=4.0f;
 	float time_brilebex=1.0f;
 	
-	Vector3 dol_spd;
-	Vector3 dol_scale_spd;
+	Vector3 brilebex_spd;
+	Vector3 brilebex_scale_spd;
 
 	void Awake() {
 	}
@@ -112,10 +112,10 @@ public class intro : MonoBehaviour {
 				Vector3 p = logo_brilebex.transform.localPosition;
 				Vector3 s = logo_brilebex.transform.localScale;
 				
-				p.x = Mathf.SmoothDamp(p.x,0,ref dol_spd.x, 0.125f, 500.0f);
-				p.y = Mathf.SmoothDamp(p.y,-4,ref dol_spd.y, 0.125f, 500.0f);
-				s.x = Mathf.SmoothDamp(s.x,4,ref dol_scale_spd.x, 0.250f, 500.0f);
-				s.y = Mathf.SmoothDamp(s.y,2,ref dol_scale_spd.y, 0.250f, 500.0f);
+				p.x = Mathf.SmoothDamp(p.x,0,ref brilebex_spd.x, 0.125f, 500.0f);
+				p.y = Mathf.SmoothDamp(p.y,-4,ref brilebex_spd.y, 0.125f, 500.0f);
+				s.x = Mathf.SmoothDamp(s.x,4,ref brilebex_scale_spd.x, 0.250f, 500.0f);
+				s.y = Mathf.SmoothDamp(s.y,2,ref brilebex_scale_spd.y, 0.250f, 500.0f);
 				
 				logo_brilebex.transform.localPosition = p;
 				logo_brilebex.transform.localScale = s;
