@@ -34,9 +34,9 @@ public class entering : MonoBehaviour
 	
 		// Eases from the full offset at the start to none when the timer hits zero; time must not
 		// be zero.
-		float tm = Mathf.Sin(timer / time * (3.14f / 2f));
+		float ease = Mathf.Sin(timer / time * (3.14f / 2f));
 		
-		off = new Vector2(offset_x * tm, offset_y * tm);
+		off = new Vector2(offset_x * ease, offset_y * ease);
 
 		// A constant wobble of ±wray on top.
 		off.x += Mathf.Sin(sin_timer * 3.5f) * wray;

@@ -7,7 +7,7 @@ public class ptc_kill : MonoBehaviour
 {
 	// Efect to destroy dynamically-created particles, so unnecesary objects don't remain on the scene
 	private ParticleSystem ptc;
-	private float tm = 1.5f;
+	private float time_left = 1.5f;
 
 	void Start ()
 	{	
@@ -16,8 +16,8 @@ public class ptc_kill : MonoBehaviour
 	
 	void Update ()
 	{	
-		tm -= Time.deltaTime;
-		if(ptc && tm <= 0) {
+		time_left -= Time.deltaTime;
+		if(ptc && time_left <= 0) {
 			Destroy(gameObject);
 		}
 	}
