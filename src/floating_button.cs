@@ -106,8 +106,8 @@ public class floating_button : MonoBehaviour
 			pos_c.x += 0.5f;
 			pos_c.y *= 0.5f;
 			pos_c.y += 0.5f;
-			pos_c.x *= (float)Screen.width;
-			pos_c.y *= (float)Screen.height;
+			pos_c.x *= Screen.width;
+			pos_c.y *= Screen.height;
 			pos_c = Camera.main.ScreenToWorldPoint(pos_c);
 			transform.position = pos_c;
 		}
@@ -142,8 +142,8 @@ public class floating_button : MonoBehaviour
 			if ((avoid_drag == true) && (pressed == true))
 			{
 				Vector3 dpos = _start_click_pos - _end_click_pos;
-				dpos.x /= (float)Screen.width;
-				dpos.y /= (float)Screen.height;
+				dpos.x /= Screen.width;
+				dpos.y /= Screen.height;
 				dpos.z = 0;
 
 				// A release counts as a tap only if the finger moved less than 4% of the screen,
