@@ -178,22 +178,22 @@ public class floating_button : MonoBehaviour
 	void check_button()
 	{
 		Vector2 touchPos;
-		Vector3 wp;
+		Vector3 local_pos;
 
 		touchPos = input_class.get_click_pos();
 
 		// DISCOVER POSITION OF OBJECT ON SCREEN
-		Vector3 v3 = transform.position;
+		Vector3 world_pos = transform.position;
 		// WHERE THE OBJECT IS IN 2D
-		Vector3 pos = Camera.main.WorldToScreenPoint(v3);
+		Vector3 screen_pos = Camera.main.WorldToScreenPoint(world_pos);
 		// MAKE SCREEN TOUCH IN THE SAME WORLD SPACE AS OBJECT
-		v3 = Camera.main.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, pos.z));
+		world_pos = Camera.main.ScreenToWorldPoint(new Vector3(touchPos.x, touchPos.y, screen_pos.z));
 		// SHOW LOCAL POSITION OF PIVOT WORLD POS ON GIZMO
-		wp = transform.InverseTransformPoint(v3);
+		local_pos = transform.InverseTransformPoint(world_pos);
 
 		// The touch is tested in the button's local space, so the ±0.5 unit quad follows its scale
 		// and rotation.
-		if ((Mathf.Abs(wp.x) < 0.5f) && (Mathf.Abs(wp.y) < 0.5f))
+		if ((Mathf.Abs(local_pos.x) < 0.5f) && (Mathf.Abs(local_pos.y) < 0.5f))
 		{
 			selected = true;
 			// Receivers read fn[0] as the function id. The last two slots are always 0.
