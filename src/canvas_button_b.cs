@@ -95,8 +95,8 @@ public class canvas_button_b : MonoBehaviour
 		{
 			// The squash runs feedback from 1 to 0 in 1/8 s, so the scale dips and returns. For
 			// example, feedback 0.5 gives 1 - 0.2 = 0.8.
-			float	x2 = 1 - ( Mathf.Sin( feedback * 3.14f ) * 0.2f);
-			transform.localScale = new Vector3( scale.x * x2, scale.y * x2, scale.z );
+			float	squash = 1 - ( Mathf.Sin( feedback * 3.14f ) * 0.2f);
+			transform.localScale = new Vector3( scale.x * squash, scale.y * squash, scale.z );
 			
 			if ( feedback > 0 )
 			{
@@ -118,9 +118,9 @@ public class canvas_button_b : MonoBehaviour
 			
 			Vector2 mousePos = input_class.get_click_pos();
 
-			RectTransform img = gameObject.GetComponent<RectTransform>();
+			RectTransform rect = gameObject.GetComponent<RectTransform>();
 			
-			if ( RectTransformUtility.RectangleContainsScreenPoint( img, mousePos, camera ) )
+			if ( RectTransformUtility.RectangleContainsScreenPoint( rect, mousePos, camera ) )
 			{
 				over = true;
 			}
@@ -156,9 +156,9 @@ public class canvas_button_b : MonoBehaviour
 				start_inside = false;
 				Vector2 mousePos = input_class.get_click_pos();
 
-				RectTransform img = gameObject.GetComponent<RectTransform>();
+				RectTransform rect = gameObject.GetComponent<RectTransform>();
 				
-				if ( RectTransformUtility.RectangleContainsScreenPoint( img, mousePos, camera ) )
+				if ( RectTransformUtility.RectangleContainsScreenPoint( rect, mousePos, camera ) )
 				{
 					start_inside = true;
 				}
@@ -175,11 +175,11 @@ public class canvas_button_b : MonoBehaviour
 				
 				Vector2 mousePos = input_class.get_click_pos();
 
-				RectTransform img = gameObject.GetComponent<RectTransform>();
+				RectTransform rect = gameObject.GetComponent<RectTransform>();
 				
 				// Fires only when the press both started and ended inside the rect, once the dead
 				// time after the last click is over.
-				if ( RectTransformUtility.RectangleContainsScreenPoint( img, mousePos, camera ) && start_inside && inactive_time <= 0 )
+				if ( RectTransformUtility.RectangleContainsScreenPoint( rect, mousePos, camera ) && start_inside && inactive_time <= 0 )
 				{
 					call_function();
 				}
@@ -238,9 +238,9 @@ public class canvas_button_b : MonoBehaviour
 	{
 		Vector2 mousePos = input_class.get_click_pos();
 
-		RectTransform img = gameObject.GetComponent<RectTransform>();
+		RectTransform rect = gameObject.GetComponent<RectTransform>();
 		
-		if ( RectTransformUtility.RectangleContainsScreenPoint( img, mousePos, camera ) )
+		if ( RectTransformUtility.RectangleContainsScreenPoint( rect, mousePos, camera ) )
 		{
 			call_function();
 		}
