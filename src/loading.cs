@@ -38,18 +38,18 @@ public class loading : MonoBehaviour {
 		// every level is ready.
 		float progress = 1.0f;
 		for(int i=0;i<Application.levelCount;i++) {
-			float t = Application.GetStreamProgressForLevel(i);
-			if(t <= progress) {
-				progress = t;
+			float level_progress = Application.GetStreamProgressForLevel(i);
+			if(level_progress <= progress) {
+				progress = level_progress;
 			}
 		}
 		
-		float p=progress*5.0f;
+		float bar_width=progress*5.0f;
 		
 		// The bar is 5 units wide when full; moving it left by half the missing width keeps its
-		// left edge fixed, e.g. p=2 gives x=-1.5.
-		loading_bar.transform.localPosition = new Vector3(-(5.0f - p)/2.0f,-2.5f,1.0f);
-		loading_bar.transform.localScale = new Vector3(p,0.5f,1.0f);
+		// left edge fixed, e.g. bar_width=2 gives x=-1.5.
+		loading_bar.transform.localPosition = new Vector3(-(5.0f - bar_width)/2.0f,-2.5f,1.0f);
+		loading_bar.transform.localScale = new Vector3(bar_width,0.5f,1.0f);
 		
 		if(progress >= 1.0f) {
 			exit = true;
