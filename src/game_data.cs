@@ -35,8 +35,8 @@ class locale_string {
 	/// Only five languages are filled in. Slots 5–7 stay null, so get_text with an index of 5 or
 	/// more returns null, and an index of 8 or more throws.
 	/// </summary>
-	public void _locale_string(string nn, string text0, string text1, string text2, string text3, string text4) {
-		name = nn;
+	public void _locale_string(string _name, string text0, string text1, string text2, string text3, string text4) {
+		name = _name;
 		text = new string [8];
 		text[0] = text0;
 		text[1] = text1;
