@@ -650,10 +650,10 @@ public class napsmap : UnityEngine.MonoBehaviour
 		UnityEngine.Vector3 start_p_ = new UnityEngine.Vector3( -tileWidth*(tilemapWidth)/2.0f , tileHeight*(tilemapHeight-2)/2.0f , 0.0f );
 
 		// Offset of this layer's first cell in tiles.
-		int layr = layer*tilemapWidth * tilemapHeight;
+		int layer_offset = layer*tilemapWidth * tilemapHeight;
 		//clear temp data
-		for ( int y = 0 ; y < tilemapHeight*tilemapWidth ; y++ )
-			tiles[ y + layr ] &= M_MASK;
+		for ( int i = 0 ; i < tilemapHeight*tilemapWidth ; i++ )
+			tiles[ i + layer_offset ] &= M_MASK;
 		
 		//for picker tiles are picked from altas
 		if ( !tile_set )
@@ -661,8 +661,8 @@ public class napsmap : UnityEngine.MonoBehaviour
 		for ( int x = 0 ; x < tilemapWidth ; x++ )
        		tiles[ x + y*tilemapWidth ] = (ushort)(0XFF);
 		
-		for ( int y = 0 ; y < tilemapHeight*tilemapWidth ; y++ )
-			tiles[ y + layr ] &= M_MASK;
+		for ( int i = 0 ; i < tilemapHeight*tilemapWidth ; i++ )
+			tiles[ i + layer_offset ] &= M_MASK;
 
 
 		//Create the mesh
@@ -675,7 +675,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 			{
 				bool _flip_x = false;
 				bool _flip_y = false;
-				ushort tile = tiles[ x + tilemapWidth * y + layr ];
+				ushort tile = tiles[ x + tilemapWidth * y + layer_offset ];
 				//if we not need this tile
 				if ( (tile & _MARK) == _MARK ) continue;
 				ushort tl = (ushort)(tile&T_MASK);
@@ -691,22 +691,22 @@ public class napsmap : UnityEngine.MonoBehaviour
 					// A horizontal run continues while the next cell holds the next atlas index
 					// (one less when flipped on x) with the same x flip. Tiles 5,6,7 in a row
 					// become one quad with x_size 3.
-					ushort snd_tile = (ushort)(tile&T_MASK);
+					ushort last_tile = (ushort)(tile&T_MASK);
 					for ( int x_ = 1 ; x_ < (tilemapWidth-x) ; x_++ )
 					{
-						ushort tile_x = tiles[ layr + x + x_ + (tilemapWidth)*y ];
+						ushort tile_x = tiles[ layer_offset + x + x_ + (tilemapWidth)*y ];
 						if ( (_flip_x) && (tile_x&_FLIP_X) == 0 ) break;
 						if ( (!_flip_x) && (tile_x&_FLIP_X) != 0 ) break;
 						if ( tile_x == 0 ) break;
 						if ( (tile_x & _MARK) == (_MARK) ) break;
 						tile_x &= T_MASK;
 						if ( !_flip_x )
-						{if( tile_x != (snd_tile+1) )
+						{if( tile_x != (last_tile+1) )
 							break;}
 						else
-						{if( tile_x != (snd_tile-1) )
+						{if( tile_x != (last_tile-1) )
 							break;}
-						snd_tile = tile_x;
+						last_tile = tile_x;
 						x_size += 1;
 					}
 					// A row joins the block when every cell is exactly one atlas row below the
@@ -714,21 +714,21 @@ public class napsmap : UnityEngine.MonoBehaviour
 					// tile 21 under tile 5 joins.
 					for ( int y_ = 1; (y_ < (tilemapHeight-y-1)) ; y_++ )
 					{
-						bool ty = true;
+						bool row_fits = true;
 						for ( int x_ = 0 ; x_ < (x_size) ; x_++ )
 						{
-							ushort tile_now = (ushort)(tiles[ layr + x + x_ + (tilemapWidth)*(y+y_-1) ]&M_MASK);
-							ushort tile_next = (ushort)(tiles[ layr + x + x_ + (tilemapWidth)*(y+y_) ]&M_MASK);
+							ushort tile_now = (ushort)(tiles[ layer_offset + x + x_ + (tilemapWidth)*(y+y_-1) ]&M_MASK);
+							ushort tile_next = (ushort)(tiles[ layer_offset + x + x_ + (tilemapWidth)*(y+y_) ]&M_MASK);
 							if ( (tile_now & _MARK) == (_MARK) )
-							{ty = false;break;}
+							{row_fits = false;break;}
 							if ( (tile_next & _MARK) == (_MARK) )
-							{ty = false;break;}
+							{row_fits = false;break;}
 							if ( (!_flip_y) && (tile_next != (tile_now + w_tiles)) )
-							{ty = false;break;}
+							{row_fits = false;break;}
 							if ( (_flip_y) && (tile_next != (tile_now - w_tiles)) )
-							{ty = false;break;}
+							{row_fits = false;break;}
 						}
-						if ( ty )
+						if ( row_fits )
 							y_size += 1;
 						else
 							break;
@@ -739,21 +739,21 @@ public class napsmap : UnityEngine.MonoBehaviour
 					{
 						// Marked cells are skipped by the outer loop, so each cell lands in at
 						// most one quad.
-						tiles[ layr + x + x_ + (y+y_)*tilemapWidth ] |= _MARK;
+						tiles[ layer_offset + x + x_ + (y+y_)*tilemapWidth ] |= _MARK;
 					}
 				}
 
 				// y grows downward in the grid, so the quad's bottom edge comes from its last row.
-				UnityEngine.Vector3 normalizedPos = new UnityEngine.Vector3((float)x*tileWidth , -(tileHeight*(float)(y+y_size-1)) , 0.0f ); 
-				UnityEngine.Vector3 normalizedPos2 = normalizedPos + new UnityEngine.Vector3( tileWidth*x_size , tileHeight*y_size , 0.0f ); 
-				normalizedPos += start_p_;
-				normalizedPos2 += start_p_;
+				UnityEngine.Vector3 lower_left = new UnityEngine.Vector3((float)x*tileWidth , -(tileHeight*(float)(y+y_size-1)) , 0.0f ); 
+				UnityEngine.Vector3 upper_right = lower_left + new UnityEngine.Vector3( tileWidth*x_size , tileHeight*y_size , 0.0f ); 
+				lower_left += start_p_;
+				upper_right += start_p_;
 				
 				//setup vector of position (stretching tile with equal x_sizeandy_size)
-				UnityEngine.Vector3 vertex1 = new UnityEngine.Vector3(normalizedPos.x, normalizedPos.y, t_z); //lower left 
-				UnityEngine.Vector3 vertex2 = new UnityEngine.Vector3(normalizedPos2.x, normalizedPos.y, t_z); //lower right
-				UnityEngine.Vector3 vertex3 = new UnityEngine.Vector3(normalizedPos.x, normalizedPos2.y, t_z); //upper left
-				UnityEngine.Vector3 vertex4 = new UnityEngine.Vector3(normalizedPos2.x, normalizedPos2.y, t_z); //upper right
+				UnityEngine.Vector3 vertex1 = new UnityEngine.Vector3(lower_left.x, lower_left.y, t_z); //lower left 
+				UnityEngine.Vector3 vertex2 = new UnityEngine.Vector3(upper_right.x, lower_left.y, t_z); //lower right
+				UnityEngine.Vector3 vertex3 = new UnityEngine.Vector3(lower_left.x, upper_right.y, t_z); //upper left
+				UnityEngine.Vector3 vertex4 = new UnityEngine.Vector3(upper_right.x, upper_right.y, t_z); //upper right
 				vertices.Add(vertex1);
 				vertices.Add(vertex2);
 				vertices.Add(vertex3);
@@ -823,8 +823,8 @@ public class napsmap : UnityEngine.MonoBehaviour
 		meshRenderer[layer].materials = Materials;
 
 		// Removes the merge marks so later edits and reads see plain tile values.
-		for ( int y = 0 ; y < tilemapHeight*tilemapWidth ; y++ )
-			tiles[ y + layr ] &= M_MASK;//clear mask
+		for ( int i = 0 ; i < tilemapHeight*tilemapWidth ; i++ )
+			tiles[ i + layer_offset ] &= M_MASK;//clear mask
 	}
 
 }
