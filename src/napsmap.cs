@@ -356,7 +356,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 
 
 		initialize();
-		int p = 0;
+		int found = 0;
 		layers = new UnityEngine.GameObject[2];
 		layers[0] = null;
 		layers[1] = null;
@@ -366,9 +366,9 @@ public class napsmap : UnityEngine.MonoBehaviour
 		{
 			if ( transform.GetChild(a).gameObject.name.Contains("layer") )
 			{
-				layers[p] = transform.GetChild(a).gameObject;
-				p++;
-				if ( p >= 2 ) break;
+				layers[found] = transform.GetChild(a).gameObject;
+				found++;
+				if ( found >= 2 ) break;
 			}
 		}
 		
@@ -535,7 +535,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 	public void GenerateTilemap()
 	{
 		initialize();
-		int p = 0;
+		int found = 0;
 		layers = new UnityEngine.GameObject[2];
 		layers[0] = null;
 		layers[1] = null;
@@ -543,15 +543,15 @@ public class napsmap : UnityEngine.MonoBehaviour
 		{
 			if ( transform.GetChild(a).gameObject.name.Contains("layer") )
 			{
-				layers[p] = transform.GetChild(a).gameObject;
-				layers[p].transform.localPosition = new UnityEngine.Vector3(0.0f , 0.0f , 0.0f);
-				p++;
-				if ( p >= 2 ) break;
+				layers[found] = transform.GetChild(a).gameObject;
+				layers[found].transform.localPosition = new UnityEngine.Vector3(0.0f , 0.0f , 0.0f);
+				found++;
+				if ( found >= 2 ) break;
 			}
 		}
 
 		// With no "layer" children, two are created so a bare object still gets meshes.
-		if ( p <= 0 )
+		if ( found <= 0 )
 		{
 			layers[0] = new UnityEngine.GameObject();
 			layers[1] = new UnityEngine.GameObject();
