@@ -99,9 +99,9 @@ public class napsmap : UnityEngine.MonoBehaviour
 	/// Bit 0 enables layer 0 and bit 1 enables layer 1; 3 enables both.
 	/// </summary>
 	private int enabled_mask = 3;
-	public void set_enabled_mask( int _m )
+	public void set_enabled_mask( int mask )
 	{
-		enabled_mask = _m;
+		enabled_mask = mask;
 	}
 
 	//returns altas tiles colalider png
@@ -117,30 +117,30 @@ public class napsmap : UnityEngine.MonoBehaviour
 	}
 
 	//assign tiles to map
-	public void assign_tiles( int t ) 
+	public void assign_tiles( int atlas ) 
 	{
 		// If the atlas is not loaded yet, the request is stored and Update retries it on the next
 		// frame.
-		if ( (tiles_textures == null) || (col_tiles_textures == null) || (tiles_textures[t] == null) || (col_tiles_textures[t] == null) )
+		if ( (tiles_textures == null) || (col_tiles_textures == null) || (tiles_textures[atlas] == null) || (col_tiles_textures[atlas] == null) )
 		{
-			book_assign_tiles = t;
+			book_assign_tiles = atlas;
 			return;
 		}
-		assign_tiles( tiles_textures[t] , col_tiles_textures[t] );
+		assign_tiles( tiles_textures[atlas] , col_tiles_textures[atlas] );
 	}
 	
 	/// <summary>
 	/// Pushes the atlas to the shared material, both layer renderers and every child napsmap, so
 	/// nested maps always share one atlas.
 	/// </summary>
-	public void assign_tiles( UnityEngine.Texture ttx , UnityEngine.Texture cttx ) 
+	public void assign_tiles( UnityEngine.Texture tex , UnityEngine.Texture col_tex ) 
 	{
-		tiles_texture = ttx;
-		col_tiles_texture = cttx;
+		tiles_texture = tex;
+		col_tiles_texture = col_tex;
 
 		if ( Materials[0] != null )
 		{
-			Materials[0].mainTexture = ttx;
+			Materials[0].mainTexture = tex;
 			Materials[0].color = color;
 		}
 		
@@ -148,12 +148,12 @@ public class napsmap : UnityEngine.MonoBehaviour
 		{
 			if ( layers[0] != null )
 			{
-				layers[0].GetComponent<UnityEngine.Renderer>().material.mainTexture = ttx;
+				layers[0].GetComponent<UnityEngine.Renderer>().material.mainTexture = tex;
 				layers[0].GetComponent<UnityEngine.Renderer>().material.color = color;
 			}
 			if ( layers[1] != null )
 			{
-				layers[1].GetComponent<UnityEngine.Renderer>().material.mainTexture = ttx;
+				layers[1].GetComponent<UnityEngine.Renderer>().material.mainTexture = tex;
 				layers[1].GetComponent<UnityEngine.Renderer>().material.color = color;
 			}
 		}
@@ -162,19 +162,19 @@ public class napsmap : UnityEngine.MonoBehaviour
 		{
 			napsmap m = transform.GetChild(a).gameObject.GetComponent<napsmap>();
 			if ( m )
-			{m.assign_tiles( ttx , cttx );}
+			{m.assign_tiles( tex , col_tex );}
 		}
 	}
 
 	//load tiles files
-	public void load_tile_file( string path , int t )
+	public void load_tile_file( string path , int atlas )
 	{
 		// Screens under 1024 pixels wide load the atlas from the IOS subfolder; the collider atlas
 		// always comes from the same path.
 		if ( UnityEngine.Screen.currentResolution.width >= 1024 )
-			tiles_textures[t] = UnityEngine.Resources.Load("tiles/"+path) as UnityEngine.Texture;
-		else tiles_textures[t] = UnityEngine.Resources.Load("tiles/IOS/"+path) as UnityEngine.Texture;
-		col_tiles_textures[t] = UnityEngine.Resources.Load("tiles/c_"+path) as UnityEngine.Texture;
+			tiles_textures[atlas] = UnityEngine.Resources.Load("tiles/"+path) as UnityEngine.Texture;
+		else tiles_textures[atlas] = UnityEngine.Resources.Load("tiles/IOS/"+path) as UnityEngine.Texture;
+		col_tiles_textures[atlas] = UnityEngine.Resources.Load("tiles/c_"+path) as UnityEngine.Texture;
 	}
 
 	//load map file
@@ -227,14 +227,14 @@ public class napsmap : UnityEngine.MonoBehaviour
 		return tiles[ x + y*tilemapWidth + lyr * tilemapWidth * tilemapHeight ];	
 	}
 	
-	public void set_tile_at( int x , int y , ushort t , int lyr )
+	public void set_tile_at( int x , int y , ushort tile , int lyr )
 	{
 		if ( (enabled_mask & (1<<lyr)) == 0 ) return;
 		if ( ( x < 0 ) || ( x >= tilemapWidth ) )
 			return;
 		if ( ( y < 0 ) || ( y >= tilemapHeight ) )
 			return;
-		tiles[ x + y*tilemapWidth + lyr * tilemapWidth * tilemapHeight ] = t;
+		tiles[ x + y*tilemapWidth + lyr * tilemapWidth * tilemapHeight ] = tile;
 	}
 
 	public ushort[] get_tiles()
@@ -251,7 +251,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 		System.Buffer.BlockCopy( data , 0 , head , 0 , 4);
 		System.Buffer.BlockCopy( data , 4 , tiles_data , 0 , (data.Length-4));
 		
-		ushort[] t = new ushort[tilemapWidth*tilemapHeight * (2)];
+		ushort[] new_tiles = new ushort[tilemapWidth*tilemapHeight * (2)];
 		for ( int lyr = 0 ; lyr < 2 ; lyr++ )
 		for ( int x = 0 ; x < head[0] ; x++ )
 		for ( int y = 0 ; y < head[1] ; y++ )
@@ -259,10 +259,10 @@ public class napsmap : UnityEngine.MonoBehaviour
 			// Source cells past the current map size are dropped; a smaller source leaves the rest
 			// empty. A 200x50 file loaded into a 128x128 map keeps columns 0-127 and rows 0-49.
 			if ( ( x < tilemapWidth ) && ( y < tilemapHeight ) )
-			t[ lyr * tilemapWidth * tilemapHeight +  x + y*tilemapWidth ] = tiles_data[ x + y*head[0] + lyr * head[0] * head[1] ];
+			new_tiles[ lyr * tilemapWidth * tilemapHeight +  x + y*tilemapWidth ] = tiles_data[ x + y*head[0] + lyr * head[0] * head[1] ];
 		}
 
-		create( tilemapWidth , tilemapHeight , t , gen );
+		create( tilemapWidth , tilemapHeight , new_tiles , gen );
 		
 	}
 	
