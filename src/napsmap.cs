@@ -183,8 +183,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 	 	UnityEngine.TextAsset info_file = UnityEngine.Resources.Load("maps/"+path) as UnityEngine.TextAsset;
 		if (info_file)
 		{
-	    	byte[] myByteArray = info_file.bytes;
-			load_map_data( myByteArray , gen );
+			load_map_data( info_file.bytes , gen );
 		}
 		else
 		{
