@@ -636,8 +636,8 @@ public class napsmap : UnityEngine.MonoBehaviour
 		}
 		if ( null != tx )
 		{
-			s_w = (float)( 1.0f/(float)(w_tiles));
-			s_h = (float)( 1.0f/(float)(h_tiles));
+			s_w = 1.0f/w_tiles;
+			s_h = 1.0f/h_tiles;
 		}
 			
 		float bleeding_tolerance = BleedingOffset;
@@ -658,7 +658,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 		if ( !tile_set )
 		for ( int y = 3 ; y < tilemapHeight ; y += 4 )
 		for ( int x = 0 ; x < tilemapWidth ; x++ )
-       		tiles[ x + y*tilemapWidth ] = (ushort)(0XFF);
+       		tiles[ x + y*tilemapWidth ] = 0XFF;
 		
 		for ( int i = 0 ; i < tilemapHeight*tilemapWidth ; i++ )
 			tiles[ i + layer_offset ] &= M_MASK;
@@ -743,7 +743,7 @@ public class napsmap : UnityEngine.MonoBehaviour
 				}
 
 				// y grows downward in the grid, so the quad's bottom edge comes from its last row.
-				UnityEngine.Vector3 lower_left = new UnityEngine.Vector3((float)x*tileWidth , -(tileHeight*(float)(y+y_size-1)) , 0.0f ); 
+				UnityEngine.Vector3 lower_left = new UnityEngine.Vector3(x*tileWidth , -(tileHeight*(y+y_size-1)) , 0.0f ); 
 				UnityEngine.Vector3 upper_right = lower_left + new UnityEngine.Vector3( tileWidth*x_size , tileHeight*y_size , 0.0f ); 
 				lower_left += start_p_;
 				upper_right += start_p_;
@@ -771,10 +771,10 @@ public class napsmap : UnityEngine.MonoBehaviour
 				if ( _flip_y ) tl -= (ushort)((y_size-1)*w_tiles);
 				
 				//setup vector of tex cordinates
-				coordinate.x = s_w * (float)(tl%w_tiles)+ bleeding_tolerance; //left border
-				coordinate2.x = s_w * (float)(tl%w_tiles)+ s_w*x_size - bleeding_tolerance; //right border
-				coordinate.y = 1.0f -  (s_h*y_size) - s_h*(float)(tl/w_tiles)+ bleeding_tolerance; //upper border
-				coordinate2.y = 1.0f -  (s_h*y_size) - s_h*(float)(tl/w_tiles) + s_h*y_size - bleeding_tolerance; //lower border
+				coordinate.x = s_w * (tl%w_tiles)+ bleeding_tolerance; //left border
+				coordinate2.x = s_w * (tl%w_tiles)+ s_w*x_size - bleeding_tolerance; //right border
+				coordinate.y = 1.0f -  (s_h*y_size) - s_h*(tl/w_tiles)+ bleeding_tolerance; //upper border
+				coordinate2.y = 1.0f -  (s_h*y_size) - s_h*(tl/w_tiles) + s_h*y_size - bleeding_tolerance; //lower border
 				
 				//flipping
 				if ( _flip_x )
