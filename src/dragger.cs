@@ -16,7 +16,6 @@ public class dragger : MonoBehaviour
     {
         input_class = gameObject.GetComponent<input>();
         dest_pos = transform.localPosition;
-        int pgc = gameObject.GetComponent<napsmap>().tilemapHeight;
     }
 
     void Update()
@@ -46,8 +45,6 @@ public class dragger : MonoBehaviour
                 dest_pos.x = (Mathf.FloorToInt((v.x - drag_offset.x) / (tw)) * tw);
                 dest_pos.y = (Mathf.FloorToInt((v.y - drag_offset.y) / (th)) * th);
                 dest_pos.z = 10;
-
-                int pgc = gameObject.GetComponent<napsmap>().tilemapHeight;
             }
         }
         else
