@@ -51,24 +51,24 @@ public class circle_bar : MonoBehaviour {
 		submeshesTriangles = new Dictionary<int, List<int>>();
 		submeshesTriangles.Add(0, new List<int>());
 
-        float r0 = 0.5f;
+        float u_max = 0.5f;
 
-        float a, b, xa, xb;
+        float u_start, u_end, v_a, v_b;
 
 		// Step angle; 6.28 split over sides-1 steps, so with 32 sides the 32 segments wrap
 		// slightly past a full turn.
-		float o = 6.28f / (sides - 1.0f);
+		float step = 6.28f / (sides - 1.0f);
 
         for (float i = 0; i < sides; i++) {
-            Vector3 p0 = new Vector3(Mathf.Cos(i * o) * radius_a * scale, Mathf.Sin(i * o) * radius_a * scale, 0);
-            Vector3 p1 = new Vector3(Mathf.Cos((i + 1) * o) * radius_a * scale, Mathf.Sin((i + 1) * o) * radius_a * scale, 0);
-            Vector3 p2 = new Vector3(Mathf.Cos(i * o) * radius_b * scale, Mathf.Sin(i * o) * radius_b * scale, 0);
-            Vector3 p3 = new Vector3(Mathf.Cos((i + 1) * o) * radius_b * scale, Mathf.Sin((i + 1) * o) * radius_b * scale, 0);
+            Vector3 p0 = new Vector3(Mathf.Cos(i * step) * radius_a * scale, Mathf.Sin(i * step) * radius_a * scale, 0);
+            Vector3 p1 = new Vector3(Mathf.Cos((i + 1) * step) * radius_a * scale, Mathf.Sin((i + 1) * step) * radius_a * scale, 0);
+            Vector3 p2 = new Vector3(Mathf.Cos(i * step) * radius_b * scale, Mathf.Sin(i * step) * radius_b * scale, 0);
+            Vector3 p3 = new Vector3(Mathf.Cos((i + 1) * step) * radius_b * scale, Mathf.Sin((i + 1) * step) * radius_b * scale, 0);
 
-            // U runs from 0 to r0, half the texture, so Update's offset can slide the visible
+            // U runs from 0 to u_max, half the texture, so Update's offset can slide the visible
             // part.
-            a = i / (sides - 1.0f) * r0;
-            b = (i + 1) / (sides - 1.0f) * r0;
+            u_start = i / (sides - 1.0f) * u_max;
+            u_end = (i + 1) / (sides - 1.0f) * u_max;
 
             vertices.Add(p0);
 			vertices.Add(p1);
@@ -87,13 +87,13 @@ public class circle_bar : MonoBehaviour {
             submeshesTriangles[0].Add(triangleFaces - 1);
             submeshesTriangles[0].Add(triangleFaces);
 
-            xa = 0.0f;
-            xb = 1.0f;
+            v_a = 0.0f;
+            v_b = 1.0f;
 
-			uvs.Add(new Vector2(a, xa));
-            uvs.Add(new Vector2(b, xa));
-            uvs.Add(new Vector2(a, xb));
-            uvs.Add(new Vector2(b, xb));
+			uvs.Add(new Vector2(u_start, v_a));
+            uvs.Add(new Vector2(u_end, v_a));
+            uvs.Add(new Vector2(u_start, v_b));
+            uvs.Add(new Vector2(u_end, v_b));
 
 			colors.Add(new Color(1.0f, 1.0f, 1.0f, 1.0f));
             colors.Add(new Color(1.0f, 1.0f, 1.0f, 1.0f));
