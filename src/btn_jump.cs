@@ -17,9 +17,9 @@ public class btn_jump : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        Vector3 a = _start;
+        Vector3 pos = _start;
         // Abs keeps the lift between 0 and range, never below start; real time ignores timeScale.
-        a.y += Mathf.Abs( Mathf.Sin(Time.realtimeSinceStartup * 5 + offset) )* range;
-        transform.localPosition = a;
+        pos.y += Mathf.Abs( Mathf.Sin(Time.realtimeSinceStartup * 5 + offset) )* range;
+        transform.localPosition = pos;
 	}
 }
