@@ -208,7 +208,7 @@ public class bracelet : MonoBehaviour {
 		switch( _id )
 		{
 		case 0:
-			Transform ptc		=	Instantiate( ptc_cloud, new Vector3(0f, 0f, 0f), new Quaternion( 0f, 0f, 0f, 0f ) ) as Transform;
+			Transform ptc		=	Instantiate( ptc_cloud, new Vector3(0f, 0f, 0f), new Quaternion( 0f, 0f, 0f, 0f ) );
 			ptc.transform.GetChild(0).gameObject.GetComponent<ParticleSystem>().startSize	= 200f;
 			ptc.transform.GetChild(1).gameObject.GetComponent<ParticleSystem>().startSize	= 200f;
 			// The prefab needs at least two children with a ParticleSystem; both get start size

@@ -210,14 +210,14 @@ public class room : MonoBehaviour {
 		input_class = this.gameObject.GetComponent<input> ();
 
 		// instantiate player
-		plr = Instantiate (prefab_player, new Vector3 (0, 0, 0), new Quaternion (0, 0, 0, 1)) as Transform;
+		plr = Instantiate (prefab_player, new Vector3 (0, 0, 0), new Quaternion (0, 0, 0, 1));
 		plr.transform.parent = layer.transform;
 		plr.transform.localPosition = prefab_player.localPosition;
 		plr.transform.rotation = prefab_player.rotation;
 		plr.transform.localScale = prefab_player.localScale;
 
 		// instantiate environment
-		env = Instantiate (prefab_environment, new Vector3 (0, 0, 0), new Quaternion (0, 0, 0, 1)) as Transform;
+		env = Instantiate (prefab_environment, new Vector3 (0, 0, 0), new Quaternion (0, 0, 0, 1));
 		env.transform.parent = layer.transform;
 		env.transform.localPosition = prefab_environment.localPosition;
 		env.transform.rotation = prefab_environment.rotation;
@@ -269,7 +269,7 @@ public class room : MonoBehaviour {
 		switch(toy.gameObject.GetComponent<jp_item>().type)
 		{
 			case 5: // butterfly
-			butterfly = Instantiate (prefab_butterfly, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			butterfly = Instantiate (prefab_butterfly, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			butterfly.transform.localPosition = toy.transform.localPosition;
 			butterfly.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 			butterfly.name = "butterfly";
@@ -282,7 +282,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 0: // ball test
-			bouncing_ball = Instantiate (prefab_ball, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			bouncing_ball = Instantiate (prefab_ball, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			bouncing_ball.transform.localPosition = toy.transform.localPosition;
 			bouncing_ball.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 			bouncing_ball.name = "bouncing_ball";
@@ -311,7 +311,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 2: // radio
-			radio = Instantiate (prefab_radio, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			radio = Instantiate (prefab_radio, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			radio.transform.localPosition = toy.transform.localPosition;
 			radio.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 			radio.name = "radio";
@@ -330,7 +330,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 4: // pillow
-			pillow = Instantiate (prefab_pillow, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			pillow = Instantiate (prefab_pillow, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			pillow.transform.localPosition = toy.transform.localPosition;
 			pillow.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 			pillow.name = "pillow";
@@ -349,7 +349,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 7: // jumper
-			jumper = Instantiate (prefab_jumper, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			jumper = Instantiate (prefab_jumper, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			jumper.transform.SetParent (plr.transform.Find("Bip001")); // foot
 			jumper.transform.localPosition = prefab_jumper.localPosition;
 			jumper.name = "jumper";
@@ -364,7 +364,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 8: // fisher
-			fisher = Instantiate (prefab_fisher, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			fisher = Instantiate (prefab_fisher, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			fisher.transform.SetParent (null);
 			fisher.transform.localPosition = prefab_fisher.localPosition;
 			fisher.name = "fisher";
@@ -378,7 +378,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 9: // guitar
-			guitar = Instantiate (prefab_guitar, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			guitar = Instantiate (prefab_guitar, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			guitar.transform.SetParent (null);
 			guitar.transform.localPosition = prefab_guitar.localPosition;
 			guitar.name = "guitar";
@@ -391,7 +391,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 6: // camera
-			fcamera = Instantiate (prefab_camera, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+			fcamera = Instantiate (prefab_camera, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 			fcamera.transform.localPosition = toy.transform.localPosition;
 			fcamera.transform.localRotation = prefab_camera.localRotation;
 			fcamera.localScale = prefab_camera.localScale;
@@ -406,7 +406,7 @@ public class room : MonoBehaviour {
 			break;
 			
 			case 10: // box
-				box = Instantiate (prefab_box, new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+				box = Instantiate (prefab_box, new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 				box.transform.localPosition = toy.transform.localPosition;
 				box.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 				box.name = "box";
@@ -527,7 +527,7 @@ public class room : MonoBehaviour {
 			fcamera = null;
 		}
 		
-		toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+		toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 		toy.transform.SetParent(toy_container);
 		toy.transform.localPosition = prefab_toys[current_toy].position;
 		toy.transform.rotation = new Quaternion(0,0,0,0);
@@ -1114,7 +1114,7 @@ public class room : MonoBehaviour {
 							radio = null;
 						}
 
-						toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+						toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 						dragging = true;
 						toy.transform.parent = null;
 						toy.transform.localPosition = t;
@@ -1134,7 +1134,7 @@ public class room : MonoBehaviour {
 							butterfly = null;
 						}
 
-						toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+						toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 						dragging = true;
 						toy.transform.parent = null;
 						toy.transform.localPosition = t;
@@ -1151,7 +1151,7 @@ public class room : MonoBehaviour {
 							photo_frame_time = 0.5f + Random.value * 0.5f;
 							selfing = true;
 
-							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 							dragging = true;
 							toy.transform.SetParent(null);
 							toy.transform.localPosition = t;
@@ -1170,7 +1170,7 @@ public class room : MonoBehaviour {
 						{
 							Vector3 t = box.transform.position;
 
-							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 							dragging = true;
 							toy.transform.SetParent(null);
 							toy.transform.localPosition = t;
@@ -1195,7 +1195,7 @@ public class room : MonoBehaviour {
 								bouncing_ball = null;
 							}
 
-							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0)) as Transform;
+							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 							dragging = true;
 							toy.transform.parent = null;
 							toy.transform.localPosition = t;
