@@ -26,7 +26,7 @@ public class core : MonoBehaviour {
       elements[i].BroadcastMessage("found");
     }
     
-    Transform newboom = Instantiate(boom, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 1.0f));
+    Instantiate(boom, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion(0.0f, 0.0f, 0.0f, 1.0f));
   }
   
   public void lost(){

@@ -27,7 +27,7 @@ public class drop_down_box : MonoBehaviour
         } else {
             if (!opened) {
                 // Spawned at the origin with no parent.
-                Transform to = Instantiate(prefab_open, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
+                Instantiate(prefab_open, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
                 gameObject.GetComponent<UnityEngine.Animation>().Play("open");
                 opened = true;
 

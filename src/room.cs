@@ -679,9 +679,7 @@ public class room : MonoBehaviour {
 			ray = ray - Camera.main.transform.position;
 			ray.Normalize ();
 			
-			bool play_allowed = false;
-
-			play_allowed = true;
+			bool play_allowed = true;
 			
 			if(play_allowed)
 			{
@@ -979,8 +977,7 @@ public class room : MonoBehaviour {
 		{
 			if(input_class.get_click(0))
 			{
-				Vector3 t = Camera.main.ScreenToWorldPoint(new Vector3(touch.x, touch.y, drag_z - Camera.main.transform.localPosition.z));	
-				toy.transform.localPosition = t;
+				toy.transform.localPosition = Camera.main.ScreenToWorldPoint(new Vector3(touch.x, touch.y, drag_z - Camera.main.transform.localPosition.z));	
 				if(toy.gameObject.GetComponent<jp_item>().type == 6)
 				{
 					float angle = Mathf.Atan2(toy.transform.position.z - plr.transform.position.z, toy.transform.position.x - plr.transform.position.x) * 57.29578f - 90;
@@ -1770,7 +1767,6 @@ public class room : MonoBehaviour {
 			corners[i] = screenCoord;
 		}
 		
-		Rect result = new Rect(xMin, yMin, xMax - xMin, yMax - yMin);
-		return result;
+		return new Rect(xMin, yMin, xMax - xMin, yMax - yMin);
 	}
 }
