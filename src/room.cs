@@ -577,12 +577,12 @@ public class room : MonoBehaviour {
 		shift_side = 0;
 
 		// pspawn left check
-		Vector3 t;
+		Vector3 pos;
 		int max_item = dioramas.Length - 1;
-		t = dioramas[max_item].transform.localPosition;
-		t.x = (mission_slot - 1) * 3.0f + 100.0f;
-		dioramas[max_item].transform.localPosition = t;
-		dioramas[max_item].gameObject.GetComponent<diorama>().set_start(t);
+		pos = dioramas[max_item].transform.localPosition;
+		pos.x = (mission_slot - 1) * 3.0f + 100.0f;
+		dioramas[max_item].transform.localPosition = pos;
+		dioramas[max_item].gameObject.GetComponent<diorama>().set_start(pos);
 
 		Debug.Log ("right");
 		mission_slot--;
@@ -768,10 +768,10 @@ public class room : MonoBehaviour {
 				case 0: // right
 					{
 						// swap obj
-						int ii = dioramas.Length-1;
-						Transform tmp = dioramas[ii];
+						int last = dioramas.Length-1;
+						Transform tmp = dioramas[last];
 												
-						for(int i = ii; i > 0; --i)
+						for(int i = last; i > 0; --i)
 						{
 							dioramas[i] = dioramas[i-1];
 						}
@@ -782,11 +782,11 @@ public class room : MonoBehaviour {
 				case 1:
 					// spawn left check
 					{
-						Vector3 t;
-						t = dioramas[0].transform.localPosition;
-						t.x = (mission_slot + 4) * 3.0f + 100.0f;
-						dioramas[0].transform.localPosition = t;
-						dioramas[0].gameObject.GetComponent<diorama>().set_start(t);
+						Vector3 pos;
+						pos = dioramas[0].transform.localPosition;
+						pos.x = (mission_slot + 4) * 3.0f + 100.0f;
+						dioramas[0].transform.localPosition = pos;
+						dioramas[0].gameObject.GetComponent<diorama>().set_start(pos);
 
 						// swap obj
 						Transform tmp = dioramas[0];
@@ -856,36 +856,36 @@ public class room : MonoBehaviour {
 		// toy stuff
 		toy_shadow.gameObject.SetActive (false);
 		
-		Vector3 it = toy_shadow.transform.localPosition;
-		it.y = 0.16f;
-		it.z = -1.2f;
+		Vector3 shadow_pos = toy_shadow.transform.localPosition;
+		shadow_pos.y = 0.16f;
+		shadow_pos.z = -1.2f;
 
 		if(dragging)
 		{
-			it.x = toy.transform.localPosition.x;
+			shadow_pos.x = toy.transform.localPosition.x;
 			toy_shadow.gameObject.SetActive (true);
 		}
 
-		if(butterfly != null){ it.x = butterfly.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
+		if(butterfly != null){ shadow_pos.x = butterfly.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
 		
-		if(bouncing_ball != null){ it.x = bouncing_ball.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
+		if(bouncing_ball != null){ shadow_pos.x = bouncing_ball.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
 		
-		if(radio != null){ it.x = radio.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
+		if(radio != null){ shadow_pos.x = radio.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
 		
-		if(pillow != null){ it.x = pillow.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
+		if(pillow != null){ shadow_pos.x = pillow.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
 		
-		if(box != null){ it.x = box.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
+		if(box != null){ shadow_pos.x = box.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
 		
-		if(jumper != null){ it.x = jumper.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
+		if(jumper != null){ shadow_pos.x = jumper.transform.localPosition.x; toy_shadow.gameObject.SetActive (true); }
 		
-		if(fcamera != null){ it.x = fcamera.transform.localPosition.x; toy_shadow.gameObject.SetActive (true);
+		if(fcamera != null){ shadow_pos.x = fcamera.transform.localPosition.x; toy_shadow.gameObject.SetActive (true);
 			float angle = Mathf.Atan2(fcamera.transform.position.z - plr.transform.position.z, fcamera.transform.position.x - plr.transform.position.x) * 57.29578f - 90;
 			if(angle <= 0){ angle += 360; }
 			angle -= 180;
 			fcamera.transform.rotation = Quaternion.Euler (0, -angle*4 + 180, 0);
 		}
 		
-		toy_shadow.transform.localPosition = it;
+		toy_shadow.transform.localPosition = shadow_pos;
 
 
 		if(sleeping == false)
@@ -1103,7 +1103,7 @@ public class room : MonoBehaviour {
 					
 					if(over_radio)
 					{
-						Vector3 t = radio.transform.position;
+						Vector3 pos = radio.transform.position;
 						
 						if(radio != null)
 						{
@@ -1114,7 +1114,7 @@ public class room : MonoBehaviour {
 						toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 						dragging = true;
 						toy.transform.parent = null;
-						toy.transform.localPosition = t;
+						toy.transform.localPosition = pos;
 						toy.transform.rotation = new Quaternion(0,0,0,0);
 						toy.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 						animator.Play("idle");
@@ -1123,7 +1123,7 @@ public class room : MonoBehaviour {
 					else
 					if(over_butterfly)
 					{
-						Vector3 t = butterfly.transform.position;
+						Vector3 pos = butterfly.transform.position;
 						
 						if(butterfly != null)
 						{
@@ -1134,7 +1134,7 @@ public class room : MonoBehaviour {
 						toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 						dragging = true;
 						toy.transform.parent = null;
-						toy.transform.localPosition = t;
+						toy.transform.localPosition = pos;
 						toy.transform.rotation = new Quaternion(0,0,0,0);
 						toy.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 						return;
@@ -1144,14 +1144,14 @@ public class room : MonoBehaviour {
 						selfing = false;
 						if(over_camera)
 						{
-							Vector3 t = fcamera.transform.position;
+							Vector3 pos = fcamera.transform.position;
 							photo_frame_time = 0.5f + Random.value * 0.5f;
 							selfing = true;
 
 							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 							dragging = true;
 							toy.transform.SetParent(null);
-							toy.transform.localPosition = t;
+							toy.transform.localPosition = pos;
 							toy.transform.rotation = fcamera.rotation;
 							toy.transform.localScale = new Vector3(toy_scale_original.x * 0.5f, toy_scale_original.y * 0.5f, toy_scale_original.z * 0.5f);
 
@@ -1165,12 +1165,12 @@ public class room : MonoBehaviour {
 						else
 							if(over_box)
 						{
-							Vector3 t = box.transform.position;
+							Vector3 pos = box.transform.position;
 
 							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 							dragging = true;
 							toy.transform.SetParent(null);
-							toy.transform.localPosition = t;
+							toy.transform.localPosition = pos;
 							toy.transform.rotation = box.rotation;
 							toy.transform.localScale = new Vector3(toy_scale_original.x * 0.5f, toy_scale_original.y * 0.5f, toy_scale_original.z * 0.5f);
 
@@ -1184,7 +1184,7 @@ public class room : MonoBehaviour {
 						else
 							if(over_ball)
 						{
-							Vector3 t = bouncing_ball.transform.position;
+							Vector3 pos = bouncing_ball.transform.position;
 
 							if(bouncing_ball != null)
 							{
@@ -1195,7 +1195,7 @@ public class room : MonoBehaviour {
 							toy = Instantiate (prefab_toys[current_toy], new Vector3(0, 0, 0), new Quaternion(0,0,0,0));
 							dragging = true;
 							toy.transform.parent = null;
-							toy.transform.localPosition = t;
+							toy.transform.localPosition = pos;
 							toy.transform.rotation = new Quaternion(0,0,0,0);
 							toy.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 							return;
