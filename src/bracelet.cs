@@ -168,18 +168,18 @@ public class bracelet : MonoBehaviour {
 		target_emozioni.gameObject.GetComponent<Animator>().Play( "AR_idle" );
 		hc_emozioni		= target_emozioni.gameObject.GetComponent<HeadLookController>();
 		
-		Animator				animutemzioni = target_emozioni.gameObject.GetComponent<Animator>();
+		Animator				animator_emozioni = target_emozioni.gameObject.GetComponent<Animator>();
 		
 		// Gives the sleep and eat state behaviours this object as actor. play_anim_emozioni
 		// repeats this before every play.
-		start_sleep[]			astates = animutemzioni.GetBehaviours<start_sleep>();
-		foreach( start_sleep s in astates )
+		start_sleep[]			sleep_states = animator_emozioni.GetBehaviours<start_sleep>();
+		foreach( start_sleep s in sleep_states )
 		{
 			s.actor = gameObject;
 		}
 		
-		start_eat[]				bstates = animutemzioni.GetBehaviours<start_eat>();
-		foreach( start_eat s in bstates )
+		start_eat[]				eat_states = animator_emozioni.GetBehaviours<start_eat>();
+		foreach( start_eat s in eat_states )
 		{
 			s.actor = gameObject;
 		}
@@ -255,16 +255,16 @@ public class bracelet : MonoBehaviour {
 	void		play_anim_emozioni()
 	{
 		
-		Animator				animutemzioni = target_emozioni.gameObject.GetComponent<Animator>();
+		Animator				animator_emozioni = target_emozioni.gameObject.GetComponent<Animator>();
 		
-		start_sleep[]			astates = animutemzioni.GetBehaviours<start_sleep>();
-		foreach( start_sleep s in astates )
+		start_sleep[]			sleep_states = animator_emozioni.GetBehaviours<start_sleep>();
+		foreach( start_sleep s in sleep_states )
 		{
 			s.actor = gameObject;
 		}
 		
-		start_eat[]				bstates = animutemzioni.GetBehaviours<start_eat>();
-		foreach( start_eat s in bstates )
+		start_eat[]				eat_states = animator_emozioni.GetBehaviours<start_eat>();
+		foreach( start_eat s in eat_states )
 		{
 			s.actor = gameObject;
 		}
@@ -529,20 +529,20 @@ public class bracelet : MonoBehaviour {
 		
 		if ( recording )
 		{
-			int n = Time.frameCount;
-			Color n2 = rec_button.gameObject.GetComponent<Image>().color;
+			int frame = Time.frameCount;
+			Color rec_color = rec_button.gameObject.GetComponent<Image>().color;
 			// Bit 3 of the frame count flips every 8 frames, so the button blinks 8 frames off and
 			// 8 on.
-			n2.a = ( ( n & 8 ) == 0 ? 0f : 0.1f );
-			rec_button.gameObject.GetComponent<Image>().color = n2;
-			rec_dot.color = new Color( 1f, 0f, 0f, ( ( n & 8 ) == 0 ? 0f : 0.2f ) );
+			rec_color.a = ( ( frame & 8 ) == 0 ? 0f : 0.1f );
+			rec_button.gameObject.GetComponent<Image>().color = rec_color;
+			rec_dot.color = new Color( 1f, 0f, 0f, ( ( frame & 8 ) == 0 ? 0f : 0.2f ) );
 			rec_text.color = new Color( 0f, 0f, 0f, 0f );
 		}
 		else
 		{
-			Color n3 = rec_button.gameObject.GetComponent<Image>().color;
-			n3.a = 1f;
-			rec_button.gameObject.GetComponent<Image>().color = n3;
+			Color rec_color = rec_button.gameObject.GetComponent<Image>().color;
+			rec_color.a = 1f;
+			rec_button.gameObject.GetComponent<Image>().color = rec_color;
 			rec_dot.color = new Color( 1f, 0f, 0f, 1f );
 			rec_text.color = new Color( 0f, 0f, 0f, 1f );
 		}
