@@ -35,10 +35,10 @@ public class butterfly : MonoBehaviour
         _pos.x = Mathf.Sin(Time.realtimeSinceStartup / 2.2f) * Mathf.Cos(Time.realtimeSinceStartup / 1.4f) * x_walls;
         _pos.y = Mathf.Cos(Time.realtimeSinceStartup / 1.3f) * Mathf.Sin(Time.realtimeSinceStartup / 1.1f) * 0.125f + 0.25f;
 
-        Vector3 t = transform.localPosition;
+        Vector3 cur_pos = transform.localPosition;
         // SmoothDamp with a 0.125 s lag softens the path; spd holds its velocity between frames.
-        t.x = Mathf.SmoothDamp(t.x, _pos.x, ref spd.x, 0.125f, 500.0f);
-        t.y = Mathf.SmoothDamp(t.y, _pos.y, ref spd.y, 0.125f, 500.0f);
+        cur_pos.x = Mathf.SmoothDamp(cur_pos.x, _pos.x, ref spd.x, 0.125f, 500.0f);
+        cur_pos.y = Mathf.SmoothDamp(cur_pos.y, _pos.y, ref spd.y, 0.125f, 500.0f);
 
         r.x = Mathf.Sin(Time.realtimeSinceStartup / 4.2f) * Mathf.Cos(Time.realtimeSinceStartup / 2.1f) * 35.0f;
         r.z = Mathf.Cos(Time.realtimeSinceStartup / 2.2f) * Mathf.Sin(Time.realtimeSinceStartup / 1.1f) * 35.0f;
@@ -48,7 +48,7 @@ public class butterfly : MonoBehaviour
             state.speed = (0.5f + Mathf.Sin(Time.realtimeSinceStartup * 2.1f) * 1.5f);
         }
 
-        transform.localPosition = t;
+        transform.localPosition = cur_pos;
         transform.rotation = Quaternion.Euler(r.x, r.y, r.z);
     }
 }

@@ -48,10 +48,10 @@ public class emozione : MonoBehaviour {
     
     // Timer 1 means risen 50, pushed back 350 and invisible; 0 means at rest and opaque. Timer 0.5
     // gives sin(0.39)=0.38, so alpha 0.62.
-    float temp = Mathf.Sin(timer*timer*1.57f);
-    transform.localPosition = new Vector3(opos.x, opos.y + (50.0f*temp), (opos.z - 350.0f*temp));
+    float hidden = Mathf.Sin(timer*timer*1.57f);
+    transform.localPosition = new Vector3(opos.x, opos.y + (50.0f*hidden), (opos.z - 350.0f*hidden));
     // This is the shared material, so every renderer using it changes too.
-    GetComponent<Renderer>().sharedMaterial.color = new Color(1.0f, 1.0f, 1.0f, 1.0f-temp);
+    GetComponent<Renderer>().sharedMaterial.color = new Color(1.0f, 1.0f, 1.0f, 1.0f-hidden);
   }
   
   public void turnoff(){
