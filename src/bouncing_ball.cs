@@ -7,8 +7,8 @@ public class bouncing_ball : MonoBehaviour
         _pos = transform.position;
         angular_speed = new Vector3(-1 + Random.value*2, -1 + Random.value*2, -1 + Random.value*2); 
 
-        acc_y = 0.0f;
-        acc_x = 0.0f;
+        speed_y = 0.0f;
+        speed_x = 0.0f;
     }
 
     float x_walls;
@@ -16,8 +16,8 @@ public class bouncing_ball : MonoBehaviour
     public float radius;
     Vector3 angular_speed;
     Vector3 r;
-    float acc_y;
-    float acc_x;
+    float speed_y;
+    float speed_x;
 
     Vector3 _pos;
 
@@ -27,28 +27,28 @@ public class bouncing_ball : MonoBehaviour
         // the view; the prop is kept within ±x_walls.
         x_walls = Mathf.Abs((Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, _pos.z - Camera.main.transform.localPosition.z))).x);
 
-        _pos.y += acc_y * Time.deltaTime;
-        _pos.x += acc_x * Time.deltaTime;
+        _pos.y += speed_y * Time.deltaTime;
+        _pos.x += speed_x * Time.deltaTime;
 
         // Below 0.1 the prop gets a fresh upward speed of 0.5 to 1.0 and a sideways speed of -0.5
         // to 0.5, so it keeps bouncing.
         if (_pos.y < 0.1) {
-            acc_y = (0.5f + Random.value * 0.5f);
-            acc_x = (-1 + Random.value*2)*0.5f;
+            speed_y = (0.5f + Random.value * 0.5f);
+            speed_x = (-1 + Random.value*2)*0.5f;
         } 
 
         // Only the sign of the sideways speed is forced here, so a prop past a wall turns back
         // without being clamped.
         if (_pos.x > x_walls) {
-            acc_x = (-Random.value*0.5f);
+            speed_x = (-Random.value*0.5f);
         } 
         
         if (_pos.x < -x_walls) {
-            acc_x = (Random.value*0.5f);
+            speed_x = (Random.value*0.5f);
         } 
 
-        // Gravity of 0.98 per second squared pulls acc_y down each frame.
-        acc_y -= 0.98f * Time.deltaTime;
+        // Gravity of 0.98 per second squared pulls speed_y down each frame.
+        speed_y -= 0.98f * Time.deltaTime;
 
         // The rotation is accumulated, so the spin speed itself swings back and forth.
         r.x += Mathf.Sin(Time.realtimeSinceStartup / 5.0f) * angular_speed.x * 4.0f;

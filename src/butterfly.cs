@@ -7,8 +7,8 @@ public class butterfly : MonoBehaviour
         _pos = transform.position;
         angular_speed = new Vector3(-1 + Random.value*2, -1 + Random.value*2, -1 + Random.value*2); 
 
-        acc_y = 0.0f;
-        acc_x = 0.0f;
+        speed_y = 0.0f;
+        speed_x = 0.0f;
 
         anim = gameObject.GetComponent<Animation>();
     }
@@ -17,8 +17,8 @@ public class butterfly : MonoBehaviour
     public float radius;
     Vector3 angular_speed;
     Vector3 r;
-    float acc_y;
-    float acc_x;
+    float speed_y;
+    float speed_x;
 
     Vector3 _pos;
     Vector3 spd;

@@ -6,22 +6,22 @@ public class drop_down : MonoBehaviour
     {
         _pos = transform.position;
 
-        acc_y = 0.0f;
+        speed_y = 0.0f;
     }
 
-    float acc_y;
+    float speed_y;
 
     Vector3 _pos;
     Vector3 r;
 
     void Update()
     {
-        // Movement stops once y reaches 0.1, though acc_y keeps falling.
+        // Movement stops once y reaches 0.1, though speed_y keeps falling.
         if (_pos.y > 0.1f) {
-            _pos.y += acc_y * Time.deltaTime;
+            _pos.y += speed_y * Time.deltaTime;
         }
 
-        acc_y -= 0.98f * Time.deltaTime;
+        speed_y -= 0.98f * Time.deltaTime;
 
         transform.localPosition = _pos;
     }

@@ -10,12 +10,12 @@ public class drop_down_box : MonoBehaviour
     void Start()
     {
         _pos = transform.position;
-        acc_y = 0.0f;
+        speed_y = 0.0f;
 
         opened = false;
     }
 
-    float acc_y;
+    float speed_y;
 
     Vector3 _pos;
 
@@ -23,7 +23,7 @@ public class drop_down_box : MonoBehaviour
     {
         // On landing the open prefab spawns and the room is told once; opened guards repeats.
         if (_pos.y > 0.05f) {
-            _pos.y += acc_y * Time.deltaTime;
+            _pos.y += speed_y * Time.deltaTime;
         } else {
             if (!opened) {
                 // Spawned at the origin with no parent.
@@ -35,7 +35,7 @@ public class drop_down_box : MonoBehaviour
             }
         }
 
-        acc_y -= 0.98f * Time.deltaTime;
+        speed_y -= 0.98f * Time.deltaTime;
         
         transform.localPosition = _pos;
     }

@@ -5,12 +5,12 @@ public class drop_down_pillow : MonoBehaviour
     void Start()
     {
         _pos = transform.position;
-        acc_y = 0.0f;
+        speed_y = 0.0f;
 
         r = new Vector3(0, 0, 0);
     }
 
-    float acc_y;
+    float speed_y;
 
     Vector3 _pos;
     Vector3 r;
@@ -20,10 +20,10 @@ public class drop_down_pillow : MonoBehaviour
     void Update()
     {
         if (_pos.y > 0.05f) {
-            _pos.y += acc_y * Time.deltaTime;
+            _pos.y += speed_y * Time.deltaTime;
         }
 
-        acc_y -= 0.98f * Time.deltaTime;
+        speed_y -= 0.98f * Time.deltaTime;
         
         transform.localPosition = _pos;
         transform.rotation = Quaternion.Euler(r.x, r.y, r.z);
