@@ -165,8 +165,6 @@ public class canvas_button : MonoBehaviour, ICanvasRaycastFilter
 			corners[ i ] = p;
 		}
 		
-		Rect result = new Rect( minX, minY, maxX - minX, maxY - minY );
-
-		return result;
+		return new Rect( minX, minY, maxX - minX, maxY - minY );
 	}
 }
