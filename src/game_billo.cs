@@ -74,7 +74,7 @@ public class game_billo : MonoBehaviour
 		wait_dead = 2.0f;
 
 		Vector3 v = player.position;
-		Transform ts = (Transform)Instantiate(prefab_splash, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
+		Transform ts = Instantiate(prefab_splash, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
 		// The splash is placed 0.125 below and behind the player.
 		v.z -= 0.125f;
 		v.y -= 0.125f;
@@ -280,7 +280,7 @@ public class game_billo : MonoBehaviour
 		Transform o;
 		// The first floe sits at the origin and carries the player. Its touch_timer is set to 2
 		// seconds after the others spawn.
-		o = blocks[((current_block++) % 64)] = (Transform)Instantiate(ice_prefabs[0], new Vector3(0, 0, 0), Quaternion.Euler(0, 0.0f, 0));
+		o = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(0, 0, 0), Quaternion.Euler(0, 0.0f, 0));
 		o.transform.parent = transform;
 		o.GetComponent<ice_float>().player_over = true;
 
@@ -295,10 +295,10 @@ public class game_billo : MonoBehaviour
 			Transform t;
 			
 			// Three starting floes sit at z 2, 4 and 6, with x in the range -3 to 3.
-			t = blocks[((current_block++) % 64)] = (Transform)Instantiate(ice_prefabs[0], new Vector3(-3 + Random.value * 6, 0, 2 + i * 2), Quaternion.Euler(0, Random.value * 360.0f, 0));
+			t = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(-3 + Random.value * 6, 0, 2 + i * 2), Quaternion.Euler(0, Random.value * 360.0f, 0));
 			if (Random.value < 0.75f)
 			{
-				Transform tmp = (Transform)Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
+				Transform tmp = Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
 				// Removing run_object lets the fruit ride the floe. Its name "fruit" is how it is
 				// found by name later.
 				Destroy(tmp.gameObject.GetComponent<run_object>());
@@ -422,12 +422,12 @@ public class game_billo : MonoBehaviour
 				offset_cam += 2.0f;
 				temp_offset_cam = 0;
 				Transform t;
-				t = blocks[((current_block++) % 64)] = (Transform)Instantiate(ice_prefabs[0], new Vector3(0, 0, 6 + get_offset_cam()), Quaternion.Euler(0, Random.value * 360.0f, 0f));
+				t = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(0, 0, 6 + get_offset_cam()), Quaternion.Euler(0, Random.value * 360.0f, 0f));
 				// Later floes carry fruit half the time, while the starting ones carry it 75% of
 				// the time.
 				if (Random.value < 0.5f)
 				{
-					Transform tmp = (Transform)Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
+					Transform tmp = Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
 					tmp.transform.parent = t.transform;
 					tmp.transform.localPosition = new Vector3(0, 0, 0);
 					tmp.name = "fruit";

@@ -356,7 +356,7 @@ public class game_cocca : MonoBehaviour {
 				if(!fruit_slots[rf].gameObject.GetComponent<falling_fruit>().get_busy()) {
 					Vector3 v = fruit_slots[rf].transform.localPosition;
 					v.y = 5;
-					Transform f = Instantiate(prefab_fruits[(int)(Random.value *prefab_fruits.Length) % prefab_fruits.Length], new Vector3(0,0,0) , Quaternion.Euler(0,0,0)) as Transform;
+					Transform f = Instantiate(prefab_fruits[(int)(Random.value *prefab_fruits.Length) % prefab_fruits.Length], new Vector3(0,0,0) , Quaternion.Euler(0,0,0));
 					// run_object is removed from the fruit copy, so the falling_fruit slot alone
 					// drives its motion.
 					Destroy(f.gameObject.GetComponent<run_object>());
@@ -462,7 +462,7 @@ public class game_cocca : MonoBehaviour {
 							// Only a wilting pot (malus_time > 0) counts toward the score. Holding
 							// over a pot scores it only once, as long as revive clears malus_time.
 							if(vasi[n].GetComponent<vaso>().malus_time>0) {
-								Transform ptc=Instantiate(prefab_revive, trp, new Quaternion(0,0,0,1)) as Transform;
+								Transform ptc=Instantiate(prefab_revive, trp, new Quaternion(0,0,0,1));
 								ptc.transform.rotation=prefab_revive.rotation;
 								vasi[n].GetComponent<vaso>().revive();
 								fixed_flowers++;

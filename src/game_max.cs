@@ -411,7 +411,7 @@ public class game_max : MonoBehaviour
 						// pop-up with no fruit due.
 						if(wait_fruit <=0) // fruit
 						{
-							Transform new_fruit =  (Transform)Instantiate(prefab_fruits[(int)(Random.value*prefab_fruits.Length)], new Vector3(0,0,0), new Quaternion(0,0,0,1));
+							Transform new_fruit =  Instantiate(prefab_fruits[(int)(Random.value*prefab_fruits.Length)], new Vector3(0,0,0), new Quaternion(0,0,0,1));
 							// Fruits go into a 16-entry ring; once more than 16 have been spawned,
 							// the oldest entry is overwritten without being destroyed here, so
 							// only the last 16 are reached by restart and kill_fruit.
@@ -452,7 +452,7 @@ public class game_max : MonoBehaviour
 						}
 						
 
-						Transform new_splash =  (Transform)Instantiate(prefab_splash, slots[i].transform.localPosition, new Quaternion(0,0,0,1));
+						Transform new_splash =  Instantiate(prefab_splash, slots[i].transform.localPosition, new Quaternion(0,0,0,1));
 						new_splash.transform.localPosition = new Vector3(slots[i].transform.position.x, 0, slots[i].transform.position.z);
 						new_splash.transform.rotation = prefab_splash.rotation;
 						
@@ -488,7 +488,7 @@ public class game_max : MonoBehaviour
 				
 				if( p != null && p.get_active() && !p.get_freezed())
 				{
-					Transform new_ice = (Transform)Instantiate(prefab_ice, p.transform.localPosition, new Quaternion(0,0,0,1));
+					Transform new_ice = Instantiate(prefab_ice, p.transform.localPosition, new Quaternion(0,0,0,1));
 					new_ice.transform.parent = p.transform;
 	
 					if( p.name == "minorca")
