@@ -141,8 +141,6 @@ public class ice_float : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-		bool tr = true;
-
         // Outside state 0 or during inactive time the float freezes, and so do its crack and fruit
         // timers.
         if (game.get_state() != 0 || game.get_inactive_time() > 0)
@@ -264,7 +262,7 @@ public class ice_float : MonoBehaviour {
 			timer -= Time.deltaTime;
 			if (timer <= 0)
 			{
-				visible ^= tr;
+				visible ^= true;
 				if (!visible)
 				{
 					timer = 1f + Random.value * 1f;

@@ -66,14 +66,12 @@ public class player_moro : MonoBehaviour
     void Update()
     {
         // Toggling running with true flips it on each timer expiry.
-        bool ret = true;
-
         if (timer>0.0f)
         {
             timer -= Time.deltaTime;
             if (timer<=0.0f)
             {
-                running ^= ret;
+                running ^= true;
                 if (running)
                 {
                     // Target x is picked uniformly in -3 to 3 in local space.
