@@ -122,7 +122,7 @@ public class game_max : MonoBehaviour
 		slots = new Transform[8];
 		fruits = new Transform[16];
 		
-		int i2=0;
+		int slot_count=0;
 		
 		// Only children named "penguin" become slots, numbered in hierarchy order; more than eight
 		// would overflow the slot array.
@@ -130,9 +130,9 @@ public class game_max : MonoBehaviour
 		{
 			if(transform.GetChild(i).name == "penguin")
 			{
-				slots[i2] = transform.GetChild(i);
-				slots[i2].GetComponent<max_penguin>().slot = i2;
-				i2++;
+				slots[slot_count] = transform.GetChild(i);
+				slots[slot_count].GetComponent<max_penguin>().slot = slot_count;
+				slot_count++;
 			}
 		}
 		
@@ -238,16 +238,16 @@ public class game_max : MonoBehaviour
 		
 		// *** HUD
 		
-		Transform htemp = null;
+		Transform panel_txt = null;
 		
-		htemp = hud.transform.Find("Panel_m").transform.Find("txt");
-		htemp.gameObject.GetComponent<Text>().text = hits.ToString();
+		panel_txt = hud.transform.Find("Panel_m").transform.Find("txt");
+		panel_txt.gameObject.GetComponent<Text>().text = hits.ToString();
 		
-		htemp = hud.transform.Find("Panel_f").transform.Find("txt");
-		htemp.gameObject.GetComponent<Text>().text = _gamedata.fruits.ToString();
+		panel_txt = hud.transform.Find("Panel_f").transform.Find("txt");
+		panel_txt.gameObject.GetComponent<Text>().text = _gamedata.fruits.ToString();
 		
-		htemp = hud.transform.Find("Panel_h").transform.Find("txt");
-		htemp.gameObject.GetComponent<Text>().text = _gamedata.hiscore_max.ToString();
+		panel_txt = hud.transform.Find("Panel_h").transform.Find("txt");
+		panel_txt.gameObject.GetComponent<Text>().text = _gamedata.hiscore_max.ToString();
 		
 		// The high score is raised live during play, so the HUD shows it one frame after hits
 		// passes it.
@@ -476,13 +476,13 @@ public class game_max : MonoBehaviour
 
 			Ray ray = Camera.main.ScreenPointToRay(new Vector3(click_pos.x, click_pos.y, 0.1f));
 			
-			RaycastHit[] hits = Physics.RaycastAll(ray, 500);
+			RaycastHit[] ray_hits = Physics.RaycastAll(ray, 500);
 			
 			
 			// The beam freezes nothing until power_on has ramped up to a quarter, so a tap that is
 			// too short does not score.
 			if(power_on >= 0.25f)
-			foreach(RaycastHit hit in hits)
+			foreach(RaycastHit hit in ray_hits)
 			{
 				max_penguin p = hit.collider.gameObject.GetComponent<max_penguin>();
 				
