@@ -93,40 +93,40 @@ public class game_cocca : MonoBehaviour {
 
 		power_object = GameObject.Find("power").transform;
 
-		int fc = 0;
+		int flower_count = 0;
 		// Pots are found by child name. Any direct child whose name contains "flower" counts. The
 		// first pass only sizes the array and the second pass fills it in the same order.
 		for (int n=0; n<transform.childCount; n++) {
 			if(transform.GetChild(n).name.Contains("flower")) {
-				fc++;
+				flower_count++;
 			}
 		}
 
-		vasi = new Transform[fc];
+		vasi = new Transform[flower_count];
 
-		fc = 0;
+		flower_count = 0;
 		for (int n=0; n<transform.childCount; n++) {
 			if(transform.GetChild(n).name.Contains("flower")) {
-				vasi[fc++] = transform.GetChild(n);
+				vasi[flower_count++] = transform.GetChild(n);
 			}
 		}
 
 
 		// Fruit slots are matched by the substring "_fruit". A child whose name also contains
 		// "flower" would appear in both arrays.
-		int fc1 = 0;
+		int fruit_slot_count = 0;
 		for (int n=0; n<transform.childCount; n++) {
 			if(transform.GetChild(n).name.Contains("_fruit")) {
-				fc1++;
+				fruit_slot_count++;
 			}
 		}
 
-		fruit_slots =  new Transform[fc1];
+		fruit_slots =  new Transform[fruit_slot_count];
 
-		fc1 = 0;
+		fruit_slot_count = 0;
 		for (int n=0; n<transform.childCount; n++) {
 			if(transform.GetChild(n).name.Contains("_fruit")) {
-				fruit_slots[fc1++] = transform.GetChild(n);
+				fruit_slots[fruit_slot_count++] = transform.GetChild(n);
 			}
 		}
 
@@ -181,14 +181,14 @@ public class game_cocca : MonoBehaviour {
 
 		power_object.gameObject.GetComponent<AudioSource>().volume=power_on;
 
-		Transform t;
+		Transform panel_txt;
 
-		t = hud.transform.Find("Panel_m").transform.Find ("txt");
-		t.gameObject.GetComponent<Text>().text = fixed_flowers.ToString();
-		t = hud.transform.Find("Panel_f").transform.Find ("txt");
-		t.gameObject.GetComponent<Text>().text = _gamedata.fruits.ToString();
-		t = hud.transform.Find("Panel_h").transform.Find ("txt");
-		t.gameObject.GetComponent<Text>().text = _gamedata.hiscore_cocca.ToString ();
+		panel_txt = hud.transform.Find("Panel_m").transform.Find ("txt");
+		panel_txt.gameObject.GetComponent<Text>().text = fixed_flowers.ToString();
+		panel_txt = hud.transform.Find("Panel_f").transform.Find ("txt");
+		panel_txt.gameObject.GetComponent<Text>().text = _gamedata.fruits.ToString();
+		panel_txt = hud.transform.Find("Panel_h").transform.Find ("txt");
+		panel_txt.gameObject.GetComponent<Text>().text = _gamedata.hiscore_cocca.ToString ();
 
 
 		// The high score is raised live every frame. It is written to disk only by
@@ -346,25 +346,25 @@ public class game_cocca : MonoBehaviour {
 		
 			if(fruit_time<=0) {
 
-				int rf;
+				int slot;
 				// Random.value can return exactly 1.0, so the index wraps to stay below Length. The
 				// same pattern is used for the prefab and pot picks.
-				rf = (int)(Random.value * fruit_slots.Length) % fruit_slots.Length;
+				slot = (int)(Random.value * fruit_slots.Length) % fruit_slots.Length;
 				
 				// If the chosen slot still holds a fruit, this spawn is skipped rather than
 				// retried. The timer is rearmed anyway.
-				if(!fruit_slots[rf].gameObject.GetComponent<falling_fruit>().get_busy()) {
-					Vector3 v = fruit_slots[rf].transform.localPosition;
+				if(!fruit_slots[slot].gameObject.GetComponent<falling_fruit>().get_busy()) {
+					Vector3 v = fruit_slots[slot].transform.localPosition;
 					v.y = 5;
 					Transform f = Instantiate(prefab_fruits[(int)(Random.value *prefab_fruits.Length) % prefab_fruits.Length], new Vector3(0,0,0) , Quaternion.Euler(0,0,0));
 					// run_object is removed from the fruit copy, so the falling_fruit slot alone
 					// drives its motion.
 					Destroy(f.gameObject.GetComponent<run_object>());
-					f.transform.parent = fruit_slots[rf].transform;
+					f.transform.parent = fruit_slots[slot].transform;
 					f.transform.localPosition = new Vector3(0,6,0);
 					f.name = "fruit";
 
-					fruit_slots[rf].gameObject.GetComponent<falling_fruit>().enter();
+					fruit_slots[slot].gameObject.GetComponent<falling_fruit>().enter();
 				}
 
 				fruit_time=1.5f+Random.value*2.0f;
@@ -376,11 +376,11 @@ public class game_cocca : MonoBehaviour {
 			wait_time -= Time.deltaTime*get_speed();
 			if(wait_time<=0) {
 				
-				int rf;
-				rf = (int)(Random.value * vasi.Length) % vasi.Length;
+				int pot;
+				pot = (int)(Random.value * vasi.Length) % vasi.Length;
 				// A pot's wilt time shrinks with speed. For example, 3–6 s at speed 1 becomes
 				// 0.75–1.5 s at speed 4.
-				vasi[rf].GetComponent<vaso>().malus((3+Random.value*3.0f)/get_speed());
+				vasi[pot].GetComponent<vaso>().malus((3+Random.value*3.0f)/get_speed());
 				wait_time=1+Random.value*1.0f;
 			}
 		}
@@ -405,10 +405,10 @@ public class game_cocca : MonoBehaviour {
 				// at 1 per second when released, so it takes 1 s.
 				power-=(Time.deltaTime/2.0f);
 
-				Vector2 tp = input_class.get_click_pos();
+				Vector2 click_pos = input_class.get_click_pos();
 
-				Vector3 mm = Camera.main.ScreenToWorldPoint(new Vector3(tp.x, tp.y, Camera.main.nearClipPlane));
-				Vector3 mmm = Camera.main.ScreenToWorldPoint(new Vector3(tp.x, tp.y, Camera.main.farClipPlane));
+				Vector3 click_pos_n3d = Camera.main.ScreenToWorldPoint(new Vector3(click_pos.x, click_pos.y, Camera.main.nearClipPlane));
+				Vector3 click_pos_f3d = Camera.main.ScreenToWorldPoint(new Vector3(click_pos.x, click_pos.y, Camera.main.farClipPlane));
 
 				float plh = 0.5f;
 				// The tap ray is cast against the horizontal plane y = 0.5, which gives the world
@@ -418,7 +418,7 @@ public class game_cocca : MonoBehaviour {
 					new Vector3(-10,plh,10), 
 					new Vector3(10,plh,10)
 					);
-				Ray ray = new Ray(mm, mmm-mm);
+				Ray ray = new Ray(click_pos_n3d, click_pos_f3d-click_pos_n3d);
 				float dist = 0;
 				if (playPlane.Raycast(ray, out dist)==true){
 					Vector3 trp = ray.GetPoint(dist);
