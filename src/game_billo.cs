@@ -74,12 +74,12 @@ public class game_billo : MonoBehaviour
 		wait_dead = 2.0f;
 
 		Vector3 v = player.position;
-		Transform ts = Instantiate(prefab_splash, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
+		Transform splash = Instantiate(prefab_splash, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
 		// The splash is placed 0.125 below and behind the player.
 		v.z -= 0.125f;
 		v.y -= 0.125f;
-		ts.transform.localPosition = v;
-		ts.transform.rotation = prefab_splash.rotation;
+		splash.transform.localPosition = v;
+		splash.transform.rotation = prefab_splash.rotation;
 
 		GetComponent<AudioSource>().PlayOneShot(snd_splash);
 	}
@@ -246,16 +246,16 @@ public class game_billo : MonoBehaviour
 		}
 
 		// HUD
-		Transform htemp = null;
+		Transform panel_txt = null;
 
-		htemp = hud.transform.Find("Panel_m").transform.Find("txt");
-		htemp.gameObject.GetComponent<UnityEngine.UI.Text>().text = distance.ToString();
+		panel_txt = hud.transform.Find("Panel_m").transform.Find("txt");
+		panel_txt.gameObject.GetComponent<UnityEngine.UI.Text>().text = distance.ToString();
 
-		htemp = hud.transform.Find("Panel_f").transform.Find("txt");
-		htemp.gameObject.GetComponent<UnityEngine.UI.Text>().text = _gamedata.fruits.ToString();
+		panel_txt = hud.transform.Find("Panel_f").transform.Find("txt");
+		panel_txt.gameObject.GetComponent<UnityEngine.UI.Text>().text = _gamedata.fruits.ToString();
 
-		htemp = hud.transform.Find("Panel_h").transform.Find("txt");
-		htemp.gameObject.GetComponent<UnityEngine.UI.Text>().text = _gamedata.hiscore_billo.ToString();
+		panel_txt = hud.transform.Find("Panel_h").transform.Find("txt");
+		panel_txt.gameObject.GetComponent<UnityEngine.UI.Text>().text = _gamedata.hiscore_billo.ToString();
 		// The best score is updated after the text is set, so the display trails by one frame.
 		if (distance > _gamedata.hiscore_billo)
 		{
@@ -277,41 +277,41 @@ public class game_billo : MonoBehaviour
 			}
 		}
 
-		Transform o;
+		Transform first_floe;
 		// The first floe sits at the origin and carries the player. Its touch_timer is set to 2
 		// seconds after the others spawn.
-		o = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(0, 0, 0), Quaternion.Euler(0, 0.0f, 0));
-		o.transform.parent = transform;
-		o.GetComponent<ice_float>().player_over = true;
+		first_floe = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(0, 0, 0), Quaternion.Euler(0, 0.0f, 0));
+		first_floe.transform.parent = transform;
+		first_floe.GetComponent<ice_float>().player_over = true;
 
 		// PLAYER!
-		player.transform.parent = o;
+		player.transform.parent = first_floe;
 		player.transform.localPosition = new Vector3(0, 0.2f, 0);
 		player.gameObject.GetComponent<player_billo>().respawn();
 
 
 		for (int i=0; i<3; i++)
 		{
-			Transform t;
+			Transform floe;
 			
 			// Three starting floes sit at z 2, 4 and 6, with x in the range -3 to 3.
-			t = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(-3 + Random.value * 6, 0, 2 + i * 2), Quaternion.Euler(0, Random.value * 360.0f, 0));
+			floe = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(-3 + Random.value * 6, 0, 2 + i * 2), Quaternion.Euler(0, Random.value * 360.0f, 0));
 			if (Random.value < 0.75f)
 			{
-				Transform tmp = Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
+				Transform fruit = Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
 				// Removing run_object lets the fruit ride the floe. Its name "fruit" is how it is
 				// found by name later.
-				Destroy(tmp.gameObject.GetComponent<run_object>());
-				tmp.transform.parent = t.transform;
-				tmp.transform.localPosition = new Vector3(0, 0, 0);
-				tmp.name = "fruit";
-				t.gameObject.GetComponent<ice_float>().enable_fruit();
+				Destroy(fruit.gameObject.GetComponent<run_object>());
+				fruit.transform.parent = floe.transform;
+				fruit.transform.localPosition = new Vector3(0, 0, 0);
+				fruit.name = "fruit";
+				floe.gameObject.GetComponent<ice_float>().enable_fruit();
 			}
-			t.transform.parent = transform;
-			t.GetComponent<ice_float>().enter_time = 0;
+			floe.transform.parent = transform;
+			floe.GetComponent<ice_float>().enter_time = 0;
 		}
 
-		o.GetComponent<ice_float>().touch_timer = 2.0f;
+		first_floe.GetComponent<ice_float>().touch_timer = 2.0f;
 
 		distance = 0;
 
@@ -391,10 +391,10 @@ public class game_billo : MonoBehaviour
 		// 10 below the surface.
 		if ((minorca.transform.localPosition.z - offset_cam) < -1.0f)
 		{
-			Vector3 tz = minorca.transform.localPosition;
-			tz.z = offset_cam + 1 + (int)(Random.value * 3) * 2;
-			tz.y = -10.0f;
-			minorca.transform.localPosition = tz;
+			Vector3 pos = minorca.transform.localPosition;
+			pos.z = offset_cam + 1 + (int)(Random.value * 3) * 2;
+			pos.y = -10.0f;
+			minorca.transform.localPosition = pos;
 			minorca.gameObject.GetComponent<minorca_float>().spawn();
 				
 		}
@@ -421,21 +421,21 @@ public class game_billo : MonoBehaviour
 			{
 				offset_cam += 2.0f;
 				temp_offset_cam = 0;
-				Transform t;
-				t = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(0, 0, 6 + get_offset_cam()), Quaternion.Euler(0, Random.value * 360.0f, 0f));
+				Transform floe;
+				floe = blocks[((current_block++) % 64)] = Instantiate(ice_prefabs[0], new Vector3(0, 0, 6 + get_offset_cam()), Quaternion.Euler(0, Random.value * 360.0f, 0f));
 				// Later floes carry fruit half the time, while the starting ones carry it 75% of
 				// the time.
 				if (Random.value < 0.5f)
 				{
-					Transform tmp = Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
-					tmp.transform.parent = t.transform;
-					tmp.transform.localPosition = new Vector3(0, 0, 0);
-					tmp.name = "fruit";
-					Destroy(tmp.gameObject.GetComponent<run_object>());
-					t.gameObject.GetComponent<ice_float>().enable_fruit();
+					Transform fruit = Instantiate(prefab_fruits[(int)(Random.value * prefab_fruits.Length)], new Vector3(0, 0.5f, 0), Quaternion.Euler(0, 0.0f, 0));
+					fruit.transform.parent = floe.transform;
+					fruit.transform.localPosition = new Vector3(0, 0, 0);
+					fruit.name = "fruit";
+					Destroy(fruit.gameObject.GetComponent<run_object>());
+					floe.gameObject.GetComponent<ice_float>().enable_fruit();
 				}
-				t.transform.parent = transform;
-				t.GetComponent<ice_float>().enter_time = 1.0f;
+				floe.transform.parent = transform;
+				floe.GetComponent<ice_float>().enter_time = 1.0f;
 			}
 		}
 
