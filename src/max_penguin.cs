@@ -39,13 +39,13 @@ public class max_penguin : MonoBehaviour {
 			is_minorca=true;
 		}
 		
-		AudioSource aa = GetComponent<AudioSource>();
-		if(aa == null) {
-			aa = gameObject.AddComponent<AudioSource>();
+		AudioSource audio_source = GetComponent<AudioSource>();
+		if(audio_source == null) {
+			audio_source = gameObject.AddComponent<AudioSource>();
 		}
 		
 		// Zero spatial blend plays the sounds in 2D, whatever the distance to the camera.
-		aa.spatialBlend = 0;
+		audio_source.spatialBlend = 0;
 	}	
 	
 	public bool get_freezed() {
@@ -56,9 +56,9 @@ public class max_penguin : MonoBehaviour {
 		freezed = true;
 		freeze_time = 0.25f;
 		break_time = 0.5f;
-		Animator a = GetComponent<Animator>();
-		if(a != null) {
-			a.Play("Freezed");
+		Animator animator = GetComponent<Animator>();
+		if(animator != null) {
+			animator.Play("Freezed");
 		}
 		game.gameObject.GetComponent<AudioSource>().PlayOneShot(game.sound_freeze);
 		
@@ -94,9 +94,9 @@ public class max_penguin : MonoBehaviour {
 	}
 	
 	public void exit (float _t) {
-		Animator a = GetComponent<Animator>();
-		if(a != null) {
-			a.Play("Idle",-1,0.0f);
+		Animator animator = GetComponent<Animator>();
+		if(animator != null) {
+			animator.Play("Idle",-1,0.0f);
 		}		
 		out_time = _t;
 		// The activation delay stops a penguin that has just popped up from being hit straight
@@ -220,9 +220,9 @@ public class max_penguin : MonoBehaviour {
 					
 					game.add_hit();
 					
-					Animator a = GetComponent<Animator>();
-					if(a != null) {
-						a.Play("Hit");
+					Animator animator = GetComponent<Animator>();
+					if(animator != null) {
+						animator.Play("Hit");
 					}
 					
 					// Setting out_time to zero makes minorca sink right after the hit.
