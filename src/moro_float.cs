@@ -109,9 +109,9 @@ public class moro_float : MonoBehaviour {
 	public void spawn(float _spd) {
 		// Projects the screen corner at the creature's depth, so lim_x is the half-width visible
 		// there.
-		Vector3 _p = new Vector3 (Screen.width, Screen.height, transform.localPosition.z-Camera.main.transform.localPosition.z);
-		Vector3 p = Camera.main.ScreenToWorldPoint (_p);
-		lim_x = Mathf.Abs (p.x);
+		Vector3 screen_lim = new Vector3 (Screen.width, Screen.height, transform.localPosition.z-Camera.main.transform.localPosition.z);
+		Vector3 corner = Camera.main.ScreenToWorldPoint (screen_lim);
+		lim_x = Mathf.Abs (corner.x);
 		speed = _spd;
 		// Starts on the side opposite the travel direction; a speed of zero would divide by zero.
 		_pos.x = -lim_x * Mathf.Abs(speed)/speed;
@@ -131,9 +131,9 @@ public class moro_float : MonoBehaviour {
 		// A hostage skips all other movement and holds at height 0.25.
 		if (hostage) {
 			_pos.y = 0.25f;
-			Vector3 a = transform.localPosition;
-			a.y = Mathf.SmoothDamp (a.y, _pos.y, ref dmp_pos_y, 0.125f, 500f);
-			transform.localPosition = a;
+			Vector3 pos = transform.localPosition;
+			pos.y = Mathf.SmoothDamp (pos.y, _pos.y, ref dmp_pos_y, 0.125f, 500f);
+			transform.localPosition = pos;
 			water.transform.localPosition = new Vector3 (0, -5f-transform.localPosition.y, 0f);
 			return;
 		}
@@ -204,13 +204,13 @@ public class moro_float : MonoBehaviour {
 			} else {
 				if (released > 0) {
 					released -= Time.deltaTime;
-					Vector3 a = transform.localPosition;
-					a.y = Mathf.SmoothDamp (a.y, _pos.y, ref dmp_pos_y, 0.125f, 500f);
-					a.z = Mathf.SmoothDamp (a.z, _pos.z, ref dmp_pos_z, 0.125f, 500f);
-					transform.localPosition = a;
+					Vector3 pos = transform.localPosition;
+					pos.y = Mathf.SmoothDamp (pos.y, _pos.y, ref dmp_pos_y, 0.125f, 500f);
+					pos.z = Mathf.SmoothDamp (pos.z, _pos.z, ref dmp_pos_z, 0.125f, 500f);
+					transform.localPosition = pos;
 					// When the sink finishes, the drift resumes from the dropped x.
 					if (released <= 0) {
-						_pos.x = a.x;
+						_pos.x = pos.x;
 						captured = false;
 						game.splash (_pos);
 					}
@@ -245,8 +245,8 @@ public class moro_float : MonoBehaviour {
 				if (saved_time < 1) {
 					// saved_time runs in 1/60 s steps; bit 0x10 flips every 16 steps, blinking the
 					// creature during its last second.
-					int _saved = Mathf.FloorToInt (saved_time * 60);
-					if ((_saved & 0x10) == 0) {
+					int steps = Mathf.FloorToInt (saved_time * 60);
+					if ((steps & 0x10) == 0) {
 						transform.localScale = new Vector3 (0f, 0f, 0f);
 					} else {
 						transform.localScale = new Vector3 (1f, 1f, 1f);
@@ -260,11 +260,11 @@ public class moro_float : MonoBehaviour {
 			// Settles onto the safe-ground height recorded by the last raycast.
 			_pos.y = safe_ground;
 			_pos.z = 0;
-			Vector3 a = transform.localPosition;
-			a.y = Mathf.SmoothDamp (a.y, _pos.y, ref dmp_pos_y, 0.125f, 500f);
-			a.z = Mathf.SmoothDamp (a.z, _pos.z, ref dmp_pos_z, 0.125f, 500f);
-			transform.localPosition = a;
-			shadow.transform.localPosition = new Vector3(0f,safe_ground-a.y+0.02f,-0.125f+0.05f*slot);
+			Vector3 pos = transform.localPosition;
+			pos.y = Mathf.SmoothDamp (pos.y, _pos.y, ref dmp_pos_y, 0.125f, 500f);
+			pos.z = Mathf.SmoothDamp (pos.z, _pos.z, ref dmp_pos_z, 0.125f, 500f);
+			transform.localPosition = pos;
+			shadow.transform.localPosition = new Vector3(0f,safe_ground-pos.y+0.02f,-0.125f+0.05f*slot);
 		}
 	}
 }
