@@ -250,12 +250,12 @@ public class ice_float : MonoBehaviour {
         }
 
 
-		Vector3 ll;
+		Vector3 corner;
 		Vector3 screen_lim = new Vector3(Screen.width, Screen.height, _pos.z - Camera.main.transform.localPosition.z);
-		ll = Camera.main.ScreenToWorldPoint(screen_lim);
+		corner = Camera.main.ScreenToWorldPoint(screen_lim);
 		// The limit is the world x of the screen's top-right corner at the float's depth, so the
 		// drift range follows the screen width.
-		lim_x = Mathf.Abs(ll.x);
+		lim_x = Mathf.Abs(corner.x);
 
 		if (timer > 0)
 		{
