@@ -36,17 +36,17 @@ public class vaso : MonoBehaviour {
 		ptc.enableEmission = false;
 	}
 	
-	public void malus(float tm)
+	public void malus(float wilt_time)
 	{
-		malus_time = tm;
+		malus_time = wilt_time;
 		malus_power = 1;
 		ptc.enableEmission = true;
 		anim.Play();
 		foreach (AnimationState state in anim)
 		{
-			// Animation always takes tm seconds to cover 2 seconds of clip, matching the
+			// Animation always takes wilt_time seconds to cover 2 seconds of clip, matching the
 			// countdown.
-			state.speed = 2.0f / tm;
+			state.speed = 2.0f / wilt_time;
 			if (state.time < 0)
 			{
 				state.time = 0;
