@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class falling_fruit : MonoBehaviour
 {
-	private float _in;
+	private float fade_in;
 	private float dmp;
 	private float collect_time;
 
@@ -20,7 +20,7 @@ public class falling_fruit : MonoBehaviour
 
 	public void reset()
 	{
-		_in = 0;
+		fade_in = 0;
 		dmp = 0;
 		collect_time = 0;
 
@@ -40,9 +40,9 @@ public class falling_fruit : MonoBehaviour
 	public bool get_collectible()
 	{
 		if (collecting == true) { return false; }
-		// A fruit can only be collected once the fade-in has finished (_in reaches 1) and while it
+		// A fruit can only be collected once the fade-in has finished (fade_in reaches 1) and while it
 		// is not already flying off.
-		if (_in >= 1.0f) { return true; }
+		if (fade_in >= 1.0f) { return true; }
 		return false;
 	}
 
@@ -75,7 +75,7 @@ public class falling_fruit : MonoBehaviour
 	{
 		GetComponent<Renderer>().material.color = new Color (0, 0, 0, 0);
 		game = GameObject.Find("game").GetComponent<game_cocca>();
-		_in = 0;
+		fade_in = 0;
 	}
 
 	// Update is called once per frame
@@ -84,13 +84,13 @@ public class falling_fruit : MonoBehaviour
 		if (alive == false) { return; }
 
 		// IN
-		if (_in < 1)
+		if (fade_in < 1)
 		{
-			_in += Time.deltaTime;
+			fade_in += Time.deltaTime;
 		}
-		if (_in > 1)
+		if (fade_in > 1)
 		{
-			_in = 1;
+			fade_in = 1;
 		}
 
 		// COLLECT
@@ -124,17 +124,17 @@ public class falling_fruit : MonoBehaviour
 		}
 
 		// MATERIAL
-		GetComponent<Renderer>().material.color = new Color (0, 0, 0, _in);
+		GetComponent<Renderer>().material.color = new Color (0, 0, 0, fade_in);
 
 		// FRUIT
 		if (fruit != null)
 		{
 			Vector3 apos = fruit.transform.localPosition;
 
-			// Height runs from 2.75 at _in=0 down to about -0.25 at _in=1. The abs(cos) term hits
-			// zero at _in 1/6, 1/2 and 5/6, giving three bounces, and the cos(_in*1.57) envelope
+			// Height runs from 2.75 at fade_in=0 down to about -0.25 at fade_in=1. The abs(cos) term hits
+			// zero at fade_in 1/6, 1/2 and 5/6, giving three bounces, and the cos(fade_in*1.57) envelope
 			// shrinks each bounce toward zero.
-			apos.y = (Mathf.Abs(Mathf.Cos(_in * 1.57f * 6) * 3) * Mathf.Cos(_in * 1.57f)) - 0.250f;
+			apos.y = (Mathf.Abs(Mathf.Cos(fade_in * 1.57f * 6) * 3) * Mathf.Cos(fade_in * 1.57f)) - 0.250f;
 
 			fruit.transform.localPosition = apos;
 
