@@ -18,7 +18,7 @@ public class player_billo : MonoBehaviour
 
     bool dead = false;
 
-    float temp_offset_z = 0.0f;
+    float jump_offset_z = 0.0f;
     float start_z = 0.0f;
 
     public Transform shadow;
@@ -148,31 +148,31 @@ public class player_billo : MonoBehaviour
                     animator.Play("Jump");
                 }
 
-                Vector3 start_pos = transform.localPosition;
+                Vector3 cur_pos = transform.localPosition;
                 // After a landing the character eases back toward the z it had at respawn; pos_dmp
                 // is reset on each landing so the ease starts from rest.
-                start_pos.z = Mathf.SmoothDamp(transform.localPosition.z, start_offset.z, ref pos_dmp.z, 0.125f, 10);
+                cur_pos.z = Mathf.SmoothDamp(transform.localPosition.z, start_offset.z, ref pos_dmp.z, 0.125f, 10);
 
-                transform.localPosition = start_pos;
+                transform.localPosition = cur_pos;
 
             }
             else
             {
-                Vector3 start_pos = transform.localPosition;
+                Vector3 cur_pos = transform.localPosition;
                 // A dead character sinks at 5 units per second.
-                start_pos.y -= 5.0f * Time.deltaTime;
-                transform.localPosition = start_pos;
+                cur_pos.y -= 5.0f * Time.deltaTime;
+                transform.localPosition = cur_pos;
             }
             
         }
         else
         {
             // As jump_time runs 1 to 0 the z offset goes 0 to 2; at jump_time 0.5 it is 1.
-            temp_offset_z = (1.0f - Mathf.SmoothStep(0.0f, 1.0f, jump_time)) * 2.0f;
+            jump_offset_z = (1.0f - Mathf.SmoothStep(0.0f, 1.0f, jump_time)) * 2.0f;
 
 
             Vector3 cur_pos = transform.localPosition;
-            cur_pos.z = start_z + temp_offset_z;
+            cur_pos.z = start_z + jump_offset_z;
             // Height arcs from 0.1 up to about 1.1 at mid-jump and back to 0.1.
             cur_pos.y = Mathf.Sin(jump_time * 3.14f) * 1.0f + 0.1f;
 
@@ -251,7 +251,7 @@ public class player_billo : MonoBehaviour
                     die();
                 }
 
-                temp_offset_z = 0.0f;
+                jump_offset_z = 0.0f;
             }
 
         }
