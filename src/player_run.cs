@@ -116,7 +116,7 @@ public class player_run : MonoBehaviour
 	}
 
 	void go_pull_back()
-	{	slot = (int)prev_slot;
+	{	slot = prev_slot;
 	}
 
 	public void set_z_pos(float z) {	// Set local coordinate Z with value z
@@ -131,7 +131,7 @@ public class player_run : MonoBehaviour
 		{	if(_game.get_flying_time() <= 0) {
 				animator.Play("Shift Left", -1, 0);
 			}
-			prev_slot = (int)slot;
+			prev_slot = slot;
 			slot--;
 			// Effect
 			audio_source.PlayOneShot(_game.sound_swoosh);
@@ -146,7 +146,7 @@ public class player_run : MonoBehaviour
 		{	if(_game.get_flying_time() <= 0) {
 				animator.Play("Shift Right", -1, 0);
 			}
-			prev_slot = (int)slot;
+			prev_slot = slot;
 			slot++;
 			// Effect
 			audio_source.PlayOneShot(_game.sound_swoosh);
@@ -163,7 +163,7 @@ public class player_run : MonoBehaviour
 				
 				jump_time = 1;
 				jump_start_ground = transform.localPosition.y + 0.08f;
-				prev_slot = (int)slot;
+				prev_slot = slot;
 				book_jump = false;
 				on_ground = false;
 
@@ -515,7 +515,7 @@ public class player_run : MonoBehaviour
 										}
 									}
 
-									magnet = (Transform)Instantiate(prefab_magnet, hand.transform.position, Quaternion.Euler(0,0,0));
+									magnet = Instantiate(prefab_magnet, hand.transform.position, Quaternion.Euler(0,0,0));
 									magnet.parent = hand.transform;
 									magnet.transform.rotation = Quaternion.Euler(0,0,0);
 								}
@@ -557,7 +557,7 @@ public class player_run : MonoBehaviour
 								break;
 							case OBJ_DOUBLE_JUMP:
 								if(doublejump != null) Destroy(doublejump.gameObject);
-								doublejump = (Transform)Instantiate(prefab_double_jump, new Vector3(0, 0, 0), Quaternion.Euler(0,0,0));
+								doublejump = Instantiate(prefab_double_jump, new Vector3(0, 0, 0), Quaternion.Euler(0,0,0));
 								doublejump.transform.parent = transform;
 								doublejump.transform.localPosition = prefab_double_jump.transform.localPosition;
 								doublejump.transform.rotation = prefab_double_jump.rotation;
@@ -595,10 +595,10 @@ public class player_run : MonoBehaviour
 				_game.plr_action(ACTION_USE_POWER);
 
 				// Activate
-				shield = (Transform)Instantiate(prefab_shields[(int)_gamedata.current_runner], new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
+				shield = Instantiate(prefab_shields[_gamedata.current_runner], new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 1));
 				shield.parent = transform;
-				shield.transform.localPosition = prefab_shields[(int)_gamedata.current_runner].localPosition;
-				shield.transform.rotation = prefab_shields[(int)_gamedata.current_runner].rotation;
+				shield.transform.localPosition = prefab_shields[_gamedata.current_runner].localPosition;
+				shield.transform.rotation = prefab_shields[_gamedata.current_runner].rotation;
 			}
 		}
 	}
@@ -641,7 +641,7 @@ public class player_run : MonoBehaviour
 					if(prefab_dust != null) {
 						Vector3 prev = transform.position;
 						prev.z += 1f;
-						Transform nw = (Transform)Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
+						Transform nw = Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
 					}
 				}
 				on_ground = true;
@@ -708,7 +708,7 @@ public class player_run : MonoBehaviour
 				{	if(prefab_dust != null) {
 						Vector3 prev = hit.point;
 						prev.z += 1f;
-						Transform nw = (Transform)Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
+						Transform nw = Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
 					}
 					go_pull_back();
 				}

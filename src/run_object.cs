@@ -169,7 +169,7 @@ public class run_object : MonoBehaviour
                     {
                         if (efx_prefab != null)
                         {
-                            Transform o = (Transform)Instantiate(efx_prefab, new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0));
+                            Transform o = Instantiate(efx_prefab, new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0));
                             o.transform.parent = efx_parent;
                             o.transform.localPosition = new Vector3(0, 0, 0);
                             o.transform.localRotation = Quaternion.Euler(0, 0, 0);

@@ -315,7 +315,7 @@ public class runner : MonoBehaviour
 		pause=GameObject.Find("PAUSE").transform;
 		hud=GameObject.Find("HUD").transform;
 		selection=GameObject.Find("SELECT").transform;		
-		sky=(Transform)Instantiate(prefab_sky, new Vector3(0,0,0), new Quaternion(0,0,0,1));
+		sky=Instantiate(prefab_sky, new Vector3(0,0,0), new Quaternion(0,0,0,1));
 		sky.transform.parent=layer.transform;
 		sky.transform.localPosition=prefab_sky.localPosition;
 		sky.transform.rotation=prefab_sky.rotation;
@@ -420,7 +420,7 @@ public class runner : MonoBehaviour
 		
 		//Spawn current character
 		Transform man;
-		man=(Transform)Instantiate(prefab_runners[_gamedata.current_runner],
+		man=Instantiate(prefab_runners[_gamedata.current_runner],
 			new Vector3(0,0,0),Quaternion.Euler(0,180,0));
 		man.transform.parent=sel_hero;
 		man.transform.localPosition=new Vector3(0,0.0f,0);
@@ -488,7 +488,7 @@ public class runner : MonoBehaviour
 		
 		main_camera.gameObject.SetActive(false);
 		
-		intro=(Transform)Instantiate(prefab_intro,new Vector3(0,0,-15.0f),Quaternion.Euler(0,0,0));
+		intro=Instantiate(prefab_intro,new Vector3(0,0,-15.0f),Quaternion.Euler(0,0,0));
 		intro_minorca=intro.Find("minorca");
 		intro_camera=intro.Find("introcam");
 		intro_camera_out=intro.Find("introcam_out");
@@ -693,36 +693,36 @@ public class runner : MonoBehaviour
 		t=t.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.fruits.ToString();
 		
-		t=(Transform)intro_canvas.transform.Find("Panel_score");
-		t=(Transform)t.transform.Find("text");
+		t=intro_canvas.transform.Find("Panel_score");
+		t=t.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.hiscore.ToString();
 	
-		t=(Transform)intro_canvas.transform.Find("Panel_lives");
-		t=(Transform)t.transform.Find("text");
+		t=intro_canvas.transform.Find("Panel_lives");
+		t=t.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text="x"+_gamedata.lives.ToString();
 
-		t=(Transform)intro_canvas.transform.Find("Panel_power");
-		t=(Transform)t.transform.Find("text");
+		t=intro_canvas.transform.Find("Panel_power");
+		t=t.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text="x"+_gamedata.power.ToString();
 		
-		t=(Transform)intro_shop.transform.Find("Panel_fruits");
-		t=(Transform)t.transform.Find("text");
+		t=intro_shop.transform.Find("Panel_fruits");
+		t=t.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.fruits.ToString();
 
-		t=(Transform)intro_shop.transform.Find("buy_lives");
-		t=(Transform)t.transform.Find("text");
+		t=intro_shop.transform.Find("buy_lives");
+		t=t.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.live_cost.ToString();
 
-		t=(Transform)intro_shop.transform.Find("buy_power");
-		t=(Transform)t.transform.Find("text");
+		t=intro_shop.transform.Find("buy_power");
+		t=t.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.power_cost.ToString();
 		
 		for(int c=0;c<6;c++)
 		{
-			t=(Transform)code_cyphers[c].transform.Find("text");
+			t=code_cyphers[c].transform.Find("text");
 			t.gameObject.GetComponent<UnityEngine.UI.Text>().text=current_code[c].ToString();
 		}
-		t=(Transform)code_txt.transform.Find("text");
+		t=code_txt.transform.Find("text");
 		t.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_codes");
 		
 		if(_gamedata.fade_white<=0.0f)
@@ -894,7 +894,7 @@ public class runner : MonoBehaviour
 			Object.Destroy(t.gameObject);
 
 			Transform man;
-			man=(Transform)Instantiate(prefab_runners[p],
+			man=Instantiate(prefab_runners[p],
 				new Vector3(0,0,0),Quaternion.Euler(0,180,0));
 			man.transform.parent=sel_hero;
 			man.transform.localPosition=new Vector3(0,0.0f,0);
@@ -1042,7 +1042,7 @@ public class runner : MonoBehaviour
 		{
 			Vector3 p=blocks_table.environment[choice*2].transform.localPosition;
 			p.z+=zb;
-			Transform aa=(Transform)Instantiate(blocks_table.environment[choice*2],
+			Transform aa=Instantiate(blocks_table.environment[choice*2],
 				p,Quaternion.Euler(0,0,0));
 			blocks[n_blocks++%blocks.Length]=aa;
 			aa.transform.parent=layer.transform;
@@ -1051,7 +1051,7 @@ public class runner : MonoBehaviour
 		{
 			Vector3 p=blocks_table.environment[choice*2+1].transform.localPosition;
 			p.z+=zb+15;
-			Transform aa=(Transform)Instantiate(blocks_table.environment[choice*2+1],
+			Transform aa=Instantiate(blocks_table.environment[choice*2+1],
 				p,Quaternion.Euler(0,0,0));
 			blocks[n_blocks++%blocks.Length]=aa;
 			aa.transform.parent=layer.transform;
@@ -1067,7 +1067,7 @@ public class runner : MonoBehaviour
 		{
 			Vector3 p=blocks_table.ground[choice2].transform.localPosition;
 			p.z+=zb;
-			Transform aa=(Transform)Instantiate(blocks_table.ground[choice2],
+			Transform aa=Instantiate(blocks_table.ground[choice2],
 				p, Quaternion.Euler(0,0,0));
 			grounds[n_grounds++%grounds.Length]=aa;
 			aa.transform.parent=layer.transform;
@@ -1076,7 +1076,7 @@ public class runner : MonoBehaviour
 		{
 			Vector3 p=blocks_table.ground[choice2].transform.localPosition;
 			p.z+=zb+15;
-			Transform aa=(Transform)Instantiate(blocks_table.ground[choice2],
+			Transform aa=Instantiate(blocks_table.ground[choice2],
 				p,Quaternion.Euler(0,0,0));
 			grounds[n_grounds++%grounds.Length]=aa;
 			aa.transform.parent=layer.transform;
@@ -1153,7 +1153,7 @@ public class runner : MonoBehaviour
 						run_object r2=q.gameObject.GetComponent<run_object>();
 						if(r2.movement>0)
 						{
-							Transform r3=(Transform)Instantiate(q,p,
+							Transform r3=Instantiate(q,p,
 								q.transform.rotation);
 							run_object r4=r3.gameObject.GetComponent<run_object>();
 							r4.pattern=tiles_map_block;
@@ -1262,7 +1262,7 @@ public class runner : MonoBehaviour
 							}
 							//fruits elevables aqui
 							Transform r;
-							r=(Transform)Instantiate(wo,p2,
+							r=Instantiate(wo,p2,
 								Quaternion.Euler(0,0,0));
 							blocks[n_blocks++%blocks.Length]=r;
 							r.transform.parent=layer.transform;	
@@ -1306,7 +1306,7 @@ public class runner : MonoBehaviour
 				run_object r2=q.gameObject.GetComponent<run_object>();
 				if(r2.movement<=0)
 				{
-					Transform r3=(Transform)Instantiate(q,p,
+					Transform r3=Instantiate(q,p,
 						q.transform.rotation);
 					run_object r4=r3.gameObject.GetComponent<run_object>();
 					r4.pattern=tiles_map_block;
@@ -1381,7 +1381,7 @@ public class runner : MonoBehaviour
 				if((z&(1<<h))!=0 || (zc&(1<<h))!=0)
 				{
 					Transform r;
-					r=(Transform)Instantiate(aw,p,
+					r=Instantiate(aw,p,
 						Quaternion.Euler(0,0,0));
 					blocks[n_blocks++%blocks.Length]=r;
 					r.transform.parent=layer.transform;
@@ -1396,7 +1396,7 @@ public class runner : MonoBehaviour
 					if(aef!=null)
 					{
 						Transform s;
-						s=(Transform)Instantiate(aef,p,
+						s=Instantiate(aef,p,
 							Quaternion.Euler(0,0,0));
 						blocks[n_blocks++%blocks.Length]=s;
 						s.gameObject.GetComponent<run_object>().initialize(zb);
@@ -1442,7 +1442,7 @@ public class runner : MonoBehaviour
 				{
 					{
 						Transform r;
-						r=(Transform)Instantiate(aw,p,
+						r=Instantiate(aw,p,
 							Quaternion.Euler(0,0,0));
 						blocks[n_blocks++%blocks.Length]=r;
 						r.gameObject.GetComponent<run_object>().on_sky=true;
@@ -1461,7 +1461,7 @@ public class runner : MonoBehaviour
 						aef=cpu_extras();
 						if(aef!=null)
 						{
-							s=(Transform)Instantiate(aef,p,
+							s=Instantiate(aef,p,
 								Quaternion.Euler(0,0,0));
 							blocks[n_blocks++%blocks.Length]=s;
 							s.gameObject.GetComponent<run_object>().on_sky=true;
@@ -1501,7 +1501,7 @@ public class runner : MonoBehaviour
 					
 					p.y=k;
 					
-					r=(Transform)Instantiate(aw,p,
+					r=Instantiate(aw,p,
 						Quaternion.Euler(0,0,0));
 					blocks[n_blocks++%blocks.Length]=r;
 					r.gameObject.GetComponent<run_object>().initialize(zb);
@@ -1714,7 +1714,7 @@ public class runner : MonoBehaviour
 					Transform h;
 					h=hi.transform.Find("score");
 					h.GetComponent<UnityEngine.UI.Text>().text=_gamedata.hiscore.ToString();
-					h=(Transform)hi.transform.Find("prize_txt");
+					h=hi.transform.Find("prize_txt");
 					h.gameObject.SetActive(false);
 				}
 				else enter_state_scores();
@@ -2125,7 +2125,7 @@ public class runner : MonoBehaviour
 		if(t) {
 			Object.Destroy(t.gameObject);
 		}
-		t=(Transform)Instantiate(prefab_runners[t2],
+		t=Instantiate(prefab_runners[t2],
 			new Vector3(0,0,0),Quaternion.Euler(0,180,0));
 		t.transform.parent=plr;
 		t.transform.localPosition=new Vector3(0,0,0);
@@ -2136,7 +2136,7 @@ public class runner : MonoBehaviour
 		if(t) {
 			Object.Destroy(t.gameObject);
 		}
-		t=(Transform)Instantiate(prefab_runners[t2],
+		t=Instantiate(prefab_runners[t2],
 			new Vector3(0,0,0),Quaternion.Euler(0,0,0));
 		t.transform.parent=hiscore.Find("hero");
 		t.transform.localPosition=new Vector3(0,0,0);
@@ -2369,8 +2369,8 @@ public class runner : MonoBehaviour
 				}
 				_gamedata.fruits+=1000;
 					Transform t;
-					t=(Transform)intro_canvas.transform.Find("Panel_fruits");
-					t=(Transform)t.transform.Find("text");
+					t=intro_canvas.transform.Find("Panel_fruits");
+					t=t.transform.Find("text");
 					t.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.fruits.ToString();
 				_gamedata.save_player_stuff();
 				break;

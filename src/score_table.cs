@@ -40,7 +40,7 @@ public class score_table : MonoBehaviour {
 
         for (int i = 0; i < hiscores.Length; i++)
         {
-            scores[i] = Instantiate(prefab_score, new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0)) as Transform;
+            scores[i] = Instantiate(prefab_score, new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0));
             scores[i].transform.parent = transform;
             scores[i].transform.localPosition = new Vector3(0, y - (i * 50), 0);
             scores[i].transform.localScale = new Vector3(1, 1, 1);
