@@ -641,7 +641,7 @@ public class player_run : MonoBehaviour
 					if(prefab_dust != null) {
 						Vector3 prev = transform.position;
 						prev.z += 1f;
-						Transform nw = Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
+						Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
 					}
 				}
 				on_ground = true;
@@ -708,7 +708,7 @@ public class player_run : MonoBehaviour
 				{	if(prefab_dust != null) {
 						Vector3 prev = hit.point;
 						prev.z += 1f;
-						Transform nw = Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
+						Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
 					}
 					go_pull_back();
 				}

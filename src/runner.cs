@@ -247,8 +247,7 @@ public class runner : MonoBehaviour
 	{
 		if(plr.gameObject.GetComponent<player_run>().prefab_destroy!=null)
 		{
-			Vector3 asdf=ob.transform.position;
-			Transform t=Instantiate(plr.gameObject.GetComponent<player_run>().prefab_destroy,asdf,Quaternion.Euler(0.0f,0.0f,0.0f));
+			Instantiate(plr.gameObject.GetComponent<player_run>().prefab_destroy,ob.transform.position,Quaternion.Euler(0.0f,0.0f,0.0f));
 		}
 	}
 	
