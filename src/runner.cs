@@ -261,9 +261,9 @@ public class runner : MonoBehaviour
 
 	public bool consume_power()
 	{
-		bool asdf=false;
-		if((power>0 && state==0) || state==20) 	{asdf=true;if(state!=20) {power=--_gamedata.power; _gamedata.save_player_stuff();}power_on=5.0f;}
-		return(asdf);
+		bool consumed=false;
+		if((power>0 && state==0) || state==20) 	{consumed=true;if(state!=20) {power=--_gamedata.power; _gamedata.save_player_stuff();}power_on=5.0f;}
+		return(consumed);
 	}
 	
 	public float get_saveme_timer() {return(saveme_timer);}
@@ -1924,9 +1924,9 @@ public class runner : MonoBehaviour
 			wait_restart-=Time.deltaTime;
 			
 			restart.gameObject.SetActive(true);
-			string asdf="";
-			asdf+=(int)(wait_restart+0.99f);
-			restart_text.gameObject.GetComponent<UnityEngine.UI.Text>().text=asdf;
+			string countdown="";
+			countdown+=(int)(wait_restart+0.99f);
+			restart_text.gameObject.GetComponent<UnityEngine.UI.Text>().text=countdown;
 			
 			if(wait_restart<=0.0f)
 			{
@@ -2353,18 +2353,18 @@ public class runner : MonoBehaviour
 			{
 			case 2:		//Power
 				{
-					Transform asf;
-					asf=prize_txt.transform.Find("text");
-					asf.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_power_add");
+					Transform prize_text;
+					prize_text=prize_txt.transform.Find("text");
+					prize_text.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_power_add");
 				}
 				_gamedata.power+=1;
 				_gamedata.save_player_stuff();
 				break;
 			case 3:		//Extra
 				{
-					Transform asf;
-					asf=prize_txt.transform.Find("text");			
-					asf.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_extra_code");
+					Transform prize_text;
+					prize_text=prize_txt.transform.Find("text");			
+					prize_text.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_extra_code");
 				}
 				_gamedata.fruits+=1000;
 					Transform t;
@@ -2375,16 +2375,16 @@ public class runner : MonoBehaviour
 				break;
 			case 1:		//Used code
 				{
-					Transform asf;
-					asf=prize_txt.transform.Find("text");			
-					asf.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_code_used");
+					Transform prize_text;
+					prize_text=prize_txt.transform.Find("text");			
+					prize_text.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_code_used");
 				}
 				break;
 			case 0:		//Wrong code
 				{
-					Transform asf;
-					asf=prize_txt.transform.Find("text");			
-					asf.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_code_wrong");
+					Transform prize_text;
+					prize_text=prize_txt.transform.Find("text");			
+					prize_text.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_code_wrong");
 				}
 				break;
 			}
@@ -2750,9 +2750,9 @@ public class runner : MonoBehaviour
 		_gamedata.analytics_event("answers",answers);
 		GetComponent<AudioSource>().PlayOneShot(sound_select);
 			
-		Transform asf;
-		asf=prize_txt.transform.Find("text");
-		asf.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_power_add");
+		Transform prize_text;
+		prize_text=prize_txt.transform.Find("text");
+		prize_text.gameObject.GetComponent<UnityEngine.UI.Text>().text=_gamedata.get_string("str_power_add");
 		_gamedata.power+=1;
 		_gamedata.questions_done=1;
 		_gamedata.save_player_stuff();
