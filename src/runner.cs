@@ -1963,29 +1963,29 @@ public class runner : MonoBehaviour
 		if(inactive_time>0.0f) inactive_time-=Time.deltaTime;
 	}
 
-	public void plr_action(int a)
+	public void plr_action(int action)
 	{
 		if(state==20)
 		{
-			bool u=false;
+			bool step_done=false;
 			
 			switch(tut_step)
 			{
 			case 1:
-				if(a==3) u=true;
+				if(action==3) step_done=true;
 				break;
 			case 2:
-				if(a==2) u=true;
+				if(action==2) step_done=true;
 				break;
 			case 3:
-				if(a==0 || a==1) u=true;
+				if(action==0 || action==1) step_done=true;
 				break;
 			case 4:
-				if(a==4) u=true;
+				if(action==4) step_done=true;
 				break;
 			}
 			
-			if(u) {
+			if(step_done) {
 				for(int c=0;c<tutorials.Length;c++) tutorials[c].gameObject.SetActive(false);
 				state=0;
 				tutorial_idle=2.0f;
@@ -2116,7 +2116,7 @@ public class runner : MonoBehaviour
 		
 		for(int p=0;p<parms.num_patterns;p++) rand_counters[p]=0;
 		
-		int t2=_gamedata.current_runner;
+		int runner_index=_gamedata.current_runner;
 
 		//Spawn new runner
 		Transform t;
@@ -2124,7 +2124,7 @@ public class runner : MonoBehaviour
 		if(t) {
 			Object.Destroy(t.gameObject);
 		}
-		t=Instantiate(prefab_runners[t2],
+		t=Instantiate(prefab_runners[runner_index],
 			new Vector3(0,0,0),Quaternion.Euler(0,180,0));
 		t.transform.parent=plr;
 		t.transform.localPosition=new Vector3(0,0,0);
@@ -2135,7 +2135,7 @@ public class runner : MonoBehaviour
 		if(t) {
 			Object.Destroy(t.gameObject);
 		}
-		t=Instantiate(prefab_runners[t2],
+		t=Instantiate(prefab_runners[runner_index],
 			new Vector3(0,0,0),Quaternion.Euler(0,0,0));
 		t.transform.parent=hiscore.Find("hero");
 		t.transform.localPosition=new Vector3(0,0,0);
@@ -2286,8 +2286,8 @@ public class runner : MonoBehaviour
 		
 		GetComponent<AudioSource>().PlayOneShot(sound_click);
 		
-		int r=fn[0]-301;
-		int r2=fn[0]-1000;
+		int runner_index=fn[0]-301;
+		int code_digit=fn[0]-1000;
 		
 		switch(fn[0])
 		{
@@ -2416,8 +2416,8 @@ public class runner : MonoBehaviour
 		case 1008:
 		case 1009:
 			//Cambiar código
-			current_code[r2]+=1;
-			current_code[r2]%=10;
+			current_code[code_digit]+=1;
+			current_code[code_digit]%=10;
 			break;
 		case 260:
 			//intro
@@ -2456,8 +2456,8 @@ public class runner : MonoBehaviour
 			//sel runner
 			if(state==12 && _gamedata.fade_white<=0)
 			{
-				_gamedata.current_runner=r;
-				sel_runner(r);
+				_gamedata.current_runner=runner_index;
+				sel_runner(runner_index);
 			}
 			break;
 		case 405:
@@ -2549,12 +2549,12 @@ public class runner : MonoBehaviour
 	public void collect_fruit()
 	{
 		GetComponent<AudioSource>().PlayOneShot(sound_coin);
-		int th=1;
+		int amount=1;
 		if(multicoins_time>0.0f)
 		{
-			th=coins_multiplier;
+			amount=coins_multiplier;
 		}
-		_gamedata.fruits+=th;
+		_gamedata.fruits+=amount;
 	}
 	
 	//Obtener el bitmask de letras
@@ -2564,21 +2564,21 @@ public class runner : MonoBehaviour
 	}
 
 	//Letter
-	public void collect_letter(int l)
+	public void collect_letter(int letter)
 	{
 		GetComponent<AudioSource>().PlayOneShot(sound_bonus);
 		
-		letters_mask|=(1<<l);
+		letters_mask|=(1<<letter);
 		
 		hud.GetComponent<hud_run>().show_letters();
 		
-		int h=0;
+		int count=0;
 		
-		for(int h2=0;h2<9;h2++)
-			if((letters_mask&(1<<h2))!=0)
-				h+=1;
+		for(int i=0;i<9;i++)
+			if((letters_mask&(1<<i))!=0)
+				count+=1;
 		
-		if(h>=9)
+		if(count>=9)
 		{
 			hud.GetComponent<hud_run>().show_prize(_gamedata.get_string("str_bonus_life"));
 			_gamedata.lives++;
