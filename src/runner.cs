@@ -1223,13 +1223,13 @@ public class runner : MonoBehaviour
 				//Determinamos plataforma
 				
 				int p=fruit_type;
-				Transform wo=null;
+				Transform fruit_prefab_m=null;
 				
-				wo=prefab_fruits[p];
+				fruit_prefab_m=prefab_fruits[p];
 				
 				for(int f=0;f<2;f++)
 				{
-					short z=fr_patterns[tiles_map_block].fruits[k*2+f].coins_m;
+					short coins_m=fr_patterns[tiles_map_block].fruits[k*2+f].coins_m;
 					
 					for(int h=0;h<6;h++)
 					{
@@ -1239,7 +1239,7 @@ public class runner : MonoBehaviour
 						
 						Transform extra_floor=null;
 						
-						if((z&(1<<h))!=0)
+						if((coins_m&(1<<h))!=0)
 						{
 							{
 								Vector3 p22=p2;
@@ -1261,7 +1261,7 @@ public class runner : MonoBehaviour
 							}
 							//fruits elevables aqui
 							Transform r;
-							r=Instantiate(wo,p2,
+							r=Instantiate(fruit_prefab_m,p2,
 								Quaternion.Euler(0,0,0));
 							blocks[n_blocks++%blocks.Length]=r;
 							r.transform.parent=layer.transform;	
@@ -1319,17 +1319,17 @@ public class runner : MonoBehaviour
 		
 		int fp=fruit_type;
 		
-		Transform aw=null;
+		Transform fruit_prefab=null;
 		
-		aw=prefab_fruits[fp];
+		fruit_prefab=prefab_fruits[fp];
 		
 		for(int f=0;f<2;f++)
 		{
-			short z=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].coins;
-			short zc=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].coins_l;
-			short zd=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].jumps;
-			short ze=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].extra;
-			short zf=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].extra_high;
+			short coins=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].coins;
+			short coins_l=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].coins_l;
+			short jumps=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].jumps;
+			short extra=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].extra;
+			short extra_high=fr_patterns[tiles_map_block].fruits[tiles_map_row*2+f].extra_high;
 			
 			for(int h=0;h<6;h++)
 			{
@@ -1340,7 +1340,7 @@ public class runner : MonoBehaviour
 				
 				Transform extra_floor=null;
 				
-				if((z&(1<<h))!=0 || (zd&(1<<h))!=0 || (ze&(1<<h))!=0)
+				if((coins&(1<<h))!=0 || (jumps&(1<<h))!=0 || (extra&(1<<h))!=0)
 				{
 					{
 						Vector3 p2=p;
@@ -1372,30 +1372,30 @@ public class runner : MonoBehaviour
 					}
 				}
 				
-				if((zf&(1<<h))!=0)
+				if((extra_high&(1<<h))!=0)
 				{
 					p.y=parms.high_bonus;
 				}
 
-				if((z&(1<<h))!=0 || (zc&(1<<h))!=0)
+				if((coins&(1<<h))!=0 || (coins_l&(1<<h))!=0)
 				{
 					Transform r;
-					r=Instantiate(aw,p,
+					r=Instantiate(fruit_prefab,p,
 						Quaternion.Euler(0,0,0));
 					blocks[n_blocks++%blocks.Length]=r;
 					r.transform.parent=layer.transform;
 				}
 				
-				if((ze&(1<<h))!=0 || (zf&(1<<h))!=0)
+				if((extra&(1<<h))!=0 || (extra_high&(1<<h))!=0)
 				{
 					///Conocer superpoder
-					Transform aef;
+					Transform extra_prefab;
 					
-					aef=cpu_extras();
-					if(aef!=null)
+					extra_prefab=cpu_extras();
+					if(extra_prefab!=null)
 					{
 						Transform s;
-						s=Instantiate(aef,p,
+						s=Instantiate(extra_prefab,p,
 							Quaternion.Euler(0,0,0));
 						blocks[n_blocks++%blocks.Length]=s;
 						s.gameObject.GetComponent<run_object>().initialize(zb);
@@ -1403,7 +1403,7 @@ public class runner : MonoBehaviour
 					}
 				}
 				
-				if((zd&(1<<h))!=0)
+				if((jumps&(1<<h))!=0)
 				{
 					if(tmp_fr_jumpers[(h/2)*2]!=0)
 					{
@@ -1422,13 +1422,13 @@ public class runner : MonoBehaviour
 		//EElevate
 		for(int f=0;f<2;f++)
 		{
-			int p6;
+			int sky_pattern;
 			
 			//Determinamos patron
-			p6=tiles_map.tilemapHeight/4-1;
+			sky_pattern=tiles_map.tilemapHeight/4-1;
 
-			short z=fr_patterns[p6].fruits[tiles_map_row*2+f].coins;
-			short ze=fr_patterns[p6].fruits[tiles_map_row*2+f].extra;
+			short coins=fr_patterns[sky_pattern].fruits[tiles_map_row*2+f].coins;
+			short extra=fr_patterns[sky_pattern].fruits[tiles_map_row*2+f].extra;
 			
 			for(int h=0;h<6;h++)
 			{
@@ -1437,11 +1437,11 @@ public class runner : MonoBehaviour
 				p.x=-1+h*0.5f;
 				p.y=parms.fly_height;
 				
-				if((z&(1<<h))!=0)
+				if((coins&(1<<h))!=0)
 				{
 					{
 						Transform r;
-						r=Instantiate(aw,p,
+						r=Instantiate(fruit_prefab,p,
 							Quaternion.Euler(0,0,0));
 						blocks[n_blocks++%blocks.Length]=r;
 						r.gameObject.GetComponent<run_object>().on_sky=true;
@@ -1450,17 +1450,17 @@ public class runner : MonoBehaviour
 					}
 				}
 				
-				if((ze&(1<<h))!=0)
+				if((extra&(1<<h))!=0)
 				{
 					///Conocer superpoder
-					Transform aef;
+					Transform extra_prefab;
 					
 					{
 						Transform s;
-						aef=cpu_extras();
-						if(aef!=null)
+						extra_prefab=cpu_extras();
+						if(extra_prefab!=null)
 						{
-							s=Instantiate(aef,p,
+							s=Instantiate(extra_prefab,p,
 								Quaternion.Euler(0,0,0));
 							blocks[n_blocks++%blocks.Length]=s;
 							s.gameObject.GetComponent<run_object>().on_sky=true;
@@ -1479,28 +1479,28 @@ public class runner : MonoBehaviour
 			if(tmp_fr_jumpers[h*2]!=0 && tmp_fr_jumpers[h*2+1]!=0)
 			{
 				int sl=tmp_fr_jumpers[h*2+1]-tmp_fr_jumpers[h*2];
-				int my;
-				float mh;
-				int sd=tmp_fr_jumpers[h*2];
-				int sd2=tmp_fr_jumpers[h*2+1];
-				float mh1=tmp_fr_jump_heights[h*2];
-				float mh3=tmp_fr_jump_heights[h*2+1];
-				mh=mh1;
-				if(mh3>mh1) mh=mh3;
+				int z;
+				float height;
+				int z_start=tmp_fr_jumpers[h*2];
+				int z_end=tmp_fr_jumpers[h*2+1];
+				float height_start=tmp_fr_jump_heights[h*2];
+				float height_end=tmp_fr_jump_heights[h*2+1];
+				height=height_start;
+				if(height_end>height_start) height=height_end;
 				
-				float k;
-				for(my=sd;my<sd2+1;my+=1)
+				float y;
+				for(z=z_start;z<z_end+1;z+=1)
 				{
-					k = mh+Mathf.Sin(3.14f/((sd2)-(sd)) * (my-sd))*parms.jump_fruits_height;
+					y = height+Mathf.Sin(3.14f/((z_end)-(z_start)) * (z-z_start))*parms.jump_fruits_height;
 					
 					Transform r;
 					Vector3 p;
-					p.z=my+0.5f;
+					p.z=z+0.5f;
 					p.x=-1+h;
 					
-					p.y=k;
+					p.y=y;
 					
-					r=Instantiate(aw,p,
+					r=Instantiate(fruit_prefab,p,
 						Quaternion.Euler(0,0,0));
 					blocks[n_blocks++%blocks.Length]=r;
 					r.gameObject.GetComponent<run_object>().initialize(zb);
