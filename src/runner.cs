@@ -639,11 +639,11 @@ public class runner : MonoBehaviour
 	//Garbage manager
 	private void blocks_garbage_manager()
 	{
-		float rmg=-16.0f;
+		float remove_margin=-16.0f;
 		
 		if(intro)
 		{
-			if(intro.transform.position.z<rmg+_off)
+			if(intro.transform.position.z<remove_margin+_off)
 			{
 				Destroy(intro.gameObject);
 			}
@@ -655,7 +655,7 @@ public class runner : MonoBehaviour
 			run_object r=blocks[i].gameObject.GetComponent<run_object>();
 			if(r!=null)
 				if(r.collect_time>0.0f) continue;
-			if(blocks[i].transform.position.z<rmg+_off)
+			if(blocks[i].transform.position.z<remove_margin+_off)
 			{
 				Object.Destroy(blocks[i].gameObject);
 				blocks[i]=null;
@@ -664,7 +664,7 @@ public class runner : MonoBehaviour
 		for(int i=0;i<grounds.Length;i++)
 		{
 			if(grounds[i]==null) continue;
-			if(grounds[i].transform.localPosition.z<rmg+_off)
+			if(grounds[i].transform.localPosition.z<remove_margin+_off)
 			{
 				Object.Destroy(grounds[i].gameObject);
 				grounds[i]=null;
@@ -941,9 +941,9 @@ public class runner : MonoBehaviour
 		for(int c=0;c<4;c++)
 		{
 			Vector3 p=sel_chars[c].transform.localPosition;
-			float ddf=-199.0f;
-			if(c==_gamedata.current_runner) ddf=-199.5f;
-			p.z=Mathf.SmoothDamp(p.z,ddf,ref sel_spd[c],0.125f,500.0f);
+			float target_z=-199.0f;
+			if(c==_gamedata.current_runner) target_z=-199.5f;
+			p.z=Mathf.SmoothDamp(p.z,target_z,ref sel_spd[c],0.125f,500.0f);
 			sel_chars[c].transform.localPosition=p;
 		}
 	}
@@ -1041,19 +1041,19 @@ public class runner : MonoBehaviour
 		{
 			Vector3 p=blocks_table.environment[choice*2].transform.localPosition;
 			p.z+=zb;
-			Transform aa=Instantiate(blocks_table.environment[choice*2],
+			Transform piece=Instantiate(blocks_table.environment[choice*2],
 				p,Quaternion.Euler(0,0,0));
-			blocks[n_blocks++%blocks.Length]=aa;
-			aa.transform.parent=layer.transform;
+			blocks[n_blocks++%blocks.Length]=piece;
+			piece.transform.parent=layer.transform;
 		}
 		
 		{
 			Vector3 p=blocks_table.environment[choice*2+1].transform.localPosition;
 			p.z+=zb+15;
-			Transform aa=Instantiate(blocks_table.environment[choice*2+1],
+			Transform piece=Instantiate(blocks_table.environment[choice*2+1],
 				p,Quaternion.Euler(0,0,0));
-			blocks[n_blocks++%blocks.Length]=aa;
-			aa.transform.parent=layer.transform;
+			blocks[n_blocks++%blocks.Length]=piece;
+			piece.transform.parent=layer.transform;
 		}	
 	}
 	
@@ -1066,19 +1066,19 @@ public class runner : MonoBehaviour
 		{
 			Vector3 p=blocks_table.ground[choice2].transform.localPosition;
 			p.z+=zb;
-			Transform aa=Instantiate(blocks_table.ground[choice2],
+			Transform piece=Instantiate(blocks_table.ground[choice2],
 				p, Quaternion.Euler(0,0,0));
-			grounds[n_grounds++%grounds.Length]=aa;
-			aa.transform.parent=layer.transform;
+			grounds[n_grounds++%grounds.Length]=piece;
+			piece.transform.parent=layer.transform;
 		}
 		
 		{
 			Vector3 p=blocks_table.ground[choice2].transform.localPosition;
 			p.z+=zb+15;
-			Transform aa=Instantiate(blocks_table.ground[choice2],
+			Transform piece=Instantiate(blocks_table.ground[choice2],
 				p,Quaternion.Euler(0,0,0));
-			grounds[n_grounds++%grounds.Length]=aa;
-			aa.transform.parent=layer.transform;
+			grounds[n_grounds++%grounds.Length]=piece;
+			piece.transform.parent=layer.transform;
 		}	
 	}
 	
@@ -2044,30 +2044,30 @@ public class runner : MonoBehaviour
 		
 		if(parms.curve)
 		{
-			Vector2 nw2;
-			float off;
-			off=Mathf.Sin((_off+random_off)/(1/parms.curve_freq_x*100))*Mathf.Cos((_off+random_off)/(1/parms.curve_freq_xb*100));
-			off*=0.5f; off+=0.5f;
+			Vector2 curve_target;
+			float wave_x;
+			wave_x=Mathf.Sin((_off+random_off)/(1/parms.curve_freq_x*100))*Mathf.Cos((_off+random_off)/(1/parms.curve_freq_xb*100));
+			wave_x*=0.5f; wave_x+=0.5f;
 							
-			float off2;
-			off2=Mathf.Cos((_off+random_off)/(1/parms.curve_freq_y*100))*Mathf.Sin((_off+random_off)/(1/parms.curve_freq_yb*100));
+			float wave_y;
+			wave_y=Mathf.Cos((_off+random_off)/(1/parms.curve_freq_y*100))*Mathf.Sin((_off+random_off)/(1/parms.curve_freq_yb*100));
 							
-			off2*=0.5f; off2+=0.5f;
+			wave_y*=0.5f; wave_y+=0.5f;
 			
-			nw2.x=parms.curve_min_x/10000.0f+off*((parms.curve_max_x-parms.curve_min_x)/10000.0f);
-			nw2.y=parms.curve_min_y/10000.0f+off2*((parms.curve_max_y-parms.curve_min_y)/10000.0f);
+			curve_target.x=parms.curve_min_x/10000.0f+wave_x*((parms.curve_max_x-parms.curve_min_x)/10000.0f);
+			curve_target.y=parms.curve_min_y/10000.0f+wave_y*((parms.curve_max_y-parms.curve_min_y)/10000.0f);
 			
 			if(flying_time<=0)
 			{
-				curve_world.x=nw2.x;
-				if(state==0) curve_world.y=Mathf.SmoothDamp(curve_world.y,nw2.y,
+				curve_world.x=curve_target.x;
+				if(state==0) curve_world.y=Mathf.SmoothDamp(curve_world.y,curve_target.y,
 					ref curve_spd.y,5.0f,500.0f);
 			}
 			else
 			{
-				nw2.y=0.015f;
-				curve_world.x=nw2.x;
-				if(state==0) curve_world.y=Mathf.SmoothDamp(curve_world.y,nw2.y,
+				curve_target.y=0.015f;
+				curve_world.x=curve_target.x;
+				if(state==0) curve_world.y=Mathf.SmoothDamp(curve_world.y,curve_target.y,
 					ref curve_spd.y,5.0f,500.0f);
 			}
 			
@@ -2682,41 +2682,41 @@ public class runner : MonoBehaviour
 		}
 		else
 		{
-			int ctp;
-			ctp=(int)(Random.value*(parms.num_patterns-1))+1;
+			int pattern;
+			pattern=(int)(Random.value*(parms.num_patterns-1))+1;
 			
 			if(easy_meters<blocks_table.easy_meters)
 			{
-				ctp=(int)(Random.value*blocks_table.easy_patterns.Length);
+				pattern=(int)(Random.value*blocks_table.easy_patterns.Length);
 				int n=0;
 				while(true)
 				{
-					if(rand_counters[ctp]<=0) {
-						rand_counters[ctp]=8;
+					if(rand_counters[pattern]<=0) {
+						rand_counters[pattern]=8;
 						break;
 					}
-					ctp=(ctp+1)%blocks_table.easy_patterns.Length;
+					pattern=(pattern+1)%blocks_table.easy_patterns.Length;
 					if(n>=(blocks_table.easy_patterns.Length)) break;
 					n+=1;
 				}
-				ctp=blocks_table.easy_patterns[ctp]-1;
+				pattern=blocks_table.easy_patterns[pattern]-1;
 			}
 			else
 			{
 				int n=0;
 				while(true) {
-					if(rand_counters[ctp]<=0)
+					if(rand_counters[pattern]<=0)
 					{
-						rand_counters[ctp]=8;
+						rand_counters[pattern]=8;
 						break;
 					}
 					
-					ctp=1+((ctp)%(parms.num_patterns-1));
+					pattern=1+((pattern)%(parms.num_patterns-1));
 					if(n>=(parms.num_patterns)) break;
 					n+=1;
 				}
 			}
-			tiles_map_block=ctp;
+			tiles_map_block=pattern;
 		}
 			
 		if(parms.test_pattern_count>0)
