@@ -58,14 +58,14 @@ public class camera_run : MonoBehaviour {
 		    a_angle = Mathf.SmoothDamp(a_angle, ang, ref a_spd, 0.25f, 500.0f);
         }
 
-		Vector3 t = transform.localPosition;
+		Vector3 pos = transform.localPosition;
 
-		t.x = h_pos;
-		t.y = v_pos;
+		pos.x = h_pos;
+		pos.y = v_pos;
 		// Depth always follows the player at once, with no damping.
-		t.z = plr.transform.position.z - parms.cam_distance;
+		pos.z = plr.transform.position.z - parms.cam_distance;
 
-		transform.localPosition = t; 
+		transform.localPosition = pos; 
 
         h_angle += Time.deltaTime;
 
