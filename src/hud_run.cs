@@ -56,11 +56,11 @@ public class hud_run : MonoBehaviour
 		prize_txt.gameObject.SetActive(true);
 	}
 
-	public void start_coin_multiplier(int b)
+	public void start_coin_multiplier(int multiplier)
 	{
 		panel_coin_mult_zoom = 1f;
 		panel_coin_mult.gameObject.SetActive(true);
-		panel_coin_mult.Find("text").GetComponent<Text>().text = "x" + b;
+		panel_coin_mult.Find("text").GetComponent<Text>().text = "x" + multiplier;
 	}
 
 	public void stop_coin_multiplier()
@@ -69,11 +69,11 @@ public class hud_run : MonoBehaviour
 		panel_coin_mult.gameObject.SetActive(false);
 	}
 
-	public void start_score_multiplier(int b)
+	public void start_score_multiplier(int multiplier)
 	{
 		panel_score_mult_zoom = 1f;
 		panel_score_mult.gameObject.SetActive(true);
-		panel_score_mult.Find("text").GetComponent<Text>().text = "x" + b;
+		panel_score_mult.Find("text").GetComponent<Text>().text = "x" + multiplier;
 	}
 
 	public void stop_score_multiplier()
@@ -98,28 +98,28 @@ public class hud_run : MonoBehaviour
 				prize_txt.gameObject.SetActive(false);
 		}
 
-		string tmp_bonus	= "PRIRELIOS";
-		string tmp_out		= string.Empty;
+		string letters_word		= "PRIRELIOS";
+		string shown_letters	= string.Empty;
 		// Each set bit of letters_mask shows the letter at that index, and each clear bit shows an
 		// underscore.
 		for (int b = 0; b < 9; b++)
 		{
 			if ((_game.letters_mask & (1 << b)) != 0)
 			{
-				tmp_out += tmp_bonus[b];
+				shown_letters += letters_word[b];
 			}
 			else
 			{
-				tmp_out += "_";
+				shown_letters += "_";
 			}
 		}
-		bonus.text = tmp_out;
+		bonus.text = shown_letters;
 
         RectTransform p;
         float val;
         // This frame counter ticks 60 times a second. Bit 16 flips every 16 ticks, so blinking
         // elements are on for about 0.27 s and off for about 0.27 s.
-        int ct = (int)(Time.realtimeSinceStartup * 60);
+        int ticks = (int)(Time.realtimeSinceStartup * 60);
 
 
         val = _game.get_multi_score_life();
@@ -133,7 +133,7 @@ public class hud_run : MonoBehaviour
         // stop_score_multiplier set it.
         if (val > 0 && val <= 0.25f)
         {
-			if ((ct & 16) == 0)
+			if ((ticks & 16) == 0)
 			{
             	panel_score_mult.gameObject.SetActive(false);
 			}
@@ -150,7 +150,7 @@ public class hud_run : MonoBehaviour
 
         if (val > 0 && val <= 0.25f)
         {
-			if ((ct & 16) == 0)
+			if ((ticks & 16) == 0)
 			{
             	panel_coin_mult.gameObject.SetActive(false);
 			}
@@ -195,7 +195,7 @@ public class hud_run : MonoBehaviour
 
 		if (show_letters_time > 0)
 		{
-			bool killit = false;
+			bool all_letters = false;
 			int mask	= _game.get_letters_mask();
 			int count	= 0;
 			for (int b = 0; b < 9; b++)
@@ -207,8 +207,8 @@ public class hud_run : MonoBehaviour
 			}
 			// Only once all nine bits are set does the letter panel blink and the mask clear after
 			// the 2 s display. With fewer bits it just shows and then hides.
-			if (count >= 9) killit = true;
-			if (killit)
+			if (count >= 9) all_letters = true;
+			if (all_letters)
 			{
 				int lt = (int)(show_letters_time * 60);
 				if ((lt & 16) == 0)
@@ -224,7 +224,7 @@ public class hud_run : MonoBehaviour
 			if (show_letters_time <= 0)
 			{
 				letters.gameObject.SetActive(false);
-				if (killit)
+				if (all_letters)
 				{
 					_game.letters_mask = 0;
 				}

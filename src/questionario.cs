@@ -116,13 +116,13 @@ public class questionario : MonoBehaviour
 		}
 
 		string[] qsym = {"a", "b", "c", "d", "e", "f", "g"};
-		int s = fn[1];
+		int answer = fn[1];
 		_game.gameObject.GetComponent<AudioSource>().PlayOneShot(_game.sound_click);
-		answers_sequence += qsym[s];
+		answers_sequence += qsym[answer];
 
 		current_question++;
 		fade_answers_time = -1f;
-		given_answer = s;
+		given_answer = answer;
 	}
 
 }
