@@ -169,10 +169,10 @@ public class run_object : MonoBehaviour
                     {
                         if (efx_prefab != null)
                         {
-                            Transform o = Instantiate(efx_prefab, new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0));
-                            o.transform.parent = efx_parent;
-                            o.transform.localPosition = new Vector3(0, 0, 0);
-                            o.transform.localRotation = Quaternion.Euler(0, 0, 0);
+                            Transform efx = Instantiate(efx_prefab, new Vector3(0, 0, 0), Quaternion.Euler(0, 0, 0));
+                            efx.transform.parent = efx_parent;
+                            efx.transform.localPosition = new Vector3(0, 0, 0);
+                            efx.transform.localRotation = Quaternion.Euler(0, 0, 0);
                         }
 
                         if (efx_tremble)
@@ -200,24 +200,24 @@ public class run_object : MonoBehaviour
                     {
                         // Magnet pull applies only to items on the player's current layer (sky
                         // while flying, ground otherwise) and within 3 units in z.
-                        bool flag = true;
+                        bool pull = true;
 
                         if (_game.get_flying_time() > 0.0f && !on_sky)
                         {
-                            flag = false;
+                            pull = false;
                         }
 
                         if (_game.get_flying_time() <= 0.0f && on_sky)
                         {
-                            flag = false;
+                            pull = false;
                         }
 
                         if (Mathf.Abs(transform.position.z - p.transform.position.z) > 3.0f)
                         {
-                            flag = false;
+                            pull = false;
                         }
                         
-                        if (flag)
+                        if (pull)
                         {
                             _pos.x = Mathf.SmoothDamp(_pos.x, p.transform.position.x, ref spd.x, 0.25f, 500.0f);
                             _pos.y = Mathf.SmoothDamp(_pos.y, p.transform.position.y, ref spd.y, 0.25f, 500.0f);
