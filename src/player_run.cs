@@ -228,7 +228,7 @@ public class player_run : MonoBehaviour
 	}
 
 	void Update ()
-	{	float v;
+	{	float lane;
 		if(transform.Find("man") == null) {
 			return;
 		}
@@ -414,16 +414,16 @@ public class player_run : MonoBehaviour
 		}
 
 		if(_game.get_state() != STATE_FLY_UP)
-		{	v = slot;
+		{	lane = slot;
 
 			if(_game.get_flying_time() <= 0) {
-				_game.get_camera().gameObject.GetComponent<camera_run>().roll_side = (v - h_pos);
+				_game.get_camera().gameObject.GetComponent<camera_run>().roll_side = (lane - h_pos);
 			}else {
-				_game.get_camera().gameObject.GetComponent<camera_run>().roll_side = v * 1f;
+				_game.get_camera().gameObject.GetComponent<camera_run>().roll_side = lane * 1f;
 			}
 
-			h_pos = Mathf.SmoothDamp(h_pos, v, ref h_spd, parms.player_x_damp, 500);
-			roll = Mathf.SmoothDamp(roll, (v - h_pos)*-parms.player_roll, ref roll_tgt_spd, parms.player_roll_damp, 500);
+			h_pos = Mathf.SmoothDamp(h_pos, lane, ref h_spd, parms.player_x_damp, 500);
+			roll = Mathf.SmoothDamp(roll, (lane - h_pos)*-parms.player_roll, ref roll_tgt_spd, parms.player_roll_damp, 500);
 
 			_pos.z = plr_z;
 			_pos.x = h_pos;
@@ -639,9 +639,9 @@ public class player_run : MonoBehaviour
 			{	if(on_ground == false) {
 					_game.get_camera().GetComponent<camera_run>().handy_time = 1f;
 					if(prefab_dust != null) {
-						Vector3 prev = transform.position;
-						prev.z += 1f;
-						Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
+						Vector3 dust_pos = transform.position;
+						dust_pos.z += 1f;
+						Instantiate(prefab_dust, dust_pos, Quaternion.Euler(0,0,0));
 					}
 				}
 				on_ground = true;
@@ -706,9 +706,9 @@ public class player_run : MonoBehaviour
 			else if(Mathf.Abs(hit.normal.x) > 0.95f)
 			{	if((slot > prev_slot && hit.normal.x < 0) || (slot < prev_slot && hit.normal.x > 0))
 				{	if(prefab_dust != null) {
-						Vector3 prev = hit.point;
-						prev.z += 1f;
-						Instantiate(prefab_dust, prev, Quaternion.Euler(0,0,0));
+						Vector3 dust_pos = hit.point;
+						dust_pos.z += 1f;
+						Instantiate(prefab_dust, dust_pos, Quaternion.Euler(0,0,0));
 					}
 					go_pull_back();
 				}
