@@ -1149,17 +1149,17 @@ public class runner : MonoBehaviour
 						Vector3 p=new Vector3(0,0,0);
 						p.z+=zb+offset+f*2+0.5f;
 						p.x=-1+h;
-						run_object r2=q.gameObject.GetComponent<run_object>();
-						if(r2.movement>0)
+						run_object prefab_object=q.gameObject.GetComponent<run_object>();
+						if(prefab_object.movement>0)
 						{
-							Transform r3=Instantiate(q,p,
+							Transform block=Instantiate(q,p,
 								q.transform.rotation);
-							run_object r4=r3.gameObject.GetComponent<run_object>();
-							r4.pattern=tiles_map_block;
-							r4.slot=h;
-							r4.initialize(zb);
-							blocks[n_blocks++%blocks.Length]=r3;
-							r3.transform.parent=layer.transform;
+							run_object block_object=block.gameObject.GetComponent<run_object>();
+							block_object.pattern=tiles_map_block;
+							block_object.slot=h;
+							block_object.initialize(zb);
+							blocks[n_blocks++%blocks.Length]=block;
+							block.transform.parent=layer.transform;
 						}
 					}
 				}
@@ -1268,10 +1268,10 @@ public class runner : MonoBehaviour
 							
 							if(extra_floor!=null)
 							{
-								run_object r2;
-								r2=extra_floor.GetComponent<run_object>();
-								if(r2!=null)
-									if(r2.movement>0)
+								run_object floor_object;
+								floor_object=extra_floor.GetComponent<run_object>();
+								if(floor_object!=null)
+									if(floor_object.movement>0)
 									{
 										r.parent=extra_floor.transform;
 									}
@@ -1302,17 +1302,17 @@ public class runner : MonoBehaviour
 				Vector3 p=new Vector3(0,0,0);
 				p.z+=zb+offset;
 				p.x=-1+h;
-				run_object r2=q.gameObject.GetComponent<run_object>();
-				if(r2.movement<=0)
+				run_object prefab_object=q.gameObject.GetComponent<run_object>();
+				if(prefab_object.movement<=0)
 				{
-					Transform r3=Instantiate(q,p,
+					Transform block=Instantiate(q,p,
 						q.transform.rotation);
-					run_object r4=r3.gameObject.GetComponent<run_object>();
-					r4.pattern=tiles_map_block;
-					r4.slot=h;
-					r4.initialize(zb);
-					blocks[n_blocks++%blocks.Length]=r3;
-					r3.transform.parent=layer.transform;
+					run_object block_object=block.gameObject.GetComponent<run_object>();
+					block_object.pattern=tiles_map_block;
+					block_object.slot=h;
+					block_object.initialize(zb);
+					blocks[n_blocks++%blocks.Length]=block;
+					block.transform.parent=layer.transform;
 				}
 			}
 		}
@@ -1359,10 +1359,10 @@ public class runner : MonoBehaviour
 						}
 						if(extra_floor!=null)
 						{
-							run_object r2;
-							r2=extra_floor.GetComponent<run_object>();
-							if(r2!=null)
-								if(r2.movement>0)
+							run_object floor_object;
+							floor_object=extra_floor.GetComponent<run_object>();
+							if(floor_object!=null)
+								if(floor_object.movement>0)
 								{
 									hi=0;
 								}
