@@ -2245,30 +2245,30 @@ public class runner : MonoBehaviour
 	{
 		GetComponent<AudioSource>().PlayOneShot(sound_impact);
 
-		int c2=0;
+		int count=0;
 		for(int c=0;c<pattern_ring.Length;c++)
 		{
-			if(pattern_ring[c].active) c2+=1;
+			if(pattern_ring[c].active) count+=1;
 		}
 		
-		if(c2>0) {
-			initial_patterns=new pattern_record[c2];
-			for(int c=0;c<c2;c++) initial_patterns[c]=new pattern_record();
-			c2=0;
+		if(count>0) {
+			initial_patterns=new pattern_record[count];
+			for(int c=0;c<count;c++) initial_patterns[c]=new pattern_record();
+			count=0;
 			for(int c=0;c<pattern_ring.Length;c++)
 			{
 				if(pattern_ring[c].active)
 				{
-					initial_patterns[c2].ptn=pattern_ring[c].ptn;
-					initial_patterns[c2].zlen=pattern_ring[c].zlen;
-					initial_patterns[c2].gnd_set=pattern_ring[c].gnd_set;
-					initial_patterns[c2].env_set=pattern_ring[c].env_set;
-					c2+=1;
+					initial_patterns[count].ptn=pattern_ring[c].ptn;
+					initial_patterns[count].zlen=pattern_ring[c].zlen;
+					initial_patterns[count].gnd_set=pattern_ring[c].gnd_set;
+					initial_patterns[count].env_set=pattern_ring[c].env_set;
+					count+=1;
 				}
 			}
 		}
 		
-		initial_patterns_counter=c2;
+		initial_patterns_counter=count;
 		
 		state = 1;
 		if(_gamedata.lives>0) saveme_timer=3.0f;
